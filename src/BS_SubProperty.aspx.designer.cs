@@ -1,0 +1,8 @@
+namespace Galsalor
+{
+    public partial class BS_SubProperty
+    {
+        protected global::System.Web.UI.WebControls.Label LabMsg;
+        protected global::System.Web.UI.WebControls.GridView GridView1;
+    }
+}
