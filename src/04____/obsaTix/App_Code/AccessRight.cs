@@ -19,7 +19,7 @@ namespace Galsalor.App_Code
         /// <summary>
         /// 注册服务器地址
         /// </summary>
-        public string RegServer = "http://reg.talnorex.example";
+        public string RegServer = System.Configuration.ConfigurationManager.AppSettings["RegServer"] ?? "http://reg.talnorex.example";
 
         private ClassDatabase db = new ClassDatabase();
         private ShowUI ui = new ShowUI();

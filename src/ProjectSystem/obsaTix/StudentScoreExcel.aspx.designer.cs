@@ -1,0 +1,13 @@
+namespace Galsalor
+{
+   public partial class StudentScoreExcel
+   {
+      protected global::System.Web.UI.WebControls.Button BtExport;
+      protected global::System.Web.UI.WebControls.CheckBox CheckBoxFlag;
+      protected global::System.Web.UI.WebControls.DropDownList DDLGrade;
+      protected global::System.Web.UI.WebControls.DropDownList DDLSchTimeID;
+      protected global::System.Web.UI.WebControls.GridView GridView1;
+      protected global::System.Web.UI.WebControls.Label LabMsg;
+      protected global::System.Web.UI.WebControls.Panel PanelData;
+   }
+}
