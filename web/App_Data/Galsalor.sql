@@ -346,18 +346,18 @@ INSERT INTO BS_CreateNewID (StrDate, IntDate, CurValue) VALUES ('19000101', 0, '
 -- Settings. The BS_Config page accepts only these codes, each with its own rule:
 -- A010 A020 A030 A031 A040 numbers up to 99, A050 B010 B020 B030 B040 Y or N,
 -- C010 1 to 4, C011 5 to 50, C012 up to 20 characters.
-INSERT INTO BS_Config (ID, ConfigCode, ConfigName, ConfigValue, Comment) VALUES (1, 'A010', N'学生每学期最多申请课程数', N'5', N'同一学期内学生最多可申请的课程数(0~99)');
-INSERT INTO BS_Config (ID, ConfigCode, ConfigName, ConfigValue, Comment) VALUES (2, 'A020', N'学生选课数值设定A020', N'0', N'预留设定(0~99),程序暂未使用');
-INSERT INTO BS_Config (ID, ConfigCode, ConfigName, ConfigValue, Comment) VALUES (3, 'A030', N'学生选课数值设定A030', N'0', N'预留设定(0~99),程序暂未使用');
-INSERT INTO BS_Config (ID, ConfigCode, ConfigName, ConfigValue, Comment) VALUES (4, 'A031', N'学生选课数值设定A031', N'0', N'预留设定(0~99),程序暂未使用');
-INSERT INTO BS_Config (ID, ConfigCode, ConfigName, ConfigValue, Comment) VALUES (5, 'A040', N'申请后允许取消的天数', N'7', N'学生申请课程后多少天内允许取消申请(0~99)');
-INSERT INTO BS_Config (ID, ConfigCode, ConfigName, ConfigValue, Comment) VALUES (6, 'A050', N'学生申请课程自动核准', N'N', N'Y:学生申请即核准 N:需老师审核');
-INSERT INTO BS_Config (ID, ConfigCode, ConfigName, ConfigValue, Comment) VALUES (7, 'B010', N'老师开课需管理员审核', N'Y', N'Y:老师开课后需管理员审核通过才生效 N:添加后即生效');
-INSERT INTO BS_Config (ID, ConfigCode, ConfigName, ConfigValue, Comment) VALUES (8, 'B020', N'老师开课开关设定B020', N'N', N'预留设定(Y/N),程序暂未使用');
-INSERT INTO BS_Config (ID, ConfigCode, ConfigName, ConfigValue, Comment) VALUES (9, 'B030', N'老师开课开关设定B030', N'N', N'预留设定(Y/N),程序暂未使用');
-INSERT INTO BS_Config (ID, ConfigCode, ConfigName, ConfigValue, Comment) VALUES (10, 'B040', N'允许老师修改已核准的申请', N'N', N'Y:老师可更改已核准的学生申请状态 N:不允许');
-INSERT INTO BS_Config (ID, ConfigCode, ConfigName, ConfigValue, Comment) VALUES (11, 'C010', N'系统显示设定C010', N'1', N'预留设定(1~4),程序暂未使用');
-INSERT INTO BS_Config (ID, ConfigCode, ConfigName, ConfigValue, Comment) VALUES (12, 'C011', N'每页显示资料笔数', N'10', N'列表每页显示的资料笔数(5~50)');
+INSERT INTO BS_Config (ID, ConfigCode, ConfigName, ConfigValue, Comment) VALUES (1, 'A010', N'学生每学期最多申请课程数', '5', N'同一学期内学生最多可申请的课程数(0~99)');
+INSERT INTO BS_Config (ID, ConfigCode, ConfigName, ConfigValue, Comment) VALUES (2, 'A020', N'学生选课数值设定A020', '0', N'预留设定(0~99),程序暂未使用');
+INSERT INTO BS_Config (ID, ConfigCode, ConfigName, ConfigValue, Comment) VALUES (3, 'A030', N'学生选课数值设定A030', '0', N'预留设定(0~99),程序暂未使用');
+INSERT INTO BS_Config (ID, ConfigCode, ConfigName, ConfigValue, Comment) VALUES (4, 'A031', N'学生选课数值设定A031', '0', N'预留设定(0~99),程序暂未使用');
+INSERT INTO BS_Config (ID, ConfigCode, ConfigName, ConfigValue, Comment) VALUES (5, 'A040', N'申请后允许取消的天数', '7', N'学生申请课程后多少天内允许取消申请(0~99)');
+INSERT INTO BS_Config (ID, ConfigCode, ConfigName, ConfigValue, Comment) VALUES (6, 'A050', N'学生申请课程自动核准', 'N', N'Y:学生申请即核准 N:需老师审核');
+INSERT INTO BS_Config (ID, ConfigCode, ConfigName, ConfigValue, Comment) VALUES (7, 'B010', N'老师开课需管理员审核', 'Y', N'Y:老师开课后需管理员审核通过才生效 N:添加后即生效');
+INSERT INTO BS_Config (ID, ConfigCode, ConfigName, ConfigValue, Comment) VALUES (8, 'B020', N'老师开课开关设定B020', 'N', N'预留设定(Y/N),程序暂未使用');
+INSERT INTO BS_Config (ID, ConfigCode, ConfigName, ConfigValue, Comment) VALUES (9, 'B030', N'老师开课开关设定B030', 'N', N'预留设定(Y/N),程序暂未使用');
+INSERT INTO BS_Config (ID, ConfigCode, ConfigName, ConfigValue, Comment) VALUES (10, 'B040', N'允许老师修改已核准的申请', 'N', N'Y:老师可更改已核准的学生申请状态 N:不允许');
+INSERT INTO BS_Config (ID, ConfigCode, ConfigName, ConfigValue, Comment) VALUES (11, 'C010', N'系统显示设定C010', '1', N'预留设定(1~4),程序暂未使用');
+INSERT INTO BS_Config (ID, ConfigCode, ConfigName, ConfigValue, Comment) VALUES (12, 'C011', N'每页显示资料笔数', '10', N'列表每页显示的资料笔数(5~50)');
 INSERT INTO BS_Config (ID, ConfigCode, ConfigName, ConfigValue, Comment) VALUES (13, 'C012', N'网站名称', N'25175选课系统', N'网站显示的名称(不超过20字)');
 
 -- Lesson slots offered in each weekday list.
