@@ -5,6 +5,10 @@ using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
 
+// The tests share one site and database, as users do one at a time; AutoNewStrID is not safe for
+// simultaneous inserts, so the tests run one after another.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Galsalor.Tests;
 
 /// <summary>Drives the served pages as a browser does: cookies, GET, and posting the form back.</summary>

@@ -76,7 +76,7 @@ namespace Galsalor.register
 
             StringBuilder sqlStr = new StringBuilder();
             sqlStr.Clear();
-            if (!db.IsExistInTable("select top 1 ID from BS_Admin where UserID='" + newid + "'"))
+            if (!db.IsExistInTable("select top 1 ID from BS_Admin where UserID='" + nameKey.Replace("'", "''") + "'"))
             {
                 sqlStr.Append(" insert into BS_Admin(ID,UserID,UserName,Password,EditDate,LoginDate,State,Limits) ");
                 sqlStr.AppendFormat(" values('{0}',", newid);
