@@ -162,7 +162,7 @@ namespace Galsalor
                     if (DDLState != null)
                     {
                         string str = (e.Row.DataItem as DataRowView)["State"].ToString();
-                        ListItem tar = DDLState.Items.FindByValue(str.ToString());
+                        ListItem tar = DDLState.Items.Cast<ListItem>().FirstOrDefault(x => at.TranMapSubState(x.Value) == str);
                         if (tar != null)
                         {
                             DDLState.SelectedIndex = -1;

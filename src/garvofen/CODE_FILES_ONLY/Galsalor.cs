@@ -769,7 +769,7 @@ namespace Galsalor
             GridView1.AllowSorting = false;
             ShowClass(DDLClass.SelectedValue.ToString());
             GridView1.Columns[0].Visible = false;
-            GridView1.BottomPagerRow.Visible = false;
+            if (GridView1.BottomPagerRow != null) GridView1.BottomPagerRow.Visible = false;
             at.ExportExcelFromGridView(FileName, GridView1);
         }
         public override void VerifyRenderingInServerForm(System.Web.UI.Control control)
