@@ -238,7 +238,7 @@ namespace Galsalor.App_Code
         {
             HttpContext.Current.Response.Clear();
             HttpContext.Current.Response.Buffer = true;
-            HttpContext.Current.Response.Charset = "GB2312"; //设置字符集
+            HttpContext.Current.Response.Charset = "UTF-8"; //设置字符集
             HttpContext.Current.Response.AppendHeader("Content-Disposition", "attachment;filename=" + System.Web.HttpUtility.UrlEncode(filename));//设置头
             HttpContext.Current.Response.ContentEncoding = System.Text.Encoding.UTF8;//设置编码
             HttpContext.Current.Response.ContentType = "application/ms-excel";//设置输出文件类型为excel文件.
