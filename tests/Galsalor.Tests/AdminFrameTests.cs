@@ -1,7 +1,3 @@
-using System.Collections.Generic;
-using System.Linq;
-using System.Net;
-using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Galsalor.Tests;
@@ -9,46 +5,12 @@ namespace Galsalor.Tests;
 /// <summary>The admin frame: master, dashboard, admin accounts, own profile, registration info, settings, notices.</summary>
 public class AdminFrameTests
 {
-    /// <summary>The grid row (its &lt;tr&gt;) holding a cell or link with exactly this text, or null.</summary>
-    static string Row(Browser b, string text) =>
-        Regex.Matches(b.Html, "<tr[^>]*>(.*?)</tr>", RegexOptions.Singleline).Select(m => m.Value)
-            .FirstOrDefault(r => r.Contains(">" + text + "<") || r.Contains("value=\"" + text + "\""));
-
-    static readonly Regex Link = new(@"__doPostBack\((?:'|&#39;)([^'&]*)(?:'|&#39;),(?:'|&#39;)([^'&]*)(?:'|&#39;)\)""[^>]*>([^<]*)</a>");
-
-    /// <summary>Clicks the postback link shown by text or argument (grid 编辑/更新/删除, Page$n) in part of the page, as a browser does.</summary>
-    static void Click(Browser b, string part, string text, Dictionary<string, string> set = null)
-    {
-        var m = Link.Matches(part).First(x => x.Groups[3].Value == text || x.Groups[2].Value == text);
-        set ??= new();
-        set["__EVENTTARGET"] = m.Groups[1].Value;
-        set["__EVENTARGUMENT"] = m.Groups[2].Value;
-        b.Post(null, set);
-    }
-
-    /// <summary>Walks the grid's pages until the row holding text shows; the row or null.</summary>
-    static string FindRow(Browser b, string text)
-    {
-        for (int p = 2; ; p++)
-        {
-            var row = Row(b, text);
-            if (row != null || !b.Html.Contains("Page$" + p)) return row;
-            Click(b, b.Html, "Page$" + p);
-        }
-    }
-
-    /// <summary>The full name of the text input in a grid row.</summary>
-    static string TextBox(string row) =>
-        WebUtility.HtmlDecode(Regex.Match(Regex.Match(row, "<input[^>]*type=\"text\"[^>]*>").Value, "name=\"([^\"]*)\"").Groups[1].Value);
-
-    static string Msg(Browser b) => WebUtility.HtmlDecode(Regex.Match(b.Html, "id=\"[^\"]*LabMsg\"[^>]*>(.*?)</span>", RegexOptions.Singleline).Groups[1].Value);
-
     // ---------------------------------------------------------------- master and dashboard
 
     [Fact]
     public void DashboardShowsTheAdminInTheFrame()
     {
-        var b = RegisterTests.Admin();
+        var b = Browser.Admin();
         b.Get("Admin/index.aspx");
         Assert.Matches("id=\"[^\"]*LabUserID\">" + b.UserID + "<", b.Html);
         Assert.Matches("id=\"[^\"]*LabUserName\">系统管理员<", b.Html);
@@ -81,43 +43,38 @@ public class AdminFrameTests
     [Fact]
     public void BsAdminAddsAnAccountShownInTheList()
     {
-        var b = RegisterTests.Admin();
+        var b = Browser.Admin();
         var user = Browser.Unique("new");
         AddAdmin(b, user);
-        Assert.Equal("添加管理员账号成功[" + user + "]", Msg(b));
-        b.Post("Button2");
-        Assert.Contains(">王管理<", FindRow(b, user));
+        Assert.Equal("添加管理员账号成功[" + user + "]", b.Msg());
+        Assert.Contains(">王管理<", b.Post("Button2").RowHtml(user));
     }
 
     [Fact]
     public void BsAdminEditsAndDeletesAnAccountInTheGrid()
     {
-        var b = RegisterTests.Admin();
+        var b = Browser.Admin();
         var user = Browser.Unique("edt");
         AddAdmin(b, user);
-        b.Get("Admin/BS_Admin.aspx");
-        Click(b, FindRow(b, user), "编辑");
-        var row = Row(b, user);
-        Click(b, row, "更新", new() { [TextBox(row)] = "赵管理", ["DDLState"] = "N" });
-        Assert.Equal("编辑管理员账号成功[" + user + "]", Msg(b));
-        row = Row(b, user);
+        b.Get("Admin/BS_Admin.aspx").Click(user, "编辑");
+        b.Click(user, "更新", new() { [b.TextBox(user)] = "赵管理", ["DDLState"] = "N" });
+        Assert.Equal("编辑管理员账号成功[" + user + "]", b.Msg());
+        var row = b.RowHtml(user);
         Assert.Contains(">赵管理<", row);
         Assert.Contains(">N<", row);
 
-        Click(b, row, "删除");
-        Assert.StartsWith("刪除一个管理员账号成功", Msg(b));
-        b.Get("Admin/BS_Admin.aspx");
-        Assert.Null(FindRow(b, user));
+        Assert.StartsWith("刪除一个管理员账号成功", b.Click(user, "删除").Msg());
+        Assert.Equal(-1, b.Get("Admin/BS_Admin.aspx").Row(user));
     }
 
     [Fact]
     public void BsAdminRefusesADuplicateOrMissingAccount()
     {
-        var b = RegisterTests.Admin();
+        var b = Browser.Admin();
         AddAdmin(b, b.UserID);
-        Assert.Equal("管理员账号[" + b.UserID + "]已存在，不允許添加", Msg(b));
+        Assert.Equal("管理员账号[" + b.UserID + "]已存在，不允許添加", b.Msg());
         AddAdmin(b, "");
-        Assert.Equal("请输入管理员账号", Msg(b));
+        Assert.Equal("请输入管理员账号", b.Msg());
     }
 
     // ---------------------------------------------------------------- own profile, registration info
@@ -125,11 +82,11 @@ public class AdminFrameTests
     [Fact]
     public void SettingChangesTheAdminsOwnName()
     {
-        var b = RegisterTests.Admin();
+        var b = Browser.Admin();
         b.Get("Admin/Setting.aspx");
         Assert.Contains("value=\"" + b.UserID + "\"", b.Html);
         b.Post("BT_Add", new() { ["TxtUserName"] = "钱校长", ["TxtPassWord"] = "" });
-        Assert.Equal("设置个人资料成功", Msg(b));
+        Assert.Equal("设置个人资料成功", b.Msg());
         b.Get("Admin/index.aspx");
         Assert.Matches("id=\"[^\"]*LabUserName\">钱校长<", b.Html);
     }
@@ -137,7 +94,7 @@ public class AdminFrameTests
     [Fact]
     public void RegInfoOpensWithItsFieldsEmptyWithoutALicence()
     {
-        var b = RegisterTests.Admin();
+        var b = Browser.Admin();
         b.Get("Admin/RegInfo.aspx");
         foreach (var lab in new[] { "LabMsg", "LabCustName", "LabDomainName", "LabMAC", "LabIPName", "LabHID", "LabMACCode", "LabAddTime", "LabEndTime", "LabContacts", "LabQQ", "LabTelePhone", "LabEmail" })
             Assert.Matches("id=\"[^\"]*" + lab + "\"></span>", b.Html);
@@ -145,32 +102,24 @@ public class AdminFrameTests
 
     // ---------------------------------------------------------------- settings
 
-    static void EditConfig(Browser b, string code, string value)
-    {
-        b.Get("Admin/BS_Config.aspx");
-        Click(b, Row(b, code), "编辑");
-        Click(b, Row(b, code), "更新", new() { ["TxtConfigValueEdit"] = value });
-    }
-
     [Fact]
     public void BsConfigSavesASettingValue()
     {
-        var b = RegisterTests.Admin();
-        EditConfig(b, "A020", "3");
-        Assert.Equal("编辑设置成功[学生选课数值设定A020]", Msg(b));
-        Assert.Contains(">3<", Row(b, "A020"));
+        var old = Fixtures.SetConfig("A020", "3");
+        Assert.Equal("编辑设置成功[学生选课数值设定A020]", Fixtures.Admin.Msg());
+        Assert.Contains(">3<", Fixtures.Admin.RowHtml("A020"));
+        Fixtures.SetConfig("A020", old);
     }
 
     [Fact]
     public void BsConfigRefusesAValueOutOfItsRange()
     {
-        var b = RegisterTests.Admin();
-        EditConfig(b, "C011", "60");
-        Assert.Equal("[每页显示资料笔数]的设定值必须在5~50之间", Msg(b));
-        EditConfig(b, "C010", "5");
-        Assert.Equal("[系统显示设定C010]设定值范围1~4", Msg(b));
-        b.Get("Admin/BS_Config.aspx");
-        Assert.Contains(">10<", Row(b, "C011"));
+        var b = Fixtures.Admin;
+        Fixtures.SetConfig("C011", "60");
+        Assert.Equal("[每页显示资料笔数]的设定值必须在5~50之间", b.Msg());
+        Fixtures.SetConfig("C010", "5");
+        Assert.Equal("[系统显示设定C010]设定值范围1~4", b.Msg());
+        Assert.Contains(">10<", b.Get("Admin/BS_Config.aspx").RowHtml("C011"));
     }
 
     // ---------------------------------------------------------------- notices
@@ -182,19 +131,14 @@ public class AdminFrameTests
         b.Post("BT_Add", new() { ["TxtNoTitle"] = title, ["DDLState"] = "Y", ["TxtEditor"] = body });
     }
 
-    /// <summary>Ticks the rows holding the titles and presses the button.</summary>
-    static void Tick(Browser b, string button, params string[] titles) =>
-        b.Post(button, titles.ToDictionary(t => WebUtility.HtmlDecode(Regex.Match(Row(b, t), "name=\"([^\"]*CheckSelect)\"").Groups[1].Value), t => "on"));
-
     [Fact]
     public void BsNoticePublishesAnHtmlNoticeShownInTheList()
     {
-        var b = RegisterTests.Admin();
+        var b = Browser.Admin();
         var title = Browser.Unique("公告");
         AddNotice(b, title);
-        Assert.Equal("添加公告成功[" + title + "]", Msg(b));
-        b.Post("Button2");
-        var row = Row(b, title);
+        Assert.Equal("添加公告成功[" + title + "]", b.Msg());
+        var row = b.Post("Button2").RowHtml(title);
         Assert.Contains(">" + b.UserID + "<", row);
         Assert.Contains(">Y<", row);
     }
@@ -202,47 +146,43 @@ public class AdminFrameTests
     [Fact]
     public void BsNoticeEditsInTheGridAndInTheEditPanel()
     {
-        var b = RegisterTests.Admin();
+        var b = Browser.Admin();
         var title = Browser.Unique("通知");
         AddNotice(b, title);
-        b.Get("Admin/BS_Notice.aspx");
-        Click(b, Row(b, title), "编辑");
         var renamed = title + "改";
-        Click(b, Row(b, title), "更新", new() { ["TxtNoTitle"] = renamed, ["DDLState"] = "N" });
-        Assert.Equal("编辑公告成功[" + renamed + "]", Msg(b));
-        Assert.Contains(">N<", Row(b, renamed));
+        b.Get("Admin/BS_Notice.aspx").Click(title, "编辑").Click(title, "更新", new() { ["TxtNoTitle"] = renamed, ["DDLState"] = "N" });
+        Assert.Equal("编辑公告成功[" + renamed + "]", b.Msg());
+        Assert.Contains(">N<", b.RowHtml(renamed));
 
-        Tick(b, "BtMenuEdit", renamed);
+        b.Post("BtMenuEdit", new() { [b.Box(renamed)] = "on" });
         Assert.Contains("value=\"" + renamed + "\"", b.Html);
         Assert.Contains("&lt;b&gt;选课&lt;/b&gt;", b.Html);
         b.Post("BT_Edit", new() { ["TxtEditorEdit"] = "<p>改到<i>下周一</i></p>", ["DDLState_Edit"] = "Y" });
-        Assert.Equal("编辑公告成功[" + renamed + "]", Msg(b));
+        Assert.Equal("编辑公告成功[" + renamed + "]", b.Msg());
         b.Get("Admin/BS_Notice.aspx");
-        Tick(b, "BtMenuEdit", renamed);
+        b.Post("BtMenuEdit", new() { [b.Box(renamed)] = "on" });
         Assert.Contains("&lt;i&gt;下周一&lt;/i&gt;", b.Html);
     }
 
     [Fact]
     public void BsNoticeDeletesOneOrSeveral()
     {
-        var b = RegisterTests.Admin();
+        var b = Browser.Admin();
         var t1 = Browser.Unique("删一"); var t2 = Browser.Unique("删二"); var t3 = Browser.Unique("删三");
         AddNotice(b, t1); AddNotice(b, t2); AddNotice(b, t3);
-        b.Get("Admin/BS_Notice.aspx");
-        Click(b, Row(b, t1), "删除");
-        Assert.StartsWith("刪除一个公告成功", Msg(b));
-        Assert.Null(Row(b, t1));
-        Tick(b, "BtMenuDel", t2, t3);
-        Assert.Equal("删除[2]笔数据成功", Msg(b));
-        Assert.Null(Row(b, t2));
-        Assert.Null(Row(b, t3));
+        Assert.StartsWith("刪除一个公告成功", b.Get("Admin/BS_Notice.aspx").Click(t1, "删除").Msg());
+        Assert.Equal(-1, b.Row(t1));
+        b.Post("BtMenuDel", new() { [b.Box(t2)] = "on", [b.Box(t3)] = "on" });
+        Assert.Equal("删除[2]笔数据成功", b.Msg());
+        Assert.Equal(-1, b.Row(t2));
+        Assert.Equal(-1, b.Row(t3));
     }
 
     [Fact]
     public void BsNoticeRefusesATitleOver50Characters()
     {
-        var b = RegisterTests.Admin();
+        var b = Browser.Admin();
         AddNotice(b, new string('标', 51));
-        Assert.Equal("标题不得大于50字", Msg(b));
+        Assert.Equal("标题不得大于50字", b.Msg());
     }
 }
