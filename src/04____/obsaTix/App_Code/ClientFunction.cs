@@ -1,25 +1,17 @@
 using System;
-using System.Linq;
-using System.Net.NetworkInformation;
+using Galsalor;
 
 namespace regsiter
 {
     public class ClientFunction
     {
         /// <summary>
-        /// 取得本机名称与网卡MAC地址，格式：机器名|MAC
+        /// 取得本机名称与网卡MAC地址，格式：机器名|MAC（MAC与ServerFunction.GetMAC相同，RegInfo据此查询授权）
         /// </summary>
         public string GetMAC()
         {
-            foreach (NetworkInterface ni in NetworkInterface.GetAllNetworkInterfaces())
-            {
-                byte[] mac = ni.GetPhysicalAddress().GetAddressBytes();
-                if (ni.NetworkInterfaceType != NetworkInterfaceType.Loopback && mac.Length > 0)
-                {
-                    return Environment.MachineName + "|" + string.Join(":", mac.Select(b => b.ToString("X2")));
-                }
-            }
-            return "";
+            string mac = new ServerFunction().GetMAC().Split('|')[0];
+            return mac == "" ? "" : Environment.MachineName + "|" + mac;
         }
     }
 }

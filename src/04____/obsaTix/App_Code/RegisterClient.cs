@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Data.SqlClient;
 using System.Web;
 using Galsalor;
 using Galsalor.App_Code;
@@ -84,13 +85,13 @@ namespace regsiter
             //注册成功时服务器返回 HIDCode|EndTime
             string[] reg = result.Split('|');
             db.ExcuteCommandSql("insert into BS_Register(IPName,MACCode,AddTime,MAC,CustName,DomainName,EndTime,HID,HIDCode,Contacts,QQ,TelePhone,Email) values(@IPName,@MACCode,@AddTime,@MAC,@CustName,@DomainName,@EndTime,@HID,@HIDCode,@Contacts,@QQ,@TelePhone,@Email)",
-                new System.Data.SqlClient.SqlParameter("@IPName", machineName), new System.Data.SqlClient.SqlParameter("@MACCode", macCode),
-                new System.Data.SqlClient.SqlParameter("@AddTime", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")), new System.Data.SqlClient.SqlParameter("@MAC", mac),
-                new System.Data.SqlClient.SqlParameter("@CustName", custName), new System.Data.SqlClient.SqlParameter("@DomainName", domain),
-                new System.Data.SqlClient.SqlParameter("@EndTime", reg[reg.Length - 1]), new System.Data.SqlClient.SqlParameter("@HID", reg[0]),
-                new System.Data.SqlClient.SqlParameter("@HIDCode", reg[0]), new System.Data.SqlClient.SqlParameter("@Contacts", contacts),
-                new System.Data.SqlClient.SqlParameter("@QQ", qq), new System.Data.SqlClient.SqlParameter("@TelePhone", telephone),
-                new System.Data.SqlClient.SqlParameter("@Email", email));
+                new SqlParameter("@IPName", machineName), new SqlParameter("@MACCode", macCode),
+                new SqlParameter("@AddTime", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")), new SqlParameter("@MAC", mac),
+                new SqlParameter("@CustName", custName), new SqlParameter("@DomainName", domain),
+                new SqlParameter("@EndTime", reg[reg.Length - 1]), new SqlParameter("@HID", reg[0]),
+                new SqlParameter("@HIDCode", reg[0]), new SqlParameter("@Contacts", contacts),
+                new SqlParameter("@QQ", qq), new SqlParameter("@TelePhone", telephone),
+                new SqlParameter("@Email", email));
             return true;
         }
 
@@ -116,8 +117,9 @@ namespace regsiter
                 case "Err3":    //其它错误
                     return "授权检查失败";
             }
+            string[] reg = result.Split('|');
             DateTime endTime;
-            if (!DateTime.TryParse(result.Split('|')[result.Split('|').Length - 1], out endTime))
+            if (!DateTime.TryParse(reg[reg.Length - 1], out endTime))
             {
                 return "数据异常";
             }
