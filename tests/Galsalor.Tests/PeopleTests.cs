@@ -169,7 +169,7 @@ public class PeopleTests
     }
 
     [Fact]
-    public void ImportRulesDuplicateAccountInTheSheetAndOtherFileTypesRefused()
+    public void ImportRulesDuplicateAccountInTheSheetOtherFileTypesAndNoTypeChosenRefused()
     {
         var b = Fixtures.Admin;
         var a = Browser.Unique("x");
@@ -185,6 +185,10 @@ public class PeopleTests
         var txt = Browser.Unique("list") + ".txt";
         b.PostFile("btnUp", "FileUploadExcel", txt, Encoding.UTF8.GetBytes(new string('x', 200)), new() { ["UpType"] = "Rbt2" });
         b.Has("不允许上传其他类型的文件：" + txt);
+
+        b.Get("Admin/BS_Upload.aspx");
+        b.PostFile("btnUp", "FileUploadExcel", Browser.Unique("none") + ".xlsx", Xlsx(new[] { "序号" }));
+        b.Has("请点选上传资料为学生或老师");
     }
 
     /// <summary>A minimal OpenXML workbook: one sheet, every cell an inline string.</summary>

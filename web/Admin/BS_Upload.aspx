@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" Inherits="Galsalor.BS_Upload" MasterPageFile="~/Admin/SiteMenu.Master" %>
+<%@ Page Language="C#" AutoEventWireup="true" EnableEventValidation="false" Inherits="Galsalor.BS_Upload" MasterPageFile="~/Admin/SiteMenu.Master" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
     <h2>Excel批量导入 <asp:Label ID="LabNavigoNo" runat="server" /></h2>
     <p><asp:Label ID="LabMsg" runat="server" /></p>
