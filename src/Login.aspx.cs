@@ -39,8 +39,14 @@ namespace Galsalor
             SqlCommand cmd = new SqlCommand("select UserID from " + (IsTea ? "Teacher" : "Student") + " where UserID=@UserID and Password=@PassWord and State='Y'", db.SqlConn);
             cmd.Parameters.AddWithValue("@UserID", UserID);
             cmd.Parameters.AddWithValue("@PassWord", cf.md5(TxtPassWord.Text, 32));
-            new SqlDataAdapter(cmd).Fill(dtState);
-            db.SqlConnClose();
+            try
+            {
+                new SqlDataAdapter(cmd).Fill(dtState);
+            }
+            finally
+            {
+                db.SqlConnClose();
+            }
             if (dtState.Rows.Count <= 0)
             {
                 LabMsg.Text = "账号或密码错误";

@@ -6,8 +6,7 @@ using System.Net.Http;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// The tests share one site and database, as users do one at a time; AutoNewStrID is not safe for
-// simultaneous inserts, so the tests run one after another.
+// The tests share one site, database and admin session (Fixtures), so they run one after another.
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Galsalor.Tests;

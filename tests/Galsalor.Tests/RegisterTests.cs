@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using System.Threading.Tasks;
 using System.Security.Cryptography;
 using System.Text;
 using Xunit;
@@ -47,7 +49,7 @@ public class RegisterTests
     public void PasswordResetSetsTheNewPasswordAndShowsComplete()
     {
         var admin = Browser.Admin();
-        var b = new Browser().Get("register/RPReply.aspx?UserID=" + admin.UserID);
+        var b = admin.Get("register/RPReply.aspx?UserID=" + admin.UserID);
         Assert.Contains("value=\"" + admin.UserID + "\"", b.Html);
         b.Post("btnUpdate", new() { ["txtt_pass"] = "newpass99", ["txtt_pass2"] = "newpass99" });
         Assert.EndsWith("/register/RPComplete.aspx", b.Url);
@@ -56,11 +58,30 @@ public class RegisterTests
     }
 
     [Fact]
+    public void PasswordResetWithoutAnAdminSessionIsSentToSignIn()
+    {
+        var b = new Browser().Get("register/RPReply.aspx?UserID=" + Browser.Admin().UserID);
+        Assert.DoesNotContain("btnUpdate", b.Html);
+        Assert.Contains("/Admin/AdminLogin.aspx", b.Html);
+    }
+
+    [Fact]
+    public void RegistrationsAtTheSameTimeEachGetTheirOwnID()
+    {
+        var users = Enumerable.Range(0, 8).Select(_ => Browser.Unique("par")).ToList();
+        var forms = users.Select(_ => new Browser()).ToList();
+        Parallel.For(0, users.Count, i => Register(forms[i], users[i]));
+        Assert.All(forms, b => Assert.Equal(System.Net.HttpStatusCode.OK, b.Status));
+        var list = Browser.Admin().Get("Admin/BS_Admin.aspx");
+        Assert.All(users, u => Assert.True(list.Row(u) >= 0, u));
+    }
+
+    [Fact]
     public void PasswordResetRefusesMoreThan100Characters()
     {
         var admin = Browser.Admin();
         var pass = new string('x', 101);
-        var b = new Browser().Get("register/RPReply.aspx?UserID=" + admin.UserID);
+        var b = admin.Get("register/RPReply.aspx?UserID=" + admin.UserID);
         b.Post("btnUpdate", new() { ["txtt_pass"] = pass, ["txtt_pass2"] = pass });
         Assert.Contains("密码最多只能填写100个字符！当前101字符", b.Html);
         Assert.Contains(Md5("pass1234").Substring(0, 8), AdminRow(admin, admin.UserID));

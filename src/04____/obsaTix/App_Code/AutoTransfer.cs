@@ -191,40 +191,45 @@ namespace Galsalor.App_Code
         }
 
 
+        private static readonly object NewIDLock = new object();
+
         /// <summary>
         /// 自动生成编号
         /// </summary>
         /// <returns></returns>
         public string AutoNewStrID()
         {
-            string TodayDate = string.Format("{0:yyyyMMdd}", DateTime.Now.AddMinutes(-10));//今日字符串
-            string strSql = " select StrDate,IntDate from BS_CreateNewID ";
-            int tempMaxID = 0;
-            string ResultValue = "00000000";
-            SqlDataReader sdr = db.ExcuteReader(strSql);
-            while (sdr.Read())
+            lock (NewIDLock)//读取并更新编号须一次完成，同时请求不得取到同一编号
             {
-                if (sdr[0].ToString() == TodayDate)
+                string TodayDate = string.Format("{0:yyyyMMdd}", DateTime.Now.AddMinutes(-10));//今日字符串
+                string strSql = " select StrDate,IntDate from BS_CreateNewID ";
+                int tempMaxID = 0;
+                string ResultValue = "00000000";
+                SqlDataReader sdr = db.ExcuteReader(strSql);
+                while (sdr.Read())
                 {
-                    tempMaxID = int.Parse(sdr[1].ToString()) + 1;//今天有运行过
+                    if (sdr[0].ToString() == TodayDate)
+                    {
+                        tempMaxID = int.Parse(sdr[1].ToString()) + 1;//今天有运行过
+                    }
+                    else
+                    {
+                        tempMaxID = 1;
+                    }
+                }
+                sdr.Close();
+                ResultValue = ResultValue + tempMaxID.ToString();
+                ResultValue = TodayDate + ResultValue.Substring(ResultValue.Length - 8, 8);//格式化
+                if (tempMaxID == 1)
+                {
+                    db.ExcuteCommandSql("update BS_CreateNewID set StrDate='" + TodayDate + "' , IntDate =" + tempMaxID + ", CurValue='" + ResultValue + "' ");
                 }
                 else
                 {
-                    tempMaxID = 1;
+                    db.ExcuteCommandSql("update BS_CreateNewID set IntDate =" + tempMaxID + ", CurValue='" + ResultValue + "' ");
                 }
+                return ResultValue;
             }
-            sdr.Close();
-            ResultValue = ResultValue + tempMaxID.ToString();
-            ResultValue = TodayDate + ResultValue.Substring(ResultValue.Length - 8, 8);//格式化
-            if (tempMaxID == 1)
-            {
-                db.ExcuteCommandSql("update BS_CreateNewID set StrDate='" + TodayDate + "' , IntDate =" + tempMaxID + ", CurValue='" + ResultValue + "' ");
-            }
-            else
-            {
-                db.ExcuteCommandSql("update BS_CreateNewID set IntDate =" + tempMaxID + ", CurValue='" + ResultValue + "' ");
-            }
-            return ResultValue;
         }
 
 

@@ -82,8 +82,14 @@ namespace Galsalor.App_Code
             DataTable FNResult = new DataTable();
             SqlConnOpen();
             SqlDataAdapter daTemp = new SqlDataAdapter(Sql, SqlConn);
-            daTemp.Fill(FNResult);
-            SqlConnClose();
+            try
+            {
+                daTemp.Fill(FNResult);
+            }
+            finally
+            {
+                SqlConnClose();
+            }
             return FNResult;
         }
 
@@ -104,8 +110,11 @@ namespace Galsalor.App_Code
             {
                 throw new Exception(ex.Message);
             }
-            SqlComm.Dispose();
-            SqlConnClose();
+            finally
+            {
+                SqlComm.Dispose();
+                SqlConnClose();
+            }
         }
 
         /// <summary>
@@ -130,8 +139,11 @@ namespace Galsalor.App_Code
             {
                 throw new Exception(ex.Message);
             }
-            SqlComm.Dispose();
-            SqlConnClose();
+            finally
+            {
+                SqlComm.Dispose();
+                SqlConnClose();
+            }
         }
 
         /// <summary>
@@ -156,7 +168,10 @@ namespace Galsalor.App_Code
             {
                 throw new Exception(e.Message);
             }
-            SqlConnClose();
+            finally
+            {
+                SqlConnClose();
+            }
             return ResultArray;
         }
 
@@ -247,6 +262,7 @@ namespace Galsalor.App_Code
             }
             catch (Exception e)
             {
+                SqlConnClose();
                 throw new Exception(e.Message);
             }
             SqlComm.Dispose();
@@ -263,8 +279,14 @@ namespace Galsalor.App_Code
             DataTable FNResult = new DataTable();
             SqlConnOpen();
             SqlDataAdapter daTemp = new SqlDataAdapter(Sql, SqlConn);
-            daTemp.Fill(FNResult);
-            SqlConnClose();
+            try
+            {
+                daTemp.Fill(FNResult);
+            }
+            finally
+            {
+                SqlConnClose();
+            }
             if (FNResult.Rows.Count < 1)
             {
                 return false;

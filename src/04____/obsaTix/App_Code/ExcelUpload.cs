@@ -184,9 +184,16 @@ namespace Galsalor.App_Code
             }
 
             OleDbConnection objConn = new OleDbConnection(strConn);
-            objConn.Open();//打开数据连接
-            DataTable schemaTable = objConn.GetOleDbSchemaTable(OleDbSchemaGuid.Tables, new object[] { null, null, null, "TABLE" });//Tables、Procedures...,枚举查看有所有名称的集合
-            objConn.Close();
+            DataTable schemaTable;
+            try
+            {
+                objConn.Open();//打开数据连接
+                schemaTable = objConn.GetOleDbSchemaTable(OleDbSchemaGuid.Tables, new object[] { null, null, null, "TABLE" });//Tables、Procedures...,枚举查看有所有名称的集合
+            }
+            finally
+            {
+                objConn.Close();
+            }
             foreach (DataRow d in schemaTable.Rows)
             {
                 Arraytablename.Add(d[2]);

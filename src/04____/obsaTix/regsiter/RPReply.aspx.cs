@@ -19,6 +19,7 @@ namespace Galsalor.register
 
         protected void Page_Load(object sender, EventArgs e)
         {
+            ar.AdminRight();
             string strID = "";
             strID = cf.InitString(Request.QueryString["UserID"]);
             TxtUserID.Text = strID;
