@@ -67,7 +67,7 @@ test)
     T="$ROOT/.run/test$P"
     rm -rf "$T" && mkdir -p "$T"
     cp -r web "$T/web" && rm -f "$T/web/App_Data/"*.db && cp tests/site/*.aspx "$T/web/"
-    serve "$T/web" "$T/run" "$T/Galsalor.db" $((8081+P)) $((14331+P)) $((8091+P)) $((9071+P)) || { echo "0 passed, 1 failed"; exit 1; }
+    serve "$T/web" "$T/run" "$T/Galsalor.db" $((8081+P)) $((14331+P)) $((8181+P)) $((9071+P)) || { echo "0 passed, 1 failed"; exit 1; }
     SITE_URL=http://127.0.0.1:$((8081+P))/ dotnet test tests/Galsalor.Tests --nologo "${@:2}" 2>&1 | tee "$T/test.log"
     passed=$(grep -oE "Passed: +[0-9]+" "$T/test.log" | grep -oE "[0-9]+" | tail -1)
     failed=$(grep -oE "Failed: +[0-9]+" "$T/test.log" | grep -oE "[0-9]+" | tail -1)

@@ -60,7 +60,7 @@ namespace Galsalor
                     sbSql.Append(" (select distinct s.ID,s.StuNumber,s.StuName,sn.ID as SubNameID,sn.SubName,");
                     sbSql.Append(" st.SchTimeName,c.ClassName,t.TeaName,sp.SchPlaceName,' ' as ExamDate,' ' as ScoreValue from Student s");
                     sbSql.Append(" inner join BS_Class c on c.ID=s.ClassID");
-                    sbSql.AppendFormat(" inner join TeaMapSub tms on tms.GradeValue like '%{0}%'", DDLGrade.SelectedValue.ToString().Replace("'", "''"));
+                    sbSql.AppendFormat(" inner join TeaMapSub tms on ','+tms.GradeValue like '%,{0},%'", DDLGrade.SelectedValue.ToString().Replace("'", "''"));
                     sbSql.Append(" inner join BS_SchTime st on st.ID=tms.SchTimeID");
                     sbSql.Append(" inner join BS_SubName sn on sn.ID=tms.SubNameID");
                     sbSql.Append(" inner join Teacher t on t.ID=tms.TeacherID");
