@@ -177,8 +177,14 @@ namespace Galsalor
                     cmd.Parameters.AddWithValue("@NoTitle", NoTitle);
                     cmd.Parameters.AddWithValue("@State", State);
                     cmd.Parameters.AddWithValue("@ID", ID);
-                    cmd.ExecuteNonQuery();
-                    db.SqlConnClose();
+                    try
+                    {
+                        cmd.ExecuteNonQuery();
+                    }
+                    finally
+                    {
+                        db.SqlConnClose();
+                    }
                     GridView1.EditIndex = -1;//完成编辑，离开编辑模式
                     ShowData();
                     LabMsg.Text = "编辑公告成功[" + NoTitle + "]";
@@ -225,7 +231,7 @@ namespace Galsalor
 
                 ExecuteCommand(sqlString, new SqlParameter("@ID", SqlDbType.VarChar, 20) { Value = ID });
                 //获取标题
-                string NoTitle = GridView1.Rows[e.RowIndex].Cells[1].Text.ToString();
+                string NoTitle = ((HyperLink)GridView1.Rows[e.RowIndex].Cells[1].FindControl("HyperLink1")).Text.ToString();
 
                 GridView1.EditIndex = -1;//完成删除，离开编辑模式
                 ShowData();
@@ -234,7 +240,7 @@ namespace Galsalor
             }
             catch
             {
-                LabMsg.Text = "刪除一个公告失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text.ToString() + "]";
+                LabMsg.Text = "刪除一个公告失败[" + ((HyperLink)GridView1.Rows[e.RowIndex].Cells[1].FindControl("HyperLink1")).Text.ToString() + "]";
                 Page.ClientScript.RegisterStartupScript(GetType(), "", "ChangeMsgClass('Danger')", true);
             }
         }
@@ -341,8 +347,14 @@ namespace Galsalor
                         cmd.Parameters["@UserID"].Value = ar.SessionAdmin();
                         cmd.Parameters["@NoDate"].Value = newNoDate;
                         cmd.Parameters["@NoContent"].Value = NoContent;
-                        cmd.ExecuteNonQuery();
-                        db.SqlConnClose();
+                        try
+                        {
+                            cmd.ExecuteNonQuery();
+                        }
+                        finally
+                        {
+                            db.SqlConnClose();
+                        }
 
 
                         LabMsg.Text = "添加公告成功[" + NoTitle + "]";
@@ -413,7 +425,7 @@ namespace Galsalor
                     Page.ClientScript.RegisterStartupScript(GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
-            Page.ClientScript.RegisterStartupScript(GetType(), "", "$(this).dialog('close')", true);//关闭上级菜单
+            Page.ClientScript.RegisterStartupScript(GetType(), "close", "$(this).dialog('close')", true);//关闭上级菜单
         }
 
         //点击编辑按钮执行的"修改"功能
@@ -533,12 +545,18 @@ namespace Galsalor
                     cmd.Parameters["@NoDate"].Value = newNoDate;
                     cmd.Parameters["@NoContent"].Value = NoContent;
                     cmd.Parameters["@ID"].Value = ID;
-                    cmd.ExecuteNonQuery();
-                    db.SqlConnClose();
+                    try
+                    {
+                        cmd.ExecuteNonQuery();
+                    }
+                    finally
+                    {
+                        db.SqlConnClose();
+                    }
 
 
                     LabMsg.Text = "编辑公告成功[" + NoTitle + "]";
-                    TxtNoTitle.Value = "";
+                    TxtNoTitle_Edit.Text = "";
                     DDLState_Edit.Text = "";
                     TxtEditorEdit.Value = "";
                 }
