@@ -175,8 +175,14 @@ namespace Galsalor
                     cmd.Parameters.AddWithValue("@State", State);
                     cmd.Parameters.AddWithValue("@Comment", Comment);
                     cmd.Parameters.AddWithValue("@ID", ID);
-                    cmd.ExecuteNonQuery();
-                    db.SqlConnClose();
+                    try
+                    {
+                        cmd.ExecuteNonQuery();
+                    }
+                    finally
+                    {
+                        db.SqlConnClose();
+                    }
                     GridView1.EditIndex = -1;//完成编辑，离开编辑模式
                     ShowData();
                     LabMsg.Text = "编辑学时成功[" + PeriodName + "]";
@@ -294,7 +300,7 @@ namespace Galsalor
                 isMsg = false;
                 strMsg = "请正确输入学时";
             }
-            else if (Convert.ToInt32(PeriodName) > 10000)
+            else if (!int.TryParse(PeriodName, out int period) || period > 10000)
             {
                 isMsg = false;
                 strMsg = "学时不得大于10000";
@@ -340,8 +346,14 @@ namespace Galsalor
                     cmd.Parameters.AddWithValue("@PeriodName", PeriodName);
                     cmd.Parameters.AddWithValue("@State", State);
                     cmd.Parameters.AddWithValue("@Comment", Comment);
-                    cmd.ExecuteNonQuery();
-                    db.SqlConnClose();
+                    try
+                    {
+                        cmd.ExecuteNonQuery();
+                    }
+                    finally
+                    {
+                        db.SqlConnClose();
+                    }
                     LabMsg.Text = "添加学时成功[" + PeriodName + "]";
                     TxtSubName.Text = "";
                     DDLState.Text = "";
