@@ -500,7 +500,7 @@ namespace Galsalor
                 LabMsg.Text = msg;
                 Page.ClientScript.RegisterStartupScript(GetType(), "", "ChangeMsgClass('Danger')", true);
             }
-            Page.ClientScript.RegisterStartupScript(GetType(), "", "$(this).dialog('close')", true);
+            Page.ClientScript.RegisterStartupScript(GetType(), "close", "$(this).dialog('close')", true);
         }
     }
 }
