@@ -222,7 +222,7 @@ public class BS_Credit : System.Web.UI.Page
             strresult = "请正确输入学分";
 
         }
-        else if (Convert.ToInt32(CoursesState) > 10000)
+        else if (!int.TryParse(CoursesState, out int credit) || credit > 10000)
         {
             ok = false;
             strresult = "学分不得大于10000";
