@@ -18,9 +18,9 @@ namespace Galsalor
             ar.AdminRight();
             if (!Page.IsPostBack == true)
             {
-                ShowData();
                 PanelData.Visible = true;
                 db.BindDDLList(DDLSchTimeID, "N", "BS_SchTime", "ID", "SchTimeName", "State='Y'", "ID");
+                ShowData();
             }
         }
         protected void ShowData()
@@ -303,7 +303,7 @@ namespace Galsalor
                 LabMsg.Text = Msg;
                 Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
             }
-            Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "$(this).dialog('close')", true);
+            Page.ClientScript.RegisterStartupScript(Page.GetType(), "close", "$(this).dialog('close')", true);
         }
 
     }
