@@ -3,6 +3,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Data;
+using System.Data.SqlClient;
 using System.Text;
 using System.Collections.Generic;
 
@@ -632,16 +633,16 @@ namespace Galsalor
                 {
                     string MyCommand = " update Teacher set TeaName='" + TeaName + "',IDCard='" + IDCard + "',";
                     MyCommand += " GraduateSchool='" + GraduateSchool + "',Education='" + Education + "',Position='" + Position + "',";
-                    MyCommand += " Intro='" + Intro + "',Comment='" + Comment + "',State='" + State + "' where ID='" + ID + "' ";
+                    MyCommand += " Intro='" + Intro + "',Comment='" + Comment + "',State='" + State + "' where ID=@ID ";
 
                     if (Password.Length > 0)
                     {
                         MyCommand = " update Teacher set TeaName='" + TeaName + "',Password='" + cf.md5(Password, 32) + "',IDCard='" + IDCard + "',";
                         MyCommand += " GraduateSchool='" + GraduateSchool + "',Education='" + Education + "',Position='" + Position + "',";
-                        MyCommand += " Intro='" + Intro + "',Comment='" + Comment + "',State='" + State + "' where ID='" + ID + "' ";
+                        MyCommand += " Intro='" + Intro + "',Comment='" + Comment + "',State='" + State + "' where ID=@ID ";
                     }
 
-                    db.ExcuteCommandSql(MyCommand);
+                    db.ExcuteCommandSql(MyCommand, new SqlParameter("@ID", ID));
                     LabMsg.Text = "编辑老师成功[" + UserID + "]";
                 }
                 catch (Exception ex)

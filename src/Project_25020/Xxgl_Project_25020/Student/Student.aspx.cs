@@ -5,6 +5,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Data;
+using System.Data.SqlClient;
 
 
 namespace Galsalor
@@ -894,7 +895,7 @@ namespace Galsalor
                         strSql.AppendFormat(" StuExamNo='{0}',StuEmail='{1}',", StuExamNo, StuEmail);
                         strSql.AppendFormat(" StuHobby='{0}',StuFinishSchool='{1}',", StuHobby, StuFinishSchool);
                         strSql.AppendFormat(" StuFinishDate='{0}',Comment='{1}',State='{2}'", StuFinishDate, Comment, State);
-                        strSql.AppendFormat(" where ID='{0}'", ID);
+                        strSql.Append(" where ID=@ID");
                     }
                     else
                     {
@@ -907,10 +908,10 @@ namespace Galsalor
                         strSql.AppendFormat(" StuExamNo='{0}',StuEmail='{1}',", StuExamNo, StuEmail);
                         strSql.AppendFormat(" StuHobby='{0}',StuFinishSchool='{1}',", StuHobby, StuFinishSchool);
                         strSql.AppendFormat(" StuFinishDate='{0}',Comment='{1}',State='{2}'", StuFinishDate, Comment, State);
-                        strSql.AppendFormat(" where ID='{0}'", ID);
+                        strSql.Append(" where ID=@ID");
                     }
 
-                    db.ExcuteCommandSql(strSql.ToString());
+                    db.ExcuteCommandSql(strSql.ToString(), new SqlParameter("@ID", ID));
                     LabMsg.Text = "编辑学生账号成功[" + UserID + "," + StuName + "]";
 
                     TxtUserID_Edit.Text = "";
