@@ -80,6 +80,20 @@ public class PeopleTests
         Assert.DoesNotContain(name, b.Html);
     }
 
+    // The class was deleted after the head teacher was assigned: the row is edited into another class.
+    [Fact]
+    public void HeadTeacherOfADeletedClassIsMovedToAnotherClass()
+    {
+        var (_, name) = Fixtures.NewTeacher();
+        var (gone, other) = (Fixtures.NewClass(), Fixtures.Class);
+        Fixtures.HeadTeacher(name, gone);
+        var b = Fixtures.Admin.Get("Admin/BS_Class.aspx").Click(gone.Class, "删除").Has($"刪除一个班级成功[{gone.Class}]");
+        Assert.StartsWith("当前共有资料数", b.Get("Admin/BS_Teacher.aspx").Click(name, "编辑").Msg());
+        b.Post(null, new() { ["DDLGradeName"] = other.GradeID }, "DDLGradeName");
+        b.Click(name, "更新", new() { ["DDLClassName"] = other.ClassID }).Has($"编辑班主任成功[{name}]");
+        Assert.Contains(other.Class, b.RowHtml(name));
+    }
+
     [Fact]
     public void StudentIsListedByClassSearchedAddedEditedAndDeleted()
     {

@@ -154,7 +154,7 @@ namespace Galsalor
             {
                 if ((e.Row.RowState == DataControlRowState.Normal) || (e.Row.RowState == DataControlRowState.Alternate))
                 {
-                    ((LinkButton)e.Row.Cells[7].Controls[0]).Attributes.Add("onclick", "javascript:return confirm('你确认要删除班主任\"" + ((Label)e.Row.Cells[1].FindControl("LabTeaName")).Text.ToString() + "\"吗?')");
+                    ((LinkButton)e.Row.Cells[7].Controls[0]).Attributes.Add("onclick", "javascript:return confirm('你确认要删除班主任\"" + System.Web.HttpUtility.JavaScriptStringEncode(((Label)e.Row.Cells[1].FindControl("LabTeaName")).Text.ToString()) + "\"吗?')");
                 }
 
                 DropDownList DDLGradeName = (DropDownList)e.Row.FindControl("DDLGradeName");
@@ -181,7 +181,7 @@ namespace Galsalor
                 {
                     DataRowView drv = (DataRowView)e.Row.DataItem;
                     String GradeID = (drv["GID"]).ToString();
-                    db.BindDDLList(DDLClassName, "N", "BS_Class", "ID", "ClassName", "GradeID=" + GradeID + " and State='Y'", "ID");
+                    db.BindDDLList(DDLClassName, "N", "BS_Class", "ID", "ClassName", "GradeID='" + GradeID + "' and State='Y'", "ID");
                     if (DDLClassName != null)
                     {
                         //查找得到当前绑定记录ClassID 在下拉菜单中的位置
