@@ -85,7 +85,7 @@ public class PeopleTests
     public void HeadTeacherOfADeletedClassIsMovedToAnotherClass()
     {
         var (_, name) = Fixtures.NewTeacher();
-        var (gone, other) = (Fixtures.NewClass(), Fixtures.Class);
+        var (gone, other) = (Fixtures.NewClass(), Fixtures.NewClass());
         Fixtures.HeadTeacher(name, gone);
         var b = Fixtures.Admin.Get("Admin/BS_Class.aspx").Click(gone.Class, "删除").Has($"刪除一个班级成功[{gone.Class}]");
         Assert.StartsWith("当前共有资料数", b.Get("Admin/BS_Teacher.aspx").Click(name, "编辑").Msg());
