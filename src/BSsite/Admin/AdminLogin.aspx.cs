@@ -199,6 +199,7 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
+                    db.SqlConnClose();
                     isCheck = false;
                     ErrMsg = @ex.Message;
                 }
@@ -208,10 +209,16 @@ namespace Galsalor
             {
                 string sqlTime = string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now);
                 db.SqlConnOpen();
-                SqlCommand cmdLogin = new SqlCommand("update BS_Admin set LoginDate='" + sqlTime + "' where UserID=@UserID", db.SqlConn);
-                cmdLogin.Parameters.AddWithValue("@UserID", UserID);
-                cmdLogin.ExecuteNonQuery();
-                db.SqlConnClose();
+                try
+                {
+                    SqlCommand cmdLogin = new SqlCommand("update BS_Admin set LoginDate='" + sqlTime + "' where UserID=@UserID", db.SqlConn);
+                    cmdLogin.Parameters.AddWithValue("@UserID", UserID);
+                    cmdLogin.ExecuteNonQuery();
+                }
+                finally
+                {
+                    db.SqlConnClose();
+                }
 
                 //访问权限
                 Session["Admin25175"] = UserID;
