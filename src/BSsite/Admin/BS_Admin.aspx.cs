@@ -231,7 +231,7 @@ namespace Galsalor
                 {
                     string sqlstr = " delete from BS_Admin where ID='" + strID + "' ";
                     db.ExcuteCommandSql(sqlstr);
-                    string UserID = GridView1.Rows[e.RowIndex].Cells[1].Text.ToString();
+                    string UserID = GridView1.Rows[e.RowIndex].Cells[0].Text.ToString();
                     GridView1.EditIndex = -1;
                     ShowData();
 
@@ -239,7 +239,7 @@ namespace Galsalor
                 }
                 catch
                 {
-                    LabMsg.Text = "刪除一个管理员账号失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text.ToString() + "]";
+                    LabMsg.Text = "刪除一个管理员账号失败[" + GridView1.Rows[e.RowIndex].Cells[0].Text.ToString() + "]";
                     this.Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
@@ -387,6 +387,7 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
+                    db.SqlConnClose();
                     LabMsg.Text = "添加管理员账号失败[" + UserID + "]" + ex.Message.ToString();
                     this.Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
