@@ -150,7 +150,7 @@ public class PeopleTests
         b.PostFile("btnUp", "FileUploadExcel", Browser.Unique("tea") + ".xlsx", Xlsx(
             new[] { "序号", "账号", "姓名", "密码", "身份证" },
             new[] { "1", a, na, "pw1", "110101198001010001" },
-            new[] { "2", c, nc, "pw2", "110101198001010002" }), new() { ["UpType"] = "Rbt2" });
+            new[] { "2", c, nc, "pw&2", "110101198001010002" }), new() { ["UpType"] = "Rbt2" });
         b.Has("文件读取成功,共有行数 2").Has("2/2").Has(na).Has(nc);
         b.Post("btnSave");
         b.Has("所有资料保存成功");
@@ -158,6 +158,7 @@ public class PeopleTests
         b.Get("Admin/Teacher.aspx");
         b.Post("BtSearch", new() { ["TxtSearchUser"] = na });
         b.Has(a);
+        Assert.EndsWith("/Teacher/Index.aspx", Fixtures.SignIn(c, teacher: true, "pw&2").Url);
     }
 
     [Fact]

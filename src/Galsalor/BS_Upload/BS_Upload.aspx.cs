@@ -466,7 +466,7 @@ namespace Galsalor
                         string table_no = gvr.Cells[0].Text.ToString();  //序号
                         string table_UserID = cf.InitString(gvr.Cells[1].Text.ToString());    //账号
                         string table_TeaName = cf.InitString(gvr.Cells[2].Text.ToString());   //姓名
-                        string table_Password = gvr.Cells[3].Text.ToString();     //密碼
+                        string table_Password = HttpUtility.HtmlDecode(gvr.Cells[3].Text.ToString());     //密碼
                         string table_IDCard = cf.InitString(gvr.Cells[4].Text.ToString());     //身份证       
 
                         try
