@@ -80,6 +80,20 @@ public class PeopleTests
         Assert.DoesNotContain(name, b.Html);
     }
 
+    // The class was deleted after the head teacher was assigned: the row is edited into another class.
+    [Fact]
+    public void HeadTeacherOfADeletedClassIsMovedToAnotherClass()
+    {
+        var (_, name) = Fixtures.NewTeacher();
+        var (gone, other) = (Fixtures.NewClass(), Fixtures.NewClass());
+        Fixtures.HeadTeacher(name, gone);
+        var b = Fixtures.Admin.Get("Admin/BS_Class.aspx").Click(gone.Class, "删除").Has($"刪除一个班级成功[{gone.Class}]");
+        Assert.StartsWith("当前共有资料数", b.Get("Admin/BS_Teacher.aspx").Click(name, "编辑").Msg());
+        b.Post(null, new() { ["DDLGradeName"] = other.GradeID }, "DDLGradeName");
+        b.Click(name, "更新", new() { ["DDLClassName"] = other.ClassID }).Has($"编辑班主任成功[{name}]");
+        Assert.Contains(other.Class, b.RowHtml(name));
+    }
+
     [Fact]
     public void StudentIsListedByClassSearchedAddedEditedAndDeleted()
     {
@@ -136,7 +150,7 @@ public class PeopleTests
         b.PostFile("btnUp", "FileUploadExcel", Browser.Unique("tea") + ".xlsx", Xlsx(
             new[] { "序号", "账号", "姓名", "密码", "身份证" },
             new[] { "1", a, na, "pw1", "110101198001010001" },
-            new[] { "2", c, nc, "pw2", "110101198001010002" }), new() { ["UpType"] = "Rbt2" });
+            new[] { "2", c, nc, "pw&2", "110101198001010002" }), new() { ["UpType"] = "Rbt2" });
         b.Has("文件读取成功,共有行数 2").Has("2/2").Has(na).Has(nc);
         b.Post("btnSave");
         b.Has("所有资料保存成功");
@@ -144,6 +158,7 @@ public class PeopleTests
         b.Get("Admin/Teacher.aspx");
         b.Post("BtSearch", new() { ["TxtSearchUser"] = na });
         b.Has(a);
+        Assert.EndsWith("/Teacher/Index.aspx", Fixtures.SignIn(c, teacher: true, "pw&2").Url);
     }
 
     [Fact]
