@@ -743,7 +743,7 @@ namespace Galsalor
                 Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
             }
 
-            Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "DialogClose", "$(this).dialog('close')", true);
+            Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "close", "$(this).dialog('close')", true);
         }
     }
 }

@@ -1014,7 +1014,7 @@ namespace Galsalor
                 Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
             }
 
-            Page.ClientScript.RegisterStartupScript(Page.GetType(), "DialogClose", "$(this).dialog('close')", true);
+            Page.ClientScript.RegisterStartupScript(Page.GetType(), "close", "$(this).dialog('close')", true);
         }
         //--------------------------------------------------------------------------------------
         protected void DDLGradeID_Add_SelectedIndexChanged(object sender, EventArgs e)
