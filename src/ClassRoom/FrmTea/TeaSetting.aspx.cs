@@ -180,13 +180,13 @@ namespace Galsalor
                     string dt = String.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now);
                     string sqlstr = " update Teacher set TeaName='"+teaname+"',IDCard='"+idcard+"',";
                     sqlstr +=" GraduateSchool='"+graduateschool+"',Education='"+education+"',Position='"+position+"',";
-                    sqlstr += " Intro='"+intro+"',Comment='"+comment+"' where ID='"+gid+"' ";
+                    sqlstr += " Intro='"+intro+"',Comment='"+comment+"' where UserID='"+userid+"' ";
 
                     if (password.Length > 0)
                     {
                         sqlstr = " update Teacher set TeaName='" + teaname + "',Password='"+password+"',IDCard='" + idcard + "',";
                         sqlstr += " GraduateSchool='" + graduateschool + "',Education='" + education + "',Position='" + position + "',";
-                        sqlstr += " Intro='" + intro + "',Comment='" + comment + "' where ID='" + gid + "' ";
+                        sqlstr += " Intro='" + intro + "',Comment='" + comment + "' where UserID='" + userid + "' ";
                     }
                     db.ExcuteCommandSql(sqlstr);
                     LabMsg.Text = "设置个人资料成功";
