@@ -142,6 +142,8 @@ public class TeacherTests
         b.Get("Teacher/EndSub.aspx");
         Assert.Equal("当前共有资料数：1", b.Msg());
         Assert.Contains("ScoreStu.aspx?ID=" + id, b.RowHtml(c.Title));
+        b.Post("BtMenuDel", new() { [b.Box(c.Title)] = "on" });
+        Assert.Equal("删除[1]笔数据成功", b.Msg());
     }
 
     [Fact]

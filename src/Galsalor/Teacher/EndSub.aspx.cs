@@ -222,11 +222,11 @@ namespace Galsalor
                         ErrMsg = "第" + (j + 1) + "笔数据为已删除的资料,不允许重复删除";
                         break;
                     }
-                    //是否已经通过
-                    if (dt.Rows[0][0].ToString() == "Y")
+                    //已通过且已有学生申请
+                    if (dt.Rows[0][0].ToString() == "Y" && int.Parse(dt.Rows[0][1].ToString()) > 0)
                     {
                         IsOK = false;
-                        ErrMsg = "第" + (j + 1) + "笔数据已审核通过,不允许删除";
+                        ErrMsg = "第" + (j + 1) + "笔数据已有学生申请,不允许删除";
                         break;
                     }
 
