@@ -89,14 +89,14 @@ namespace Galsalor
             if (isTF)
             {
                 StringBuilder sb = new StringBuilder();
-                sb.Append(" select USS.SubNameID from BS_UnSignStu USS ");
+                sb.AppendFormat(" select USS.SubNameID,(select SubNameID from TeaMapSub where ID='{0}') from BS_UnSignStu USS ", SqlText(ID));
                 sb.Append(" inner join Student S on S.ID=USS.StudentID ");
                 sb.AppendFormat(" where S.UserID='{0}' ", SqlText(ar.SessionStu()));
                 SqlDataReader sqldr = db.ExcuteReader(sb.ToString());
                 while (sqldr.Read())
                 {
                     if (sqldr[0].ToString() == "0") { isTF = false; strError = "你的账号禁止申请任何课程";break; }
-                    if (sqldr[0].ToString() == TxtSubNameID.Text.ToString()) { isTF = false; strError = "你的账号禁止申请此课程"; break; }
+                    if (sqldr[0].ToString() == sqldr[1].ToString()) { isTF = false; strError = "你的账号禁止申请此课程"; break; }
                 }
                 sqldr.Close();
             }

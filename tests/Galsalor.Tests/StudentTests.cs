@@ -10,6 +10,10 @@ public class StudentTests
     static Browser NewStudentSignedIn(string sex = "1") => SignedIn(Fixtures.NewStudent(sex: sex));
     static string NewApprovedCourse(Course c) => Fixtures.TeacherWithApprovedCourse(c).ID;
 
+    /// <summary>The course opened from the ApplySub list, ready to apply for.</summary>
+    static Browser Opened(Browser b, string id) =>
+        b.Post(Regex.Match(b.Get("Student/ApplySub.aspx").RowHtml(id), "name=\"([^\"]*BtSubName)\"").Groups[1].Value);
+
     // ------------------------------------------------------------ the pages' jobs
 
     [Fact]
@@ -106,6 +110,8 @@ public class StudentTests
         var s = Fixtures.NewStudent();
         Fixtures.Bar(s);
         Assert.Equal("你的账号禁止申请此课程", Fixtures.Apply(SignedIn(s), open));
+        var other = NewApprovedCourse(new Course(term, Browser.Unique("课")) { SubName = Fixtures.NewSubName().Name, Place = Fixtures.Place2, Slots = new[] { "3:3" } });
+        Assert.Equal("你的账号禁止申请此课程", Opened(SignedIn(s), other).Post("BT_Add", new() { ["TxtID"] = open }).Msg());
     }
 
     [Fact]

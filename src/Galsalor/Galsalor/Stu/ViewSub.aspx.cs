@@ -245,7 +245,7 @@ namespace Galsalor
             {
                 //是否有禁止报名课程的限制
                 StringBuilder strb = new StringBuilder();
-                strb.Append(" select USS.SubNameID from BS_UnSignStu USS ");
+                strb.AppendFormat(" select USS.SubNameID,(select SubNameID from TeaMapSub where ID='{0}') from BS_UnSignStu USS ", SafeSql(GID));
                 strb.Append(" inner join Student S on S.ID=USS.StudentID ");
                 strb.AppendFormat(" where S.UserID='{0}' ", ar.SessionStu());
                 SqlDataReader dr = db.ExcuteReader(strb.ToString());
@@ -257,7 +257,7 @@ namespace Galsalor
                         mess = "你的账号禁止申请任何课程";
                         break;
                     }
-                    else if (dr[0].ToString() == TxtSubNameID.Text.ToString())
+                    else if (dr[0].ToString() == dr[1].ToString())
                     {
                         pass = false;
                         mess = "你的账号禁止申请此课程";
