@@ -184,6 +184,7 @@ namespace Galsalor
                         //检验报名人数
                         if (isTF)
                         {
+                            if (int.Parse(dataTable.Rows[0]["StuQuantity"].ToString()) <= int.Parse(dataTable.Rows[0]["ApplyQuantity"].ToString())) { isTF = false; strError = "申请的人数已达到该课程的限制报名人数"; }
                             sb.Clear();
                             sb.Append(" select ConfigValue from BS_Config where ConfigCode='A010' ");
                             DataTable dtLimit = db.SqlDataTable(sb.ToString());

@@ -105,6 +105,7 @@ public class StudentTests
         var full = NewApprovedCourse(new Course(term, Browser.Unique("课")) { Quantity = "1" });
         Assert.StartsWith("申请课程成功", Fixtures.Apply(NewStudentSignedIn(), full));
         Assert.Equal("申请的人数已达到该课程的限制报名人数", Fixtures.Apply(NewStudentSignedIn(), full));
+        Assert.Equal("申请的人数已达到该课程的限制报名人数", Opened(NewStudentSignedIn(), full).Post("BT_Add").Msg());
 
         var open = NewApprovedCourse(new Course(term, Browser.Unique("课")) { Place = Fixtures.Place2 });
         var s = Fixtures.NewStudent();
