@@ -200,7 +200,7 @@ namespace Galsalor
                             sb.Append(" select TMS.ID,TMS.SubNameID,TMS.SchTimeID,TMS.WeekDayValue from StuMapSub SMS ");
                             sb.AppendFormat(" inner join TeaMapSub TMS on TMS.ID=SMS.TeaMapSubID and TMS.SchTimeID='{0}' ", dataTable.Rows[0]["SchTimeID"].ToString());
                             sb.Append(" inner join Student S on S.ID=SMS.StudentID ");
-                            sb.AppendFormat(" where S.UserID='{0}' ", SqlText(ar.SessionStu()));
+                            sb.AppendFormat(" where S.UserID='{0}' and SMS.State<>'D' ", SqlText(ar.SessionStu()));
                             DataTable StuSub = db.SqlDataTable(sb.ToString());
                             intStuMapSubQuantity = StuSub.Rows.Count;
                             if (intStuMapSubQuantity > 0)

@@ -94,6 +94,7 @@ public class StudentTests
         b.Click(c.SubName, "取消申请");
         Assert.StartsWith("取消申请课程成功[" + c.SubName, b.Msg());
         Assert.Equal("当前无资料，请添加", b.Get("Student/SubHistory.aspx").Msg());
+        Assert.StartsWith("申请课程成功", Opened(b, id).Post("BT_Add").Msg());
     }
 
     // ------------------------------------------------------------ the rules applying rests on
