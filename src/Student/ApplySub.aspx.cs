@@ -104,132 +104,136 @@ namespace Galsalor
             {
                 try
                 {
-                    int intStudentQuantity = 0;
-                    int intStuMapSubQuantity = 0;
-                    string studentID = "";
-                    StringBuilder sb = new StringBuilder();
-                    #region 检验课程信息
-                    sb.Clear();
-                    sb.Append(" select SubNameID,SchTimeID,StuApplyDateS,StuApplyDateE,StuQuantity,ApplyQuantity, ");
-                    sb.Append(" SubPropertyID,SignType,WeekDayValue,Enroll,GradeValue,Sex,State ");
-                    sb.AppendFormat(" from TeaMapSub where ID='{0}' ", SqlText(ID));
-                    DataTable dataTable = db.SqlDataTable(sb.ToString());
-                    if (dataTable.Rows.Count <= 0)
+                    lock (ViewSub.ApplyLock)//检查名额与写入申请须逐一进行,与ViewSub共用
                     {
-                        isTF = false; strError = "该选课资料已不存在";
-                    }
-                    else
-                    {
-                        //课程状态
-                        if (dataTable.Rows[0]["State"].ToString() != "Y") { isTF = false; strError = "该课程当前状态为不允许申请"; }
-                        if (isTF)
+                        int intStudentQuantity = 0;
+                        int intStuMapSubQuantity = 0;
+                        string studentID = "";
+                        StringBuilder sb = new StringBuilder();
+                        #region 检验课程信息
+                        sb.Clear();
+                        sb.Append(" select SubNameID,SchTimeID,StuApplyDateS,StuApplyDateE,StuQuantity,ApplyQuantity, ");
+                        sb.Append(" SubPropertyID,SignType,WeekDayValue,Enroll,GradeValue,Sex,State ");
+                        sb.AppendFormat(" from TeaMapSub where ID='{0}' ", SqlText(ID));
+                        DataTable dataTable = db.SqlDataTable(sb.ToString());
+                        if (dataTable.Rows.Count <= 0)
                         {
-                            //检验报名日期
-                            if (DateTime.Now < DateTime.Parse(dataTable.Rows[0]["StuApplyDateS"].ToString()))
-                            {
-                                isTF = false; strError = "该课程尚未开始申请";
-                            }
-                            else if (DateTime.Now > DateTime.Parse(dataTable.Rows[0]["StuApplyDateE"].ToString()))
-                            {
-                                isTF = false; strError = "该课程已经结束申请";
-                            }
+                            isTF = false; strError = "该选课资料已不存在";
                         }
-                        if (isTF)
+                        else
                         {
-                            if (int.Parse(dataTable.Rows[0]["SignType"].ToString()) == 1) { isTF = false; strError = "该课程不允许网上报名"; }
-                        }
-                        //检验学生性别，年级
-                        if (isTF)
-                        {
-                            sb.Clear();
-                            sb.Append("select C.GradeID,S.StuSex,S.ID from Student S ");
-                            sb.Append(" inner join BS_Class C on C.ID=S.ClassID ");
-                            sb.AppendFormat(" where S.UserID='{0}'", SqlText(ar.SessionStu()));
-                            DataTable StuClass = db.SqlDataTable(sb.ToString());
-                            for (int i = 0; i < StuClass.Rows.Count; i++)
+                            //课程状态
+                            if (dataTable.Rows[0]["State"].ToString() != "Y") { isTF = false; strError = "该课程当前状态为不允许申请"; }
+                            if (isTF)
                             {
-                                studentID = StuClass.Rows[0]["ID"].ToString();
-                                #region 性别限制
-                                //限制性别不为空
-                                if (int.Parse(dataTable.Rows[0]["Sex"].ToString()) != 2)
+                                //检验报名日期
+                                if (DateTime.Now < DateTime.Parse(dataTable.Rows[0]["StuApplyDateS"].ToString()))
                                 {
-                                    //报名性别！=限制的性别
-                                    if (int.Parse(dataTable.Rows[0]["Sex"].ToString()) != int.Parse(StuClass.Rows[i]["StuSex"].ToString()))
-                                    {
-                                        isTF = false; strError = "该课程报名有性别限制"; break;
-                                    }
+                                    isTF = false; strError = "该课程尚未开始申请";
                                 }
-                                #endregion
-                                #region 年级限制
-                                if (isTF)
+                                else if (DateTime.Now > DateTime.Parse(dataTable.Rows[0]["StuApplyDateE"].ToString()))
                                 {
-                                    string gradeValue = dataTable.Rows[0]["GradeValue"].ToString();
-                                    if (gradeValue.IndexOf(",") > 0)
+                                    isTF = false; strError = "该课程已经结束申请";
+                                }
+                            }
+                            if (isTF)
+                            {
+                                if (int.Parse(dataTable.Rows[0]["SignType"].ToString()) == 1) { isTF = false; strError = "该课程不允许网上报名"; }
+                            }
+                            //检验学生性别，年级
+                            if (isTF)
+                            {
+                                sb.Clear();
+                                sb.Append("select C.GradeID,S.StuSex,S.ID from Student S ");
+                                sb.Append(" inner join BS_Class C on C.ID=S.ClassID ");
+                                sb.AppendFormat(" where S.UserID='{0}'", SqlText(ar.SessionStu()));
+                                DataTable StuClass = db.SqlDataTable(sb.ToString());
+                                for (int i = 0; i < StuClass.Rows.Count; i++)
+                                {
+                                    studentID = StuClass.Rows[0]["ID"].ToString();
+                                    #region 性别限制
+                                    //限制性别不为空
+                                    if (int.Parse(dataTable.Rows[0]["Sex"].ToString()) != 2)
                                     {
-                                        isTF = false;
-                                        foreach (string id in gradeValue.Split(',').ToArray())
+                                        //报名性别！=限制的性别
+                                        if (int.Parse(dataTable.Rows[0]["Sex"].ToString()) != int.Parse(StuClass.Rows[i]["StuSex"].ToString()))
                                         {
-                                            if (id == StuClass.Rows[i]["GradeID"].ToString())
-                                            {
-                                                isTF = true;break;
-                                            }
+                                            isTF = false; strError = "该课程报名有性别限制"; break;
                                         }
-                                        if (!isTF) { strError = "该课程限制年级与当前学生年级不符"; break; }
                                     }
-                                }
-                                #endregion
-                            }
-                        }
-
-                        //检验报名人数
-                        if (isTF)
-                        {
-                            if (int.Parse(dataTable.Rows[0]["StuQuantity"].ToString()) <= int.Parse(dataTable.Rows[0]["ApplyQuantity"].ToString())) { isTF = false; strError = "申请的人数已达到该课程的限制报名人数"; }
-                            sb.Clear();
-                            sb.Append(" select ConfigValue from BS_Config where ConfigCode='A010' ");
-                            DataTable dtLimit = db.SqlDataTable(sb.ToString());
-                            if (dtLimit.Rows.Count > 0)
-                            {
-                                intStudentQuantity = int.Parse(dtLimit.Rows[0][0].ToString());
-                            }
-                        }
-                        //检验报名时间是否重复
-                        if (isTF)
-                        {
-                            sb.Clear();
-                            sb.Append(" select TMS.ID,TMS.SubNameID,TMS.SchTimeID,TMS.WeekDayValue from StuMapSub SMS ");
-                            sb.AppendFormat(" inner join TeaMapSub TMS on TMS.ID=SMS.TeaMapSubID and TMS.SchTimeID='{0}' ", dataTable.Rows[0]["SchTimeID"].ToString());
-                            sb.Append(" inner join Student S on S.ID=SMS.StudentID ");
-                            sb.AppendFormat(" where S.UserID='{0}' and SMS.State<>'D' ", SqlText(ar.SessionStu()));
-                            DataTable StuSub = db.SqlDataTable(sb.ToString());
-                            intStuMapSubQuantity = StuSub.Rows.Count;
-                            if (intStuMapSubQuantity > 0)
-                            {
-                                if (intStuMapSubQuantity >= intStudentQuantity)
-                                {
-                                    isTF = false; strError = "本学年你已达到最大允许申请课程数,不允许申请";
-                                }
-                                else
-                                {
-                                    //当前学期学生已报名课表
-                                    string[] WeekDayValue1 = Convert.ToString(dataTable.Rows[0]["WeekDayValue"].ToString()).Split(';');
-                                    for (int i = 0; i < intStuMapSubQuantity; i++)
+                                    #endregion
+                                    #region 年级限制
+                                    if (isTF)
                                     {
-                                        //判断该课程已被申请
-                                        if (StuSub.Rows[i]["ID"].ToString() == ID) { isTF = false; strError = "该选课已经申请,不允许重复申请"; continue; }
-                                        string[] WeekDayValue2 = Convert.ToString(StuSub.Rows[i]["WeekDayValue"].ToString()).Split(';');
-                                        for (int w1 = 0; w1 < WeekDayValue2.Length-1; w1++)
+                                        string gradeValue = dataTable.Rows[0]["GradeValue"].ToString();
+                                        if (gradeValue.IndexOf(",") > 0)
                                         {
-                                            string[] wd2 = WeekDayValue2[w1].Split(',');
-                                            string[] wd1 = WeekDayValue1[w1].Split(',');
-                                            for (int w2 = 0; w2 < wd2.Length-1; w2++)
+                                            isTF = false;
+                                            foreach (string id in gradeValue.Split(',').ToArray())
                                             {
-                                                for (int w3 = 0; w3 < wd1.Length-1; w3++)
+                                                if (id == StuClass.Rows[i]["GradeID"].ToString())
                                                 {
-                                                    if (wd2[w2].ToString().Trim() == wd1[w3].ToString().Trim())
+                                                    isTF = true;break;
+                                                }
+                                            }
+                                            if (!isTF) { strError = "该课程限制年级与当前学生年级不符"; break; }
+                                        }
+                                    }
+                                    #endregion
+                                }
+                            }
+
+                            //检验报名人数
+                            if (isTF)
+                            {
+                                if (int.Parse(dataTable.Rows[0]["StuQuantity"].ToString()) <= int.Parse(dataTable.Rows[0]["ApplyQuantity"].ToString())) { isTF = false; strError = "申请的人数已达到该课程的限制报名人数"; }
+                                sb.Clear();
+                                sb.Append(" select ConfigValue from BS_Config where ConfigCode='A010' ");
+                                DataTable dtLimit = db.SqlDataTable(sb.ToString());
+                                if (dtLimit.Rows.Count > 0)
+                                {
+                                    intStudentQuantity = int.Parse(dtLimit.Rows[0][0].ToString());
+                                }
+                            }
+                            //检验报名时间是否重复
+                            if (isTF)
+                            {
+                                sb.Clear();
+                                sb.Append(" select TMS.ID,TMS.SubNameID,TMS.SchTimeID,TMS.WeekDayValue from StuMapSub SMS ");
+                                sb.AppendFormat(" inner join TeaMapSub TMS on TMS.ID=SMS.TeaMapSubID and TMS.SchTimeID='{0}' ", dataTable.Rows[0]["SchTimeID"].ToString());
+                                sb.Append(" inner join Student S on S.ID=SMS.StudentID ");
+                                sb.AppendFormat(" where S.UserID='{0}' and SMS.State<>'D' ", SqlText(ar.SessionStu()));
+                                DataTable StuSub = db.SqlDataTable(sb.ToString());
+                                intStuMapSubQuantity = StuSub.Rows.Count;
+                                if (intStuMapSubQuantity > 0)
+                                {
+                                    if (intStuMapSubQuantity >= intStudentQuantity)
+                                    {
+                                        isTF = false; strError = "本学年你已达到最大允许申请课程数,不允许申请";
+                                    }
+                                    else
+                                    {
+                                        //当前学期学生已报名课表
+                                        string[] WeekDayValue1 = Convert.ToString(dataTable.Rows[0]["WeekDayValue"].ToString()).Split(';');
+                                        for (int i = 0; i < intStuMapSubQuantity; i++)
+                                        {
+                                            //判断该课程已被申请
+                                            if (StuSub.Rows[i]["ID"].ToString() == ID) { isTF = false; strError = "该选课已经申请,不允许重复申请"; continue; }
+                                            string[] WeekDayValue2 = Convert.ToString(StuSub.Rows[i]["WeekDayValue"].ToString()).Split(';');
+                                            for (int w1 = 0; w1 < WeekDayValue2.Length-1; w1++)
+                                            {
+                                                string[] wd2 = WeekDayValue2[w1].Split(',');
+                                                string[] wd1 = WeekDayValue1[w1].Split(',');
+                                                for (int w2 = 0; w2 < wd2.Length-1; w2++)
+                                                {
+                                                    for (int w3 = 0; w3 < wd1.Length-1; w3++)
                                                     {
-                                                        isTF = false;strError ="申请课程冲突(课程/上课学期),周"+(w1+1)+"节次"+wd2[w2].ToString();
-                                                        break;
+                                                        if (wd2[w2].ToString().Trim() == wd1[w3].ToString().Trim())
+                                                        {
+                                                            isTF = false;strError ="申请课程冲突(课程/上课学期),周"+(w1+1)+"节次"+wd2[w2].ToString();
+                                                            break;
+                                                        }
+                                                        if (!isTF) { break; }
                                                     }
                                                     if (!isTF) { break; }
                                                 }
@@ -237,30 +241,29 @@ namespace Galsalor
                                             }
                                             if (!isTF) { break; }
                                         }
-                                        if (!isTF) { break; }
                                     }
                                 }
                             }
                         }
-                    }
-                    #endregion
+                        #endregion
 
-                    if (isTF)
-                    {
-                        string regTime = string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now);//当前系统的时间
-                        sb.Clear();
-                        sb.Append(" insert into StuMapSub(ID,StudentID,TeaMapSubID,RegTime,EditDate,State) ");
-                        sb.AppendFormat(" values('{0}','{1}',", at.AutoNewStrID(), studentID);
-                        sb.AppendFormat(" '{0}',", SqlText(ID));
-                        sb.AppendFormat(" '{0}','{0}',", regTime);
-                        sb.AppendFormat(" '{0}') ", "N");
-                        db.ExcuteCommandSql(sb.ToString());
-                        //修改申请人数
-                        sb.Clear();
-                        sb.AppendFormat(" update TeaMapSub set ApplyQuantity=ApplyQuantity+1 where ID='{0}'", SqlText(ID));
-                        db.ExcuteCommandSql(sb.ToString());
+                        if (isTF)
+                        {
+                            string regTime = string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now);//当前系统的时间
+                            sb.Clear();
+                            sb.Append(" insert into StuMapSub(ID,StudentID,TeaMapSubID,RegTime,EditDate,State) ");
+                            sb.AppendFormat(" values('{0}','{1}',", at.AutoNewStrID(), studentID);
+                            sb.AppendFormat(" '{0}',", SqlText(ID));
+                            sb.AppendFormat(" '{0}','{0}',", regTime);
+                            sb.AppendFormat(" '{0}') ", "N");
+                            db.ExcuteCommandSql(sb.ToString());
+                            //修改申请人数
+                            sb.Clear();
+                            sb.AppendFormat(" update TeaMapSub set ApplyQuantity=ApplyQuantity+1 where ID='{0}'", SqlText(ID));
+                            db.ExcuteCommandSql(sb.ToString());
 
-                        LabMsg.Text = "申请课程成功[" + this.TxtSubName.Text.ToString()+"]";
+                            LabMsg.Text = "申请课程成功[" + this.TxtSubName.Text.ToString()+"]";
+                        }
                     }
                 }
                 catch (System.Exception ex)

@@ -1,4 +1,6 @@
+using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace Galsalor.Tests;
@@ -114,6 +116,15 @@ public class StudentTests
         Assert.Equal("你的账号禁止申请此课程", Fixtures.Apply(SignedIn(s), open));
         var other = NewApprovedCourse(new Course(term, Browser.Unique("课")) { SubName = Fixtures.NewSubName().Name, Place = Fixtures.Place2, Slots = new[] { "3:3" } });
         Assert.Equal("你的账号禁止申请此课程", Opened(SignedIn(s), other).Post("BT_Add", new() { ["TxtID"] = open }).Msg());
+    }
+
+    [Fact]
+    public void StudentsApplyingAtOnceDoNotOverfillACourse()
+    {
+        var id = NewApprovedCourse(new Course(Fixtures.NewTerm(), Browser.Unique("课")) { Quantity = "1" });
+        var pages = Enumerable.Range(0, 6).Select(i => i % 2 == 0 ? NewStudentSignedIn().Get("Student/ViewSub.aspx?ID=" + id) : Opened(NewStudentSignedIn(), id)).ToList();
+        var msgs = pages.Select(p => Task.Run(() => p.Post("BT_Add").Msg())).ToList().Select(t => t.Result).ToList();
+        Assert.Single(msgs, m => m.StartsWith("申请课程成功"));
     }
 
     [Fact]

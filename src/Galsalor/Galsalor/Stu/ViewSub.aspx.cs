@@ -19,6 +19,7 @@ namespace Galsalor
         App_Code.AutoTransfer at = new App_Code.AutoTransfer();
 
         public string GID = "";
+        internal static readonly object ApplyLock = new object();
         protected void Page_Load(object sender, EventArgs e)
         {
             //验证是否登陆
@@ -213,215 +214,222 @@ namespace Galsalor
         /// <param name="e"></param>
         protected void BT_Add_Click(object sender, EventArgs e)
         {
-            bool pass = true;
-            string mess = "";
-            string SubName = "";
-            //校验各项参数
-            if (cf.IsNullOrEmpty(GID))
+            lock (ApplyLock)//检查名额与写入申请须逐一进行,ApplySub共用
             {
-                pass = false;
-                mess = "参数错误";
-            }
-            else
-            {
-                string sql = "select SN.SubName,TMS.StuQuantity,TMS.ApplyQuantity from TeaMapSub TMS inner join BS_SubName SN on SN.ID=TMS.SubNameID where TMS.ID='" + SafeSql(GID) + "'";
-                DataTable dt = db.SqlDataTable(sql);
-                if (dt.Rows.Count <= 0)
+                bool pass = true;
+                string mess = "";
+                string SubName = "";
+                //校验各项参数
+                if (cf.IsNullOrEmpty(GID))
                 {
                     pass = false;
-                    mess = "申请的数据不存在";
-                }
-                else if (int.Parse(dt.Rows[0]["StuQuantity"].ToString()) <= int.Parse(dt.Rows[0]["ApplyQuantity"].ToString()))
-                {
-                    pass = false;
-                    mess = "申请的人数已达到该课程的限制报名人数";
+                    mess = "参数错误";
                 }
                 else
                 {
-                    SubName = dt.Rows[0]["SubName"].ToString();
-                }
-            }
-            if (pass)
-            {
-                //是否有禁止报名课程的限制
-                StringBuilder strb = new StringBuilder();
-                strb.AppendFormat(" select USS.SubNameID,(select SubNameID from TeaMapSub where ID='{0}') from BS_UnSignStu USS ", SafeSql(GID));
-                strb.Append(" inner join Student S on S.ID=USS.StudentID ");
-                strb.AppendFormat(" where S.UserID='{0}' ", ar.SessionStu());
-                SqlDataReader dr = db.ExcuteReader(strb.ToString());
-                while (dr.Read())
-                {
-                    if (dr[0].ToString() == "0")
-                    {
-                        pass = false;
-                        mess = "你的账号禁止申请任何课程";
-                        break;
-                    }
-                    else if (dr[0].ToString() == dr[1].ToString())
-                    {
-                        pass = false;
-                        mess = "你的账号禁止申请此课程";
-                        break;
-                    }
-                }
-                dr.Close();
-            }
-            
-            
-            if (pass)
-            {
-                try
-                {
-                    int Krecord = 0;
-                    int KScheckCount = 0;
-                    string isPassVal = "";
-                    string studentID = "";
-                    StringBuilder strb = new StringBuilder();
-                    
-                    //首先查询传入值选课信息是否有报错
-                    strb.Clear();
-                    strb.Append(" select SubNameID,SchTimeID,StuApplyDateS,StuApplyDateE,StuQuantity,ApplyQuantity, ");
-                    strb.Append(" SubPropertyID,SignType,WeekDayValue,Enroll,GradeValue,Sex,State ");
-                    strb.AppendFormat(" from TeaMapSub where ID='{0}' ", SafeSql(GID));
-                    DataTable dt = db.SqlDataTable(strb.ToString());
+                    string sql = "select SN.SubName,TMS.StuQuantity,TMS.ApplyQuantity from TeaMapSub TMS inner join BS_SubName SN on SN.ID=TMS.SubNameID where TMS.ID='" + SafeSql(GID) + "'";
+                    DataTable dt = db.SqlDataTable(sql);
                     if (dt.Rows.Count <= 0)
                     {
                         pass = false;
-                        mess = "该选课资料已不存在";
+                        mess = "申请的数据不存在";
+                    }
+                    else if (int.Parse(dt.Rows[0]["StuQuantity"].ToString()) <= int.Parse(dt.Rows[0]["ApplyQuantity"].ToString()))
+                    {
+                        pass = false;
+                        mess = "申请的人数已达到该课程的限制报名人数";
                     }
                     else
                     {
-                        if (dt.Rows[0]["State"].ToString() != "Y")
+                        SubName = dt.Rows[0]["SubName"].ToString();
+                    }
+                }
+                if (pass)
+                {
+                    //是否有禁止报名课程的限制
+                    StringBuilder strb = new StringBuilder();
+                    strb.AppendFormat(" select USS.SubNameID,(select SubNameID from TeaMapSub where ID='{0}') from BS_UnSignStu USS ", SafeSql(GID));
+                    strb.Append(" inner join Student S on S.ID=USS.StudentID ");
+                    strb.AppendFormat(" where S.UserID='{0}' ", ar.SessionStu());
+                    SqlDataReader dr = db.ExcuteReader(strb.ToString());
+                    while (dr.Read())
+                    {
+                        if (dr[0].ToString() == "0")
                         {
                             pass = false;
-                            mess = "该课程当前状态为不允许申请";
+                            mess = "你的账号禁止申请任何课程";
+                            break;
                         }
-                        //检查需要报名的时间节点是否合法
-                        if (pass)
-                        {
-                            if (System.DateTime.Now < DateTime.Parse(dt.Rows[0]["StuApplyDateS"].ToString()))
-                            {
-                                pass = false;
-                                mess = "该课程尚未开始申请";
-                            }
-                            else if (System.DateTime.Now > DateTime.Parse(dt.Rows[0]["StuApplyDateE"].ToString()))
-                            {
-                                pass = false;
-                                mess = "该课程已经结束申请";
-                            }
-                        }
-                        if (pass && int.Parse(dt.Rows[0]["SignType"].ToString()) == 1)
+                        else if (dr[0].ToString() == dr[1].ToString())
                         {
                             pass = false;
-                            mess = "该课程不允许网上报名";
+                            mess = "你的账号禁止申请此课程";
+                            break;
                         }
-                        //检查是否符合性别和年级的限制，先获取学生年级
-                        if (pass)
+                    }
+                    dr.Close();
+                }
+            
+            
+                if (pass)
+                {
+                    try
+                    {
+                        int Krecord = 0;
+                        int KScheckCount = 0;
+                        string isPassVal = "";
+                        string studentID = "";
+                        StringBuilder strb = new StringBuilder();
+                    
+                        //首先查询传入值选课信息是否有报错
+                        strb.Clear();
+                        strb.Append(" select SubNameID,SchTimeID,StuApplyDateS,StuApplyDateE,StuQuantity,ApplyQuantity, ");
+                        strb.Append(" SubPropertyID,SignType,WeekDayValue,Enroll,GradeValue,Sex,State ");
+                        strb.AppendFormat(" from TeaMapSub where ID='{0}' ", SafeSql(GID));
+                        DataTable dt = db.SqlDataTable(strb.ToString());
+                        if (dt.Rows.Count <= 0)
                         {
-                            strb.Clear();
-                            strb.Append("select C.GradeID,S.StuSex,S.ID from Student S ");
-                            strb.Append(" inner join BS_Class C on C.ID=S.ClassID ");
-                            strb.AppendFormat(" where S.UserID='{0}'", ar.SessionStu());
-                            DataTable dtStu = db.SqlDataTable(strb.ToString());
-                            for (int i = 0; i < dtStu.Rows.Count; i++)
+                            pass = false;
+                            mess = "该选课资料已不存在";
+                        }
+                        else
+                        {
+                            if (dt.Rows[0]["State"].ToString() != "Y")
                             {
-                                studentID = dtStu.Rows[0]["ID"].ToString();
-                                if (int.Parse(dt.Rows[0]["Sex"].ToString()) != 2 && int.Parse(dt.Rows[0]["Sex"].ToString()) != int.Parse(dtStu.Rows[i]["StuSex"].ToString()))
+                                pass = false;
+                                mess = "该课程当前状态为不允许申请";
+                            }
+                            //检查需要报名的时间节点是否合法
+                            if (pass)
+                            {
+                                if (System.DateTime.Now < DateTime.Parse(dt.Rows[0]["StuApplyDateS"].ToString()))
                                 {
                                     pass = false;
-                                    mess = "该课程报名有性别限制";
-                                    break;
+                                    mess = "该课程尚未开始申请";
                                 }
-                                else if (pass)
+                                else if (System.DateTime.Now > DateTime.Parse(dt.Rows[0]["StuApplyDateE"].ToString()))
                                 {
-                                    string[] Gid = dt.Rows[0]["GradeValue"].ToString().Split(',');
-                                    string gradeChk = dt.Rows[0]["GradeValue"].ToString();
-                                    if (gradeChk.IndexOf(",") > 0)
+                                    pass = false;
+                                    mess = "该课程已经结束申请";
+                                }
+                            }
+                            if (pass && int.Parse(dt.Rows[0]["SignType"].ToString()) == 1)
+                            {
+                                pass = false;
+                                mess = "该课程不允许网上报名";
+                            }
+                            //检查是否符合性别和年级的限制，先获取学生年级
+                            if (pass)
+                            {
+                                strb.Clear();
+                                strb.Append("select C.GradeID,S.StuSex,S.ID from Student S ");
+                                strb.Append(" inner join BS_Class C on C.ID=S.ClassID ");
+                                strb.AppendFormat(" where S.UserID='{0}'", ar.SessionStu());
+                                DataTable dtStu = db.SqlDataTable(strb.ToString());
+                                for (int i = 0; i < dtStu.Rows.Count; i++)
+                                {
+                                    studentID = dtStu.Rows[0]["ID"].ToString();
+                                    if (int.Parse(dt.Rows[0]["Sex"].ToString()) != 2 && int.Parse(dt.Rows[0]["Sex"].ToString()) != int.Parse(dtStu.Rows[i]["StuSex"].ToString()))
                                     {
                                         pass = false;
-                                        foreach (string gi in Gid.ToArray())
+                                        mess = "该课程报名有性别限制";
+                                        break;
+                                    }
+                                    else if (pass)
+                                    {
+                                        string[] Gid = dt.Rows[0]["GradeValue"].ToString().Split(',');
+                                        string gradeChk = dt.Rows[0]["GradeValue"].ToString();
+                                        if (gradeChk.IndexOf(",") > 0)
                                         {
-                                            if (gi == dtStu.Rows[i]["GradeID"].ToString())
+                                            pass = false;
+                                            foreach (string gi in Gid.ToArray())
                                             {
-                                                pass = true;
+                                                if (gi == dtStu.Rows[i]["GradeID"].ToString())
+                                                {
+                                                    pass = true;
+                                                    break;
+                                                }
+                                            }
+                                            if (!pass)
+                                            {
+                                                mess = "该课程限制年级与当前学生年级不符";
                                                 break;
                                             }
-                                        }
-                                        if (!pass)
-                                        {
-                                            mess = "该课程限制年级与当前学生年级不符";
-                                            break;
                                         }
                                     }
                                 }
                             }
-                        }
-                        //检查允许选课之查
-                        if (pass)
-                        {
-                            strb.Clear();
-                            strb.Append(" select ConfigCode,ConfigValue from BS_Config where ConfigCode in ('A010','A050') ");
-                            SqlDataReader dr = db.ExcuteReader(strb.ToString());
+                            //检查允许选课之查
+                            if (pass)
+                            {
+                                strb.Clear();
+                                strb.Append(" select ConfigCode,ConfigValue from BS_Config where ConfigCode in ('A010','A050') ");
+                                SqlDataReader dr = db.ExcuteReader(strb.ToString());
             
-                            while (dr.Read())
-                            {
-                                switch (dr[0].ToString())
+                                while (dr.Read())
                                 {
-                                    case "A010":
-                                        Krecord = int.Parse(dr[1].ToString());
-                                        break;
-                                    case "A050":
-                                        isPassVal = (dr[1].ToString() == "Y") ? "Y" : "N";
-                                        break;
-                                    default:
-                                        break;
-                                }
-                            }
-                            dr.Close();
-                        }
-                        //开始查询学生可报名课程是否冲突
-                        if (pass)
-                        {
-                            strb.Clear();
-                            strb.Append(" select TMS.ID,TMS.SubNameID,TMS.SchTimeID,TMS.WeekDayValue,SMS.State from StuMapSub SMS ");
-                            strb.AppendFormat(" inner join TeaMapSub TMS on TMS.ID=SMS.TeaMapSubID and TMS.SchTimeID='{0}' ", dt.Rows[0]["SchTimeID"].ToString());
-                            strb.Append(" inner join Student S on S.ID=SMS.StudentID ");
-                            strb.AppendFormat(" where S.UserID='{0}' and SMS.State<>'D' ", ar.SessionStu());
-                            DataTable dt_Old = db.SqlDataTable(strb.ToString());
-                            KScheckCount = dt_Old.Rows.Count;
-                            if (KScheckCount > 0)
-                            {
-                                if (KScheckCount >= Krecord)
-                                {
-                                    pass = false;
-                                    mess = "本学年你已达到最大允许申请课程数,不允许申请";
-                                }
-                                else
-                                {
-                                    string[] WeekListNew = Convert.ToString(dt.Rows[0]["WeekDayValue"].ToString()).Split(';');
-                                    for (int row = 0; row < KScheckCount; row++)
+                                    switch (dr[0].ToString())
                                     {
-                                        if (dt_Old.Rows[row]["ID"].ToString() == GID)
+                                        case "A010":
+                                            Krecord = int.Parse(dr[1].ToString());
+                                            break;
+                                        case "A050":
+                                            isPassVal = (dr[1].ToString() == "Y") ? "Y" : "N";
+                                            break;
+                                        default:
+                                            break;
+                                    }
+                                }
+                                dr.Close();
+                            }
+                            //开始查询学生可报名课程是否冲突
+                            if (pass)
+                            {
+                                strb.Clear();
+                                strb.Append(" select TMS.ID,TMS.SubNameID,TMS.SchTimeID,TMS.WeekDayValue,SMS.State from StuMapSub SMS ");
+                                strb.AppendFormat(" inner join TeaMapSub TMS on TMS.ID=SMS.TeaMapSubID and TMS.SchTimeID='{0}' ", dt.Rows[0]["SchTimeID"].ToString());
+                                strb.Append(" inner join Student S on S.ID=SMS.StudentID ");
+                                strb.AppendFormat(" where S.UserID='{0}' and SMS.State<>'D' ", ar.SessionStu());
+                                DataTable dt_Old = db.SqlDataTable(strb.ToString());
+                                KScheckCount = dt_Old.Rows.Count;
+                                if (KScheckCount > 0)
+                                {
+                                    if (KScheckCount >= Krecord)
+                                    {
+                                        pass = false;
+                                        mess = "本学年你已达到最大允许申请课程数,不允许申请";
+                                    }
+                                    else
+                                    {
+                                        string[] WeekListNew = Convert.ToString(dt.Rows[0]["WeekDayValue"].ToString()).Split(';');
+                                        for (int row = 0; row < KScheckCount; row++)
                                         {
-                                            pass = false;
-                                            mess = "该选课已经申请,不允许重复申请";
-                                        }
-                                        else
-                                        {
-                                            string[] WeekListOld = Convert.ToString(dt_Old.Rows[row]["WeekDayValue"].ToString()).Split(';');
-                                            for (int i = 0; i < WeekListOld.Length - 1; i++)
+                                            if (dt_Old.Rows[row]["ID"].ToString() == GID)
                                             {
-                                                string[] JCList = WeekListOld[i].Split(',');
-                                                string[] JCListNew = WeekListNew[i].Split(',');
-                                                for (int j = 0; j < JCList.Length - 1; j++)
+                                                pass = false;
+                                                mess = "该选课已经申请,不允许重复申请";
+                                            }
+                                            else
+                                            {
+                                                string[] WeekListOld = Convert.ToString(dt_Old.Rows[row]["WeekDayValue"].ToString()).Split(';');
+                                                for (int i = 0; i < WeekListOld.Length - 1; i++)
                                                 {
-                                                    for (int k = 0; k < JCListNew.Length - 1; k++)
+                                                    string[] JCList = WeekListOld[i].Split(',');
+                                                    string[] JCListNew = WeekListNew[i].Split(',');
+                                                    for (int j = 0; j < JCList.Length - 1; j++)
                                                     {
-                                                        if (JCList[j].ToString().Trim() == JCListNew[k].ToString().Trim())
+                                                        for (int k = 0; k < JCListNew.Length - 1; k++)
                                                         {
-                                                            pass = false;
-                                                            mess = "申请课程冲突(课程/上课学年),周" + (i + 1) + "节次" + JCList[j];
-                                                            break;
+                                                            if (JCList[j].ToString().Trim() == JCListNew[k].ToString().Trim())
+                                                            {
+                                                                pass = false;
+                                                                mess = "申请课程冲突(课程/上课学年),周" + (i + 1) + "节次" + JCList[j];
+                                                                break;
+                                                            }
+                                                            if (!pass)
+                                                            {
+                                                                break;
+                                                            }
                                                         }
                                                         if (!pass)
                                                         {
@@ -438,45 +446,41 @@ namespace Galsalor
                                                     break;
                                                 }
                                             }
-                                            if (!pass)
-                                            {
-                                                break;
-                                            }
                                         }
                                     }
                                 }
                             }
                         }
+                        if (pass)
+                        {
+                            string nowDate = string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now);
+                            strb.Clear();
+                            strb.Append(" insert into StuMapSub(ID,StudentID,TeaMapSubID,RegTime,EditDate,State) ");
+                            strb.AppendFormat(" values('{0}','{1}',", at.AutoNewStrID(), studentID);
+                            strb.AppendFormat(" '{0}',", SafeSql(GID));
+                            strb.AppendFormat(" '{0}','{0}',", nowDate);
+                            strb.AppendFormat(" '{0}') ", isPassVal);
+                            db.ExcuteCommandSql(strb.ToString());
+
+                            strb.Clear();
+                            strb.AppendFormat(" update TeaMapSub set ApplyQuantity=ApplyQuantity+1 where ID='{0}'", SafeSql(GID));
+                            db.ExcuteCommandSql(strb.ToString());
+
+                            LabMsg.Text = "申请课程成功[" + SubName + "]";
+                        }
                     }
-                    if (pass)
+                    catch (Exception ex)
                     {
-                        string nowDate = string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now);
-                        strb.Clear();
-                        strb.Append(" insert into StuMapSub(ID,StudentID,TeaMapSubID,RegTime,EditDate,State) ");
-                        strb.AppendFormat(" values('{0}','{1}',", at.AutoNewStrID(), studentID);
-                        strb.AppendFormat(" '{0}',", SafeSql(GID));
-                        strb.AppendFormat(" '{0}','{0}',", nowDate);
-                        strb.AppendFormat(" '{0}') ", isPassVal);
-                        db.ExcuteCommandSql(strb.ToString());
-
-                        strb.Clear();
-                        strb.AppendFormat(" update TeaMapSub set ApplyQuantity=ApplyQuantity+1 where ID='{0}'", SafeSql(GID));
-                        db.ExcuteCommandSql(strb.ToString());
-
-                        LabMsg.Text = "申请课程成功[" + SubName + "]";
+                        LabMsg.Text = "申请课程失败[" + SubName  + "]" + ex.Message.ToString();
+                        this.ClientScript.RegisterStartupScript(this.GetType(), "", "ChangeMsgClass('Danger')", true);
                     }
                 }
-                catch (Exception ex)
+
+                if (!pass)
                 {
-                    LabMsg.Text = "申请课程失败[" + SubName  + "]" + ex.Message.ToString();
+                    LabMsg.Text = mess;
                     this.ClientScript.RegisterStartupScript(this.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
-            }
-
-            if (!pass)
-            {
-                LabMsg.Text = mess;
-                this.ClientScript.RegisterStartupScript(this.GetType(), "", "ChangeMsgClass('Danger')", true);
             }
         }
     }
