@@ -123,7 +123,7 @@ namespace Galsalor
                     string SqlCmd = "";
                     string SqlEditDate = string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now);
 
-                    SqlCmd = " update TeaMapSub set State='" + SqlSafe(state) + "' where ID='" + SqlSafe(id) + "' ";
+                    SqlCmd = " update TeaMapSub set State='" + SqlSafe(state) + "',EditDate='" + SqlEditDate + "' where ID='" + SqlSafe(id) + "' ";
 
                     db.ExcuteCommandSql(SqlCmd);
                     GridView1.EditIndex = -1;
