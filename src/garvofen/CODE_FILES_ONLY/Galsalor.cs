@@ -746,7 +746,7 @@ namespace Galsalor
                 Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
             }
             #endregion
-            Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "$(this).dialog('close')", true);
+            Page.ClientScript.RegisterStartupScript(Page.GetType(), "close", "$(this).dialog('close')", true);
         }
         protected void DDLClass_SelectedIndexChanged(object sender, EventArgs e)
         {

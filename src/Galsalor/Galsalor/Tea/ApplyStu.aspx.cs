@@ -253,7 +253,7 @@ namespace Galsalor
                 LabMsg.Text = mess;
                 this.ClientScript.RegisterStartupScript(this.GetType(), "", "ChangeMsgClass('Danger')", true);
             }
-            this.ClientScript.RegisterStartupScript(this.GetType(), "", "$(this).dialog('close')", true);
+            this.ClientScript.RegisterStartupScript(this.GetType(), "close", "$(this).dialog('close')", true);
         }
     }
 }
