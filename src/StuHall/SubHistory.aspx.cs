@@ -150,6 +150,11 @@ namespace Galsalor
                 }
             }
             dr1.Close();
+            if (iState && sTeacherSubID == "")
+            {
+                iState = false;
+                sStateReason = "该课程当前状态不允许取消操作";
+            }
             if (iState)
             {
                 try
