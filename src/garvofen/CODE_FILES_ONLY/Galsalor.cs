@@ -551,6 +551,7 @@ namespace Galsalor
                 sqlSub.Append(" inner join BS_SubName SN on SN.ID=TMS.SubNameID ");
                 sqlSub.Append(" inner join BS_SchTime ST on ST.ID=TMS.SchTimeID ");
                 sqlSub.AppendFormat(" where SMS.TeaMapSubID='{0}' ", GID.Replace("'", "''"));
+                if (CID != "AllClass") sqlSub.AppendFormat(" and C.ID='{0}' ", CID.Replace("'", "''"));
                 sqlSub.Append(" and SMS.State='Y' and TMS.State='Y' and C.State='Y' order by C.ID,SMS.ID ");
                 DataTable dtClass = db.SqlDataTable(sqlSub.ToString());
                 if (dtClass.Rows.Count > 0)
