@@ -414,7 +414,7 @@ namespace Galsalor
                 try
                 {
                     string DayValue = WeekDay1 + ";" + WeekDay2 + ";" + WeekDay3 + ";" + WeekDay4 + ";" + WeekDay5 + ";" + WeekDay6 + ";" + WeekDay7;
-                    string FlagValue = BSConfig == "Y" ? "N" : "Y";
+                    string FlagValue = db.IsExistInTable("select ConfigValue from BS_Config where ConfigCode='B010' and ConfigValue='Y'") ? "N" : "Y";
                     string TeacherUserNameID = "";
                     System.Data.SqlClient.SqlDataReader myReader = db.ExcuteReader("select ID from Teacher where UserID='" + ar.SessionTea() + "'");
                     while (myReader.Read())
