@@ -1,4 +1,6 @@
+using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace Galsalor.Tests;
@@ -9,6 +11,10 @@ public class StudentTests
     static Browser SignedIn(Stu s) => Fixtures.SignIn(s.UserID, teacher: false);
     static Browser NewStudentSignedIn(string sex = "1") => SignedIn(Fixtures.NewStudent(sex: sex));
     static string NewApprovedCourse(Course c) => Fixtures.TeacherWithApprovedCourse(c).ID;
+
+    /// <summary>The course opened from the ApplySub list, ready to apply for.</summary>
+    static Browser Opened(Browser b, string id) =>
+        b.Post(Regex.Match(b.Get("Student/ApplySub.aspx").RowHtml(id), "name=\"([^\"]*BtSubName)\"").Groups[1].Value);
 
     // ------------------------------------------------------------ the pages' jobs
 
@@ -90,6 +96,7 @@ public class StudentTests
         b.Click(c.SubName, "取消申请");
         Assert.StartsWith("取消申请课程成功[" + c.SubName, b.Msg());
         Assert.Equal("当前无资料，请添加", b.Get("Student/SubHistory.aspx").Msg());
+        Assert.StartsWith("申请课程成功", Opened(b, id).Post("BT_Add").Msg());
     }
 
     // ------------------------------------------------------------ the rules applying rests on
@@ -101,11 +108,23 @@ public class StudentTests
         var full = NewApprovedCourse(new Course(term, Browser.Unique("课")) { Quantity = "1" });
         Assert.StartsWith("申请课程成功", Fixtures.Apply(NewStudentSignedIn(), full));
         Assert.Equal("申请的人数已达到该课程的限制报名人数", Fixtures.Apply(NewStudentSignedIn(), full));
+        Assert.Equal("申请的人数已达到该课程的限制报名人数", Opened(NewStudentSignedIn(), full).Post("BT_Add").Msg());
 
         var open = NewApprovedCourse(new Course(term, Browser.Unique("课")) { Place = Fixtures.Place2 });
         var s = Fixtures.NewStudent();
         Fixtures.Bar(s);
         Assert.Equal("你的账号禁止申请此课程", Fixtures.Apply(SignedIn(s), open));
+        var other = NewApprovedCourse(new Course(term, Browser.Unique("课")) { SubName = Fixtures.NewSubName().Name, Place = Fixtures.Place2, Slots = new[] { "3:3" } });
+        Assert.Equal("你的账号禁止申请此课程", Opened(SignedIn(s), other).Post("BT_Add", new() { ["TxtID"] = open }).Msg());
+    }
+
+    [Fact]
+    public void StudentsApplyingAtOnceDoNotOverfillACourse()
+    {
+        var id = NewApprovedCourse(new Course(Fixtures.NewTerm(), Browser.Unique("课")) { Quantity = "1" });
+        var pages = Enumerable.Range(0, 6).Select(i => i % 2 == 0 ? NewStudentSignedIn().Get("Student/ViewSub.aspx?ID=" + id) : Opened(NewStudentSignedIn(), id)).ToList();
+        var msgs = pages.Select(p => Task.Run(() => p.Post("BT_Add").Msg())).ToList().Select(t => t.Result).ToList();
+        Assert.Single(msgs, m => m.StartsWith("申请课程成功"));
     }
 
     [Fact]

@@ -58,6 +58,18 @@ public class TeacherTests
     }
 
     [Fact]
+    public void TeaSettingSavesTheSignedInTeacherWhateverIDIsPosted()
+    {
+        var (other, otherName) = Fixtures.NewTeacher();
+        var otherID = Fixtures.SignIn(other, teacher: true).Get("Teacher/TeaSetting.aspx").Field("TxtID");
+        var b = NewTeacherSignedIn().Get("Teacher/TeaSetting.aspx");
+        b.Post("BT_Edit", new() { ["TxtID"] = otherID, ["TxtUserName"] = "王新名" });
+        Assert.Equal("设置个人资料成功", b.Msg());
+        Assert.Matches("id=\"[^\"]*_UserName\">王新名<", b.Get("Teacher/Index.aspx").Html);
+        Assert.Matches("id=\"[^\"]*_UserName\">" + otherName + "<", Fixtures.SignIn(other, teacher: true).Html);
+    }
+
+    [Fact]
     public void ReleaseSubAddsACourseWaitingForApproval()
     {
         var c = new Course(Fixtures.NewTerm(), Browser.Unique("课"));
@@ -130,6 +142,8 @@ public class TeacherTests
         b.Get("Teacher/EndSub.aspx");
         Assert.Equal("当前共有资料数：1", b.Msg());
         Assert.Contains("ScoreStu.aspx?ID=" + id, b.RowHtml(c.Title));
+        b.Post("BtMenuDel", new() { [b.Box(c.Title)] = "on" });
+        Assert.Equal("删除[1]笔数据成功", b.Msg());
     }
 
     [Fact]

@@ -123,7 +123,7 @@ namespace Galsalor
                     string SqlCmd = "";
                     string SqlEditDate = string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now);
 
-                    SqlCmd = " update TeaMapSub set State='" + SqlSafe(state) + "' where ID='" + SqlSafe(id) + "' ";
+                    SqlCmd = " update TeaMapSub set State='" + SqlSafe(state) + "',EditDate='" + SqlEditDate + "' where ID='" + SqlSafe(id) + "' ";
 
                     db.ExcuteCommandSql(SqlCmd);
                     GridView1.EditIndex = -1;
@@ -222,11 +222,11 @@ namespace Galsalor
                         ErrMsg = "第" + (j + 1) + "笔数据为已删除的资料,不允许重复删除";
                         break;
                     }
-                    //是否已经通过
-                    if (dt.Rows[0][0].ToString() == "Y")
+                    //已通过且已有学生申请
+                    if (dt.Rows[0][0].ToString() == "Y" && int.Parse(dt.Rows[0][1].ToString()) > 0)
                     {
                         IsOK = false;
-                        ErrMsg = "第" + (j + 1) + "笔数据已审核通过,不允许删除";
+                        ErrMsg = "第" + (j + 1) + "笔数据已有学生申请,不允许删除";
                         break;
                     }
 
@@ -272,7 +272,7 @@ namespace Galsalor
                 LabMsg.Text = ErrMsg;
                 Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
             }
-            Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "$(this).dialog('close')", true);
+            Page.ClientScript.RegisterStartupScript(Page.GetType(), "close", "$(this).dialog('close')", true);
         }
     }
 }

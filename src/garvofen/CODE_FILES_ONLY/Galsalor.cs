@@ -414,7 +414,7 @@ namespace Galsalor
                 try
                 {
                     string DayValue = WeekDay1 + ";" + WeekDay2 + ";" + WeekDay3 + ";" + WeekDay4 + ";" + WeekDay5 + ";" + WeekDay6 + ";" + WeekDay7;
-                    string FlagValue = BSConfig == "Y" ? "N" : "Y";
+                    string FlagValue = db.IsExistInTable("select ConfigValue from BS_Config where ConfigCode='B010' and ConfigValue='Y'") ? "N" : "Y";
                     string TeacherUserNameID = "";
                     System.Data.SqlClient.SqlDataReader myReader = db.ExcuteReader("select ID from Teacher where UserID='" + ar.SessionTea() + "'");
                     while (myReader.Read())
@@ -551,6 +551,7 @@ namespace Galsalor
                 sqlSub.Append(" inner join BS_SubName SN on SN.ID=TMS.SubNameID ");
                 sqlSub.Append(" inner join BS_SchTime ST on ST.ID=TMS.SchTimeID ");
                 sqlSub.AppendFormat(" where SMS.TeaMapSubID='{0}' ", GID.Replace("'", "''"));
+                if (CID != "AllClass") sqlSub.AppendFormat(" and C.ID='{0}' ", CID.Replace("'", "''"));
                 sqlSub.Append(" and SMS.State='Y' and TMS.State='Y' and C.State='Y' order by C.ID,SMS.ID ");
                 DataTable dtClass = db.SqlDataTable(sqlSub.ToString());
                 if (dtClass.Rows.Count > 0)
@@ -746,7 +747,7 @@ namespace Galsalor
                 Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
             }
             #endregion
-            Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "$(this).dialog('close')", true);
+            Page.ClientScript.RegisterStartupScript(Page.GetType(), "close", "$(this).dialog('close')", true);
         }
         protected void DDLClass_SelectedIndexChanged(object sender, EventArgs e)
         {
