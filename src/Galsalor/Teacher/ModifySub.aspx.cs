@@ -283,7 +283,7 @@ namespace Galsalor
                 LabMsg.Text = ErrMsg;
                 Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
             }
-            Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "$(this).dialog('close')", true);
+            Page.ClientScript.RegisterStartupScript(Page.GetType(), "close", "$(this).dialog('close')", true);
         }
     }
 }

@@ -297,7 +297,7 @@ namespace Galsalor
                 this.Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
             }
 
-            this.Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "$(this).dialog('close')", true);
+            this.Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "close", "$(this).dialog('close')", true);
         }
        
         
