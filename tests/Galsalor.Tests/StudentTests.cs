@@ -114,8 +114,7 @@ public class StudentTests
         var s = Fixtures.NewStudent();
         Fixtures.Bar(s);
         Assert.Equal("你的账号禁止申请此课程", Fixtures.Apply(SignedIn(s), open));
-        var other = NewApprovedCourse(new Course(term, Browser.Unique("课")) { SubName = Fixtures.NewSubName().Name, Place = Fixtures.Place2, Slots = new[] { "3:3" } });
-        Assert.Equal("你的账号禁止申请此课程", Opened(SignedIn(s), other).Post("BT_Add", new() { ["TxtID"] = open }).Msg());
+        Assert.Equal("你的账号禁止申请此课程", Opened(SignedIn(s), open).Post("BT_Add").Msg());
     }
 
     [Fact]

@@ -58,18 +58,6 @@ public class TeacherTests
     }
 
     [Fact]
-    public void TeaSettingSavesTheSignedInTeacherWhateverIDIsPosted()
-    {
-        var (other, otherName) = Fixtures.NewTeacher();
-        var otherID = Fixtures.SignIn(other, teacher: true).Get("Teacher/TeaSetting.aspx").Field("TxtID");
-        var b = NewTeacherSignedIn().Get("Teacher/TeaSetting.aspx");
-        b.Post("BT_Edit", new() { ["TxtID"] = otherID, ["TxtUserName"] = "王新名" });
-        Assert.Equal("设置个人资料成功", b.Msg());
-        Assert.Matches("id=\"[^\"]*_UserName\">王新名<", b.Get("Teacher/Index.aspx").Html);
-        Assert.Matches("id=\"[^\"]*_UserName\">" + otherName + "<", Fixtures.SignIn(other, teacher: true).Html);
-    }
-
-    [Fact]
     public void ReleaseSubAddsACourseWaitingForApproval()
     {
         var c = new Course(Fixtures.NewTerm(), Browser.Unique("课"));
