@@ -10,9 +10,9 @@ using SQLitePCL;
 
 namespace SqlServerStandIn
 {
-    enum TT { Int1, Int2, Int4, Int8, Bit, Float, Decimal, DateTime, NVarChar, NVarCharMax, VarBinaryMax }
+    enum ColumnType { Int1, Int2, Int4, Int8, Bit, Float, Decimal, DateTime, NVarChar, NVarCharMax, VarBinaryMax }
 
-    sealed class Column { public string Name = ""; public TT Type; public byte Prec = 18, Scale; }
+    sealed class Column { public string Name = ""; public ColumnType Type; public byte Prec = 18, Scale; }
 
     sealed class Result
     {
@@ -190,10 +190,10 @@ namespace SqlServerStandIn
                 // values that do not fit the declared type: send the column as text
                 if (!vals.All(v => TryConvert(v, c, out _)))
                 {
-                    if (c.Type == TT.Int4 || c.Type == TT.Int2 || c.Type == TT.Int1) { c.Type = TT.Int8; }
-                    if (!vals.All(v => TryConvert(v, c, out _))) c.Type = TT.NVarChar;
+                    if (c.Type == ColumnType.Int4 || c.Type == ColumnType.Int2 || c.Type == ColumnType.Int1) { c.Type = ColumnType.Int8; }
+                    if (!vals.All(v => TryConvert(v, c, out _))) c.Type = ColumnType.NVarChar;
                 }
-                if (c.Type == TT.NVarChar && vals.Any(v => (v as string)?.Length > 4000 || v is byte[])) c.Type = TT.NVarCharMax;
+                if (c.Type == ColumnType.NVarChar && vals.Any(v => (v as string)?.Length > 4000 || v is byte[])) c.Type = ColumnType.NVarCharMax;
                 cols.Add(c);
             }
             var outRows = new List<object[]>(rows.Count);
@@ -216,29 +216,29 @@ namespace SqlServerStandIn
             int a2 = m.Success && m.Groups[3].Success ? int.Parse(m.Groups[3].Value) : 0;
             switch (b)
             {
-                case "bigint": c.Type = TT.Int8; break;
-                case "int": case "integer": c.Type = TT.Int4; break;
-                case "smallint": c.Type = TT.Int2; break;
-                case "tinyint": c.Type = TT.Int1; break;
-                case "bit": c.Type = TT.Bit; break;
-                case "float": case "real": case "double": case "double precision": c.Type = TT.Float; break;
-                case "decimal": case "numeric": c.Type = TT.Decimal; c.Prec = (byte)(a1 > 0 && a1 <= 38 ? a1 : 18); c.Scale = (byte)Math.Min(a2, c.Prec); break;
-                case "money": case "smallmoney": c.Type = TT.Decimal; c.Prec = 19; c.Scale = 4; break;
-                case "datetime": case "smalldatetime": case "date": case "datetime2": c.Type = TT.DateTime; break;
-                case "binary": case "varbinary": case "image": case "blob": case "timestamp": case "rowversion": c.Type = TT.VarBinaryMax; break;
-                case "text": case "ntext": case "xml": c.Type = TT.NVarCharMax; break;
-                default: c.Type = a1 < 0 || a1 > 4000 ? TT.NVarCharMax : TT.NVarChar; break;
+                case "bigint": c.Type = ColumnType.Int8; break;
+                case "int": case "integer": c.Type = ColumnType.Int4; break;
+                case "smallint": c.Type = ColumnType.Int2; break;
+                case "tinyint": c.Type = ColumnType.Int1; break;
+                case "bit": c.Type = ColumnType.Bit; break;
+                case "float": case "real": case "double": case "double precision": c.Type = ColumnType.Float; break;
+                case "decimal": case "numeric": c.Type = ColumnType.Decimal; c.Prec = (byte)(a1 > 0 && a1 <= 38 ? a1 : 18); c.Scale = (byte)Math.Min(a2, c.Prec); break;
+                case "money": case "smallmoney": c.Type = ColumnType.Decimal; c.Prec = 19; c.Scale = 4; break;
+                case "datetime": case "smalldatetime": case "date": case "datetime2": c.Type = ColumnType.DateTime; break;
+                case "binary": case "varbinary": case "image": case "blob": case "timestamp": case "rowversion": c.Type = ColumnType.VarBinaryMax; break;
+                case "text": case "ntext": case "xml": c.Type = ColumnType.NVarCharMax; break;
+                default: c.Type = a1 < 0 || a1 > 4000 ? ColumnType.NVarCharMax : ColumnType.NVarChar; break;
             }
         }
 
         static void Infer(Column c, List<object> vals)
         {
-            if (vals.Count == 0) { c.Type = TT.NVarChar; return; }
-            if (vals.All(v => v is long)) { c.Type = vals.All(v => (long)v >= int.MinValue && (long)v <= int.MaxValue) ? TT.Int4 : TT.Int8; return; }
-            if (vals.All(v => v is long || v is double)) { c.Type = TT.Float; return; }
-            if (vals.All(v => v is string s && Dt.IsNormal(s))) { c.Type = TT.DateTime; return; }
-            if (vals.All(v => v is byte[])) { c.Type = TT.VarBinaryMax; return; }
-            c.Type = TT.NVarChar;
+            if (vals.Count == 0) { c.Type = ColumnType.NVarChar; return; }
+            if (vals.All(v => v is long)) { c.Type = vals.All(v => (long)v >= int.MinValue && (long)v <= int.MaxValue) ? ColumnType.Int4 : ColumnType.Int8; return; }
+            if (vals.All(v => v is long || v is double)) { c.Type = ColumnType.Float; return; }
+            if (vals.All(v => v is string s && Dt.IsNormal(s))) { c.Type = ColumnType.DateTime; return; }
+            if (vals.All(v => v is byte[])) { c.Type = ColumnType.VarBinaryMax; return; }
+            c.Type = ColumnType.NVarChar;
         }
 
         static bool TryConvert(object v, Column c, out object r)
@@ -247,29 +247,29 @@ namespace SqlServerStandIn
             var inv = CultureInfo.InvariantCulture;
             switch (c.Type)
             {
-                case TT.Int1: case TT.Int2: case TT.Int4: case TT.Int8:
+                case ColumnType.Int1: case ColumnType.Int2: case ColumnType.Int4: case ColumnType.Int8:
                     {
                         long l;
                         if (v is long x) l = x;
                         else if (v is double d && d == Math.Floor(d) && Math.Abs(d) < 9e18) l = (long)d;
                         else if (v is string s && long.TryParse(s.Trim(), NumberStyles.Integer, inv, out var p)) l = p;
                         else return false;
-                        long min = c.Type == TT.Int1 ? 0 : c.Type == TT.Int2 ? short.MinValue : c.Type == TT.Int4 ? int.MinValue : long.MinValue;
-                        long max = c.Type == TT.Int1 ? 255 : c.Type == TT.Int2 ? short.MaxValue : c.Type == TT.Int4 ? int.MaxValue : long.MaxValue;
+                        long min = c.Type == ColumnType.Int1 ? 0 : c.Type == ColumnType.Int2 ? short.MinValue : c.Type == ColumnType.Int4 ? int.MinValue : long.MinValue;
+                        long max = c.Type == ColumnType.Int1 ? 255 : c.Type == ColumnType.Int2 ? short.MaxValue : c.Type == ColumnType.Int4 ? int.MaxValue : long.MaxValue;
                         if (l < min || l > max) return false;
                         r = l; return true;
                     }
-                case TT.Bit:
+                case ColumnType.Bit:
                     if (v is long bl) { r = bl != 0; return true; }
                     if (v is double bd) { r = bd != 0; return true; }
                     if (v is string bs) { bs = bs.Trim().ToLowerInvariant(); if (bs == "1" || bs == "true") { r = true; return true; } if (bs == "0" || bs == "false") { r = false; return true; } }
                     return false;
-                case TT.Float:
+                case ColumnType.Float:
                     if (v is long fl) { r = (double)fl; return true; }
                     if (v is double fd) { r = fd; return true; }
                     if (v is string fs && double.TryParse(fs, NumberStyles.Float, inv, out var fp)) { r = fp; return true; }
                     return false;
-                case TT.Decimal:
+                case ColumnType.Decimal:
                     {
                         decimal m;
                         try
@@ -284,11 +284,11 @@ namespace SqlServerStandIn
                         if (Math.Abs(m) >= (decimal)Math.Pow(10, Math.Min(28, c.Prec - c.Scale))) c.Prec = 38;
                         r = m; return true;
                     }
-                case TT.DateTime:
+                case ColumnType.DateTime:
                     if (v is string dts && Dt.TryParse(dts, out var dt)) { r = dt; return true; }
                     if (v is long || v is double) { r = new DateTime(1900, 1, 1).AddDays(Convert.ToDouble(v)); return true; }
                     return false;
-                case TT.VarBinaryMax:
+                case ColumnType.VarBinaryMax:
                     if (v is byte[] bb) { r = bb; return true; }
                     return false;
                 default:

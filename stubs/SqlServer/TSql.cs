@@ -7,19 +7,19 @@ using System.Text;
 
 namespace SqlServerStandIn
 {
-    enum K { Space, Str, Ident, QIdent, Num, Param, Op }
+    enum TokKind { Space, Str, Ident, QIdent, Num, Param, Op }
 
     sealed class Tok
     {
-        public K K; public string T;
-        public Tok(K k, string t) { K = k; T = t; }
-        public bool Is(string s) => (K == K.Ident) && string.Equals(T, s, StringComparison.OrdinalIgnoreCase);
-        public bool IsOp(string s) => K == K.Op && T == s;
-        public bool IsName => K == K.Ident || K == K.QIdent;
+        public TokKind K; public string T;
+        public Tok(TokKind k, string t) { K = k; T = t; }
+        public bool Is(string s) => (K == TokKind.Ident) && string.Equals(T, s, StringComparison.OrdinalIgnoreCase);
+        public bool IsOp(string s) => K == TokKind.Op && T == s;
+        public bool IsName => K == TokKind.Ident || K == TokKind.QIdent;
         public string Emit() => K switch
         {
-            K.Str => "'" + T.Replace("'", "''") + "'",
-            K.QIdent => "\"" + T.Replace("\"", "\"\"") + "\"",
+            TokKind.Str => "'" + T.Replace("'", "''") + "'",
+            TokKind.QIdent => "\"" + T.Replace("\"", "\"\"") + "\"",
             _ => T
         };
         public override string ToString() => Emit();
@@ -44,9 +44,9 @@ namespace SqlServerStandIn
             while (i < n)
             {
                 char c = s[i];
-                if (char.IsWhiteSpace(c)) { int j = i; while (j < n && char.IsWhiteSpace(s[j])) j++; r.Add(new Tok(K.Space, " ")); i = j; continue; }
-                if (c == '-' && i + 1 < n && s[i + 1] == '-') { while (i < n && s[i] != '\n') i++; r.Add(new Tok(K.Space, " ")); continue; }
-                if (c == '/' && i + 1 < n && s[i + 1] == '*') { int j = s.IndexOf("*/", i + 2, StringComparison.Ordinal); i = j < 0 ? n : j + 2; r.Add(new Tok(K.Space, " ")); continue; }
+                if (char.IsWhiteSpace(c)) { int j = i; while (j < n && char.IsWhiteSpace(s[j])) j++; r.Add(new Tok(TokKind.Space, " ")); i = j; continue; }
+                if (c == '-' && i + 1 < n && s[i + 1] == '-') { while (i < n && s[i] != '\n') i++; r.Add(new Tok(TokKind.Space, " ")); continue; }
+                if (c == '/' && i + 1 < n && s[i + 1] == '*') { int j = s.IndexOf("*/", i + 2, StringComparison.Ordinal); i = j < 0 ? n : j + 2; r.Add(new Tok(TokKind.Space, " ")); continue; }
                 if ((c == 'N' || c == 'n') && i + 1 < n && s[i + 1] == '\'') { i++; c = '\''; }
                 if (c == '\'' || c == '[' || c == '"')
                 {
@@ -58,12 +58,12 @@ namespace SqlServerStandIn
                         sb.Append(s[j]); j++;
                     }
                     if (j >= n) throw new SqlError("Unclosed quotation mark after the character string '" + sb + "'.");
-                    r.Add(new Tok(c == '\'' ? K.Str : K.QIdent, sb.ToString())); i = j + 1; continue;
+                    r.Add(new Tok(c == '\'' ? TokKind.Str : TokKind.QIdent, sb.ToString())); i = j + 1; continue;
                 }
                 if (c == '@')
                 {
                     int j = i + 1; while (j < n && (s[j] == '@' || IsWord(s[j]))) j++;
-                    r.Add(new Tok(K.Param, s.Substring(i, j - i))); i = j; continue;
+                    r.Add(new Tok(TokKind.Param, s.Substring(i, j - i))); i = j; continue;
                 }
                 if (char.IsDigit(c) || (c == '.' && i + 1 < n && char.IsDigit(s[i + 1])))
                 {
@@ -75,20 +75,20 @@ namespace SqlServerStandIn
                         if (j < n && (s[j] == 'e' || s[j] == 'E') && j + 1 < n && (char.IsDigit(s[j + 1]) || ((s[j + 1] == '-' || s[j + 1] == '+') && j + 2 < n && char.IsDigit(s[j + 2]))))
                         { j += 2; while (j < n && char.IsDigit(s[j])) j++; }
                     }
-                    r.Add(new Tok(K.Num, s.Substring(i, j - i))); i = j; continue;
+                    r.Add(new Tok(TokKind.Num, s.Substring(i, j - i))); i = j; continue;
                 }
                 if (IsWord(c))
                 {
                     int j = i; while (j < n && (IsWord(s[j]) || s[j] == '$')) j++;
-                    r.Add(new Tok(K.Ident, s.Substring(i, j - i))); i = j; continue;
+                    r.Add(new Tok(TokKind.Ident, s.Substring(i, j - i))); i = j; continue;
                 }
                 if (i + 1 < n)
                 {
                     string two = s.Substring(i, 2);
                     if (two == "<>" || two == "<=" || two == ">=" || two == "!=" || two == "||" || two == "!<" || two == "!>")
-                    { r.Add(new Tok(K.Op, two)); i += 2; continue; }
+                    { r.Add(new Tok(TokKind.Op, two)); i += 2; continue; }
                 }
-                r.Add(new Tok(K.Op, c.ToString())); i++;
+                r.Add(new Tok(TokKind.Op, c.ToString())); i++;
             }
             return r;
         }
@@ -101,8 +101,8 @@ namespace SqlServerStandIn
             foreach (var t in toks)
             {
                 // keep tokens apart where gluing them would change meaning
-                if (sb.Length > 0 && t.K != K.Space && t.K != K.Op && (IsWord(sb[sb.Length - 1]) || sb[sb.Length - 1] == '\'' || sb[sb.Length - 1] == '"')
-                    && (t.K == K.Ident || t.K == K.Num || t.K == K.Str || t.K == K.QIdent || t.K == K.Param))
+                if (sb.Length > 0 && t.K != TokKind.Space && t.K != TokKind.Op && (IsWord(sb[sb.Length - 1]) || sb[sb.Length - 1] == '\'' || sb[sb.Length - 1] == '"')
+                    && (t.K == TokKind.Ident || t.K == TokKind.Num || t.K == TokKind.Str || t.K == TokKind.QIdent || t.K == TokKind.Param))
                     sb.Append(' ');
                 sb.Append(t.Emit());
             }
@@ -121,14 +121,14 @@ namespace SqlServerStandIn
             var res = new List<List<Tok>>();
             var cur = new List<Tok>();
             int depth = 0; Tok prev = null; string first = null; bool sawValues = false, ifBody = false, createView = false;
-            void Flush() { if (cur.Any(t => t.K != K.Space)) res.Add(cur); cur = new List<Tok>(); first = null; prev = null; sawValues = false; ifBody = false; createView = false; }
+            void Flush() { if (cur.Any(t => t.K != TokKind.Space)) res.Add(cur); cur = new List<Tok>(); first = null; prev = null; sawValues = false; ifBody = false; createView = false; }
             foreach (var t in toks)
             {
-                if (t.K == K.Space) { cur.Add(t); continue; }
+                if (t.K == TokKind.Space) { cur.Add(t); continue; }
                 if (t.IsOp("(")) depth++;
                 else if (t.IsOp(")")) depth--;
                 if (depth == 0 && t.IsOp(";")) { Flush(); continue; }
-                if (depth == 0 && first != null && t.K == K.Ident && !(prev != null && prev.K == K.Ident && NotAfter.Contains(prev.T)) && !(prev != null && prev.IsOp(".")))
+                if (depth == 0 && first != null && t.K == TokKind.Ident && !(prev != null && prev.K == TokKind.Ident && NotAfter.Contains(prev.T)) && !(prev != null && prev.IsOp(".")))
                 {
                     string w = t.T.ToLowerInvariant();
                     bool starts = AlwaysStarts.Contains(w) || w == "insert" || w == "update" || w == "delete" || w == "select"
@@ -140,7 +140,7 @@ namespace SqlServerStandIn
                 }
                 if (t.Is("values")) sawValues = true;
                 if (first == "create" && prev != null && prev.Is("create") && t.Is("view")) createView = true;
-                if (first == null) first = t.K == K.Ident ? t.T.ToLowerInvariant() : "?";
+                if (first == null) first = t.K == TokKind.Ident ? t.T.ToLowerInvariant() : "?";
                 cur.Add(t); prev = t;
             }
             Flush();
@@ -148,8 +148,8 @@ namespace SqlServerStandIn
         }
 
         // ---------------------------------------------------------------- helpers on token lists
-        static int Next(List<Tok> t, int i) { i++; while (i < t.Count && t[i].K == K.Space) i++; return i; }
-        static int Prev(List<Tok> t, int i) { i--; while (i >= 0 && t[i].K == K.Space) i--; return i; }
+        static int Next(List<Tok> t, int i) { i++; while (i < t.Count && t[i].K == TokKind.Space) i++; return i; }
+        static int Prev(List<Tok> t, int i) { i--; while (i >= 0 && t[i].K == TokKind.Space) i--; return i; }
         static int Match(List<Tok> t, int open)
         {
             int d = 0;
@@ -179,13 +179,13 @@ namespace SqlServerStandIn
                 if (d == 0 && t[i].IsOp(",")) { res.Add(cur); cur = new List<Tok>(); continue; }
                 cur.Add(t[i]);
             }
-            if (cur.Any(x => x.K != K.Space) || res.Count > 0) res.Add(cur);
+            if (cur.Any(x => x.K != TokKind.Space) || res.Count > 0) res.Add(cur);
             return res;
         }
-        static List<Tok> Trim(List<Tok> t) { var r = t.SkipWhile(x => x.K == K.Space).ToList(); while (r.Count > 0 && r[r.Count - 1].K == K.Space) r.RemoveAt(r.Count - 1); return r; }
-        static Tok Str(string s) => new Tok(K.Str, s);
-        static Tok Id(string s) => new Tok(K.Ident, s);
-        static Tok Op(string s) => new Tok(K.Op, s);
+        static List<Tok> Trim(List<Tok> t) { var r = t.SkipWhile(x => x.K == TokKind.Space).ToList(); while (r.Count > 0 && r[r.Count - 1].K == TokKind.Space) r.RemoveAt(r.Count - 1); return r; }
+        static Tok Str(string s) => new Tok(TokKind.Str, s);
+        static Tok Id(string s) => new Tok(TokKind.Ident, s);
+        static Tok Op(string s) => new Tok(TokKind.Op, s);
         static List<Tok> Seq(params object[] parts)
         {
             var r = new List<Tok>();
@@ -205,13 +205,13 @@ namespace SqlServerStandIn
             var t = StripDbo(toks);
             int f = Next(t, -1);
             if (f >= t.Count) return st;
-            st.Verb = t[f].K == K.Ident ? t[f].T.ToLowerInvariant() : "";
+            st.Verb = t[f].K == TokKind.Ident ? t[f].T.ToLowerInvariant() : "";
             int s2 = Next(t, f);
-            string second = s2 < t.Count && t[s2].K == K.Ident ? t[s2].T.ToLowerInvariant() : "";
+            string second = s2 < t.Count && t[s2].K == TokKind.Ident ? t[s2].T.ToLowerInvariant() : "";
             switch (st.Verb)
             {
                 case "set":
-                    if (t.Skip(s2).Any(x => x.K == K.Param)) throw new SqlError("SET of variables is not supported by this stand-in.");
+                    if (t.Skip(s2).Any(x => x.K == TokKind.Param)) throw new SqlError("SET of variables is not supported by this stand-in.");
                     return st; // SET NOCOUNT/ANSI_NULLS/IDENTITY_INSERT...: nothing to do
                 case "use": case "print": case "grant": return st;
                 case "begin":
@@ -301,7 +301,7 @@ namespace SqlServerStandIn
                 if (pe < t.Count && t[pe].Is("percent")) throw new SqlError("TOP ... PERCENT is not supported by this stand-in.");
                 if (pe < t.Count && t[pe].Is("with") && Next(t, pe) < t.Count && t[Next(t, pe)].Is("ties")) end = Next(t, pe);
                 t.RemoveRange(i, end - i + 1);
-                t.Insert(i, new Tok(K.Space, " "));
+                t.Insert(i, new Tok(TokKind.Space, " "));
                 // end of this SELECT: the ')' closing its parentheses, or the end of the statement
                 int d = 0, k = i;
                 for (; k < t.Count; k++)
@@ -309,8 +309,8 @@ namespace SqlServerStandIn
                     if (t[k].IsOp("(")) d++;
                     else if (t[k].IsOp(")")) { if (d == 0) break; d--; }
                 }
-                var lim = new List<Tok> { new Tok(K.Space, " "), Id("LIMIT"), new Tok(K.Space, " ") };
-                lim.AddRange(count); lim.Add(new Tok(K.Space, " "));
+                var lim = new List<Tok> { new Tok(TokKind.Space, " "), Id("LIMIT"), new Tok(TokKind.Space, " ") };
+                lim.AddRange(count); lim.Add(new Tok(TokKind.Space, " "));
                 t.InsertRange(k, lim);
             }
             return t;
@@ -327,11 +327,11 @@ namespace SqlServerStandIn
             for (int i = 0; i < t.Count; i++)
             {
                 var x = t[i];
-                if (x.K == K.Param && (x.T.Equals("@@identity", StringComparison.OrdinalIgnoreCase)))
+                if (x.K == TokKind.Param && (x.T.Equals("@@identity", StringComparison.OrdinalIgnoreCase)))
                 { r.AddRange(Seq("last_insert_rowid()")); continue; }
                 if (x.Is("current_timestamp")) { r.AddRange(Seq("datetime('now','localtime')")); continue; }
                 int o = Next(t, i);
-                bool call = x.K == K.Ident && o < t.Count && t[o].IsOp("(") && !(Prev(t, i) >= 0 && t[Prev(t, i)].IsOp("."));
+                bool call = x.K == TokKind.Ident && o < t.Count && t[o].IsOp("(") && !(Prev(t, i) >= 0 && t[Prev(t, i)].IsOp("."));
                 if (!call) { r.Add(x); continue; }
                 string name = x.T.ToLowerInvariant();
                 int c = Match(t, o);
@@ -386,7 +386,7 @@ namespace SqlServerStandIn
                     for (int k = 0; k < args.Count; k++) { if (k > 0) r.Add(Op(",")); r.AddRange(args[k]); }
                     r.Add(Op(")"));
                 }
-                else { r.Add(new Tok(K.Space, " ")); r.AddRange(rep); r.Add(new Tok(K.Space, " ")); }
+                else { r.Add(new Tok(TokKind.Space, " ")); r.AddRange(rep); r.Add(new Tok(TokKind.Space, " ")); }
                 i = c;
             }
             return r;
@@ -403,8 +403,8 @@ namespace SqlServerStandIn
                 if (!t[i].IsOp("+")) continue;
                 int p = Prev(t, i), n = Next(t, i);
                 if (p < 0 || n >= t.Count) continue;
-                if (t[p].K == K.Op && !t[p].IsOp(")")) continue;           // unary +
-                if (t[p].K == K.Ident && IsKeyword(t[p].T)) continue;
+                if (t[p].K == TokKind.Op && !t[p].IsOp(")")) continue;           // unary +
+                if (t[p].K == TokKind.Ident && IsKeyword(t[p].T)) continue;
                 if (Stringy(t, p, false, isText) || Stringy(t, n, true, isText)) t[i] = Op("||");
             }
             return t;
@@ -418,14 +418,14 @@ namespace SqlServerStandIn
         static bool Stringy(List<Tok> t, int i, bool forward, Func<string, bool> isText)
         {
             var x = t[i];
-            if (x.K == K.Str) return true;
-            if (x.K == K.Num || x.K == K.Param) return false;
+            if (x.K == TokKind.Str) return true;
+            if (x.K == TokKind.Num || x.K == TokKind.Param) return false;
             if (forward)
             {
                 if (x.IsName)
                 {
                     int n = Next(t, i);
-                    if (n < t.Count && t[n].IsOp("(") && x.K == K.Ident) return FuncStringy(t, i, n, Match(t, n), isText);
+                    if (n < t.Count && t[n].IsOp("(") && x.K == TokKind.Ident) return FuncStringy(t, i, n, Match(t, n), isText);
                     // a.b.c: take the last name
                     while (n + 1 < t.Count && t[n].IsOp(".") && t[Next(t, n)].IsName) { i = Next(t, n); n = Next(t, i); }
                     return isText(t[i].T);
@@ -438,7 +438,7 @@ namespace SqlServerStandIn
             {
                 int o = MatchBack(t, i); if (o < 0) return false;
                 int f = Prev(t, o);
-                if (f >= 0 && t[f].K == K.Ident && !IsKeyword(t[f].T)) return FuncStringy(t, f, o, i, isText);
+                if (f >= 0 && t[f].K == TokKind.Ident && !IsKeyword(t[f].T)) return FuncStringy(t, f, o, i, isText);
                 return GroupStringy(t, o, i, isText);
             }
             return false;
@@ -451,7 +451,7 @@ namespace SqlServerStandIn
             if (f.Equals("tsql_convert", StringComparison.OrdinalIgnoreCase))
             {
                 int a = Next(t, open);
-                return a < t.Count && t[a].K == K.Str && (t[a].T.Contains("char") || t[a].T.Contains("text"));
+                return a < t.Count && t[a].K == TokKind.Str && (t[a].T.Contains("char") || t[a].T.Contains("text"));
             }
             if (f.Equals("ifnull", StringComparison.OrdinalIgnoreCase) || f.Equals("coalesce", StringComparison.OrdinalIgnoreCase) || f.Equals("max", StringComparison.OrdinalIgnoreCase) || f.Equals("min", StringComparison.OrdinalIgnoreCase))
                 return GroupStringy(t, open, close, isText);
@@ -465,7 +465,7 @@ namespace SqlServerStandIn
             {
                 if (t[k].IsOp("(")) d++; else if (t[k].IsOp(")")) d--;
                 if (d != 0) continue;
-                if (t[k].K == K.Str || t[k].IsOp("||")) return true;
+                if (t[k].K == TokKind.Str || t[k].IsOp("||")) return true;
                 if (t[k].IsName && !(Next(t, k) < close && (t[Next(t, k)].IsOp(".") || t[Next(t, k)].IsOp("("))) && isText(t[k].T)) return true;
             }
             return false;
@@ -481,7 +481,7 @@ namespace SqlServerStandIn
             int nameIx = Next(t, ct);
             var nameToks = new List<Tok>();
             int o = nameIx;
-            while (o < t.Count && !t[o].IsOp("(")) { if (t[o].K != K.Space) nameToks.Add(t[o]); o++; }
+            while (o < t.Count && !t[o].IsOp("(")) { if (t[o].K != TokKind.Space) nameToks.Add(t[o]); o++; }
             if (o >= t.Count) throw new SqlError("CREATE TABLE without a column list is not supported.");
             string table = nameToks.Last().T;
             int c = Match(t, o);
@@ -510,7 +510,7 @@ namespace SqlServerStandIn
                 if (tp < d.Count && d[tp].IsOp("("))
                 {
                     int tc = Match(d, tp);
-                    foreach (var x in d.GetRange(tp, tc - tp + 1)) typeToks.Add(x.Is("max") ? new Tok(K.Num, "-1") : x);
+                    foreach (var x in d.GetRange(tp, tc - tp + 1)) typeToks.Add(x.Is("max") ? new Tok(TokKind.Num, "-1") : x);
                     after = tc + 1;
                 }
                 var rest = new List<Tok>();
@@ -531,7 +531,7 @@ namespace SqlServerStandIn
                     if (x.Is("default"))
                     {
                         int n = Next(d, k);
-                        if (n < d.Count && d[n].K == K.Ident && Next(d, n) < d.Count && d[Next(d, n)].IsOp("("))
+                        if (n < d.Count && d[n].K == TokKind.Ident && Next(d, n) < d.Count && d[Next(d, n)].IsOp("("))
                         {   // DEFAULT getdate()  ->  DEFAULT (getdate())
                             int e = Match(d, Next(d, n));
                             rest.Add(x); rest.Add(Op("(")); rest.AddRange(d.GetRange(n, e - n + 1)); rest.Add(Op(")"));
@@ -549,12 +549,12 @@ namespace SqlServerStandIn
                     if (pk)
                     {
                         RemovePk(rest);
-                        outDefs.Add(new Tok(K.QIdent, col).Emit() + " INTEGER PRIMARY KEY AUTOINCREMENT " + Emit(rest));
+                        outDefs.Add(new Tok(TokKind.QIdent, col).Emit() + " INTEGER PRIMARY KEY AUTOINCREMENT " + Emit(rest));
                         identityPk = true; continue;
                     }
                     rest.RemoveAll(x => x.Is("not") || (x.Is("null")));
                 }
-                string def = new Tok(K.QIdent, col).Emit() + " " + Emit(typeToks) + " " + Emit(rest);
+                string def = new Tok(TokKind.QIdent, col).Emit() + " " + Emit(typeToks) + " " + Emit(rest);
                 if (isText) def += " COLLATE NOCASE";
                 if (isDate) def += " COLLATE DTCMP";
                 outDefs.Add(def);
@@ -569,28 +569,28 @@ namespace SqlServerStandIn
                     var cols = op < 0 ? new List<List<Tok>>() : Args(tc, op, Match(tc, op));
                     if (cols.Count == 1 && Trim(cols[0]).Count > 0 && Trim(cols[0])[0].T.Equals(identity, StringComparison.OrdinalIgnoreCase))
                     {
-                        int ix = outDefs.FindIndex(s => s.StartsWith(new Tok(K.QIdent, identity).Emit() + " "));
+                        int ix = outDefs.FindIndex(s => s.StartsWith(new Tok(TokKind.QIdent, identity).Emit() + " "));
                         string restOf = outDefs[ix].Substring(outDefs[ix].IndexOf(' ') + 1);
                         restOf = restOf.Substring(restOf.IndexOf(' ') + 1);
-                        outDefs[ix] = new Tok(K.QIdent, identity).Emit() + " INTEGER PRIMARY KEY AUTOINCREMENT " + restOf;
+                        outDefs[ix] = new Tok(TokKind.QIdent, identity).Emit() + " INTEGER PRIMARY KEY AUTOINCREMENT " + restOf;
                         identityPk = true; continue;
                     }
                 }
                 outDefs.Add(Emit(tc));
             }
-            string q = new Tok(K.QIdent, table).Emit();
+            string q = new Tok(TokKind.QIdent, table).Emit();
             st.Sql = "CREATE TABLE " + q + " (\n  " + string.Join(",\n  ", outDefs) + "\n)";
             if (dateCols.Count > 0)
             {
-                string sets = string.Join(", ", dateCols.Select(x => { var qc = new Tok(K.QIdent, x).Emit(); return qc + "=dtnorm(" + qc + ")"; }));
-                string of = string.Join(", ", dateCols.Select(x => new Tok(K.QIdent, x).Emit()));
-                st.After.Add("CREATE TRIGGER " + new Tok(K.QIdent, table + "__dt_ins").Emit() + " AFTER INSERT ON " + q + " BEGIN UPDATE " + q + " SET " + sets + " WHERE rowid=NEW.rowid; END");
-                st.After.Add("CREATE TRIGGER " + new Tok(K.QIdent, table + "__dt_upd").Emit() + " AFTER UPDATE OF " + of + " ON " + q + " BEGIN UPDATE " + q + " SET " + sets + " WHERE rowid=NEW.rowid; END");
+                string sets = string.Join(", ", dateCols.Select(x => { var qc = new Tok(TokKind.QIdent, x).Emit(); return qc + "=dtnorm(" + qc + ")"; }));
+                string of = string.Join(", ", dateCols.Select(x => new Tok(TokKind.QIdent, x).Emit()));
+                st.After.Add("CREATE TRIGGER " + new Tok(TokKind.QIdent, table + "__dt_ins").Emit() + " AFTER INSERT ON " + q + " BEGIN UPDATE " + q + " SET " + sets + " WHERE rowid=NEW.rowid; END");
+                st.After.Add("CREATE TRIGGER " + new Tok(TokKind.QIdent, table + "__dt_upd").Emit() + " AFTER UPDATE OF " + of + " ON " + q + " BEGIN UPDATE " + q + " SET " + sets + " WHERE rowid=NEW.rowid; END");
             }
             if (identity != null && !identityPk)
             {
-                string qc = new Tok(K.QIdent, identity).Emit();
-                st.After.Add("CREATE TRIGGER " + new Tok(K.QIdent, table + "__identity").Emit() + " AFTER INSERT ON " + q + " WHEN NEW." + qc + " IS NULL BEGIN UPDATE " + q + " SET " + qc + "=(SELECT ifnull(max(" + qc + "),0)+1 FROM " + q + ") WHERE rowid=NEW.rowid; END");
+                string qc = new Tok(TokKind.QIdent, identity).Emit();
+                st.After.Add("CREATE TRIGGER " + new Tok(TokKind.QIdent, table + "__identity").Emit() + " AFTER INSERT ON " + q + " WHEN NEW." + qc + " IS NULL BEGIN UPDATE " + q + " SET " + qc + "=(SELECT ifnull(max(" + qc + "),0)+1 FROM " + q + ") WHERE rowid=NEW.rowid; END");
             }
             return st;
         }

@@ -12,28 +12,28 @@ using System.Threading;
 namespace SqlServerStandIn
 {
     /// <summary>Little-endian writer for a TDS message body.</summary>
-    sealed class W
+    sealed class TdsWriter
     {
         readonly MemoryStream ms = new MemoryStream();
         public long Length => ms.Length;
-        public W B(int b) { ms.WriteByte((byte)b); return this; }
-        public W U16(int v) { B(v); B(v >> 8); return this; }
-        public W I32(int v) { U16(v); U16(v >> 16); return this; }
-        public W U32(uint v) => I32((int)v);
-        public W I64(long v) { I32((int)v); I32((int)(v >> 32)); return this; }
-        public W Bytes(byte[] b) { ms.Write(b, 0, b.Length); return this; }
-        public W BVar(string s) { B(s.Length); return Bytes(Encoding.Unicode.GetBytes(s)); }
-        public W UsVar(string s) { U16(s.Length); return Bytes(Encoding.Unicode.GetBytes(s)); }
+        public TdsWriter B(int b) { ms.WriteByte((byte)b); return this; }
+        public TdsWriter U16(int v) { B(v); B(v >> 8); return this; }
+        public TdsWriter I32(int v) { U16(v); U16(v >> 16); return this; }
+        public TdsWriter U32(uint v) => I32((int)v);
+        public TdsWriter I64(long v) { I32((int)v); I32((int)(v >> 32)); return this; }
+        public TdsWriter Bytes(byte[] b) { ms.Write(b, 0, b.Length); return this; }
+        public TdsWriter BVar(string s) { B(s.Length); return Bytes(Encoding.Unicode.GetBytes(s)); }
+        public TdsWriter UsVar(string s) { U16(s.Length); return Bytes(Encoding.Unicode.GetBytes(s)); }
         public byte[] ToArray() => ms.ToArray();
         /// <summary>Token with a USHORT length prefix.</summary>
-        public W Token(int type, W body) { var b = body.ToArray(); B(type); U16(b.Length); return Bytes(b); }
+        public TdsWriter Token(int type, TdsWriter body) { var b = body.ToArray(); B(type); U16(b.Length); return Bytes(b); }
     }
 
     /// <summary>Little-endian reader over a TDS message body.</summary>
-    sealed class R
+    sealed class TdsReader
     {
         readonly byte[] b; public int P;
-        public R(byte[] data, int pos = 0) { b = data; P = pos; }
+        public TdsReader(byte[] data, int pos = 0) { b = data; P = pos; }
         public bool End => P >= b.Length;
         public byte U8() => b[P++];
         public int U16() { int v = b[P] | (b[P + 1] << 8); P += 2; return v; }
@@ -73,7 +73,7 @@ namespace SqlServerStandIn
                         case 0x01: Batch(data); break;
                         case 0x03: Rpc(data); break;
                         case 0x0E: Transaction(data); break;
-                        case 0x06: Send(new W().Token2Done(0xFD, DoneAttn, 0, 0)); break;
+                        case 0x06: Send(new TdsWriter().Token2Done(0xFD, DoneAttn, 0, 0)); break;
                         default: SendError("Unsupported TDS packet type " + type + ".", 0xFD); break;
                     }
                 }
@@ -107,7 +107,7 @@ namespace SqlServerStandIn
             return true;
         }
 
-        void Send(W w, int type = 0x04)
+        void Send(TdsWriter w, int type = 0x04)
         {
             var data = w.ToArray(); int max = packetSize - 8, off = 0; byte id = 1;
             var outp = new MemoryStream();
@@ -130,7 +130,7 @@ namespace SqlServerStandIn
             // options: VERSION, ENCRYPTION (2 = not supported), INSTOPT, THREADID, MARS
             var data = new byte[] { 11, 0, 0x08, 0x34, 0, 0, 2, 0, 0, 0, 0, 0, 0 };
             int[] lens = { 6, 1, 1, 4, 1 };
-            var w = new W(); int off = lens.Length * 5 + 1;
+            var w = new TdsWriter(); int off = lens.Length * 5 + 1;
             for (int i = 0; i < lens.Length; i++) { w.B(i).B(off >> 8).B(off).B(0).B(lens[i]); off += lens[i]; }
             w.B(0xFF).Bytes(data);
             Send(w);
@@ -138,7 +138,7 @@ namespace SqlServerStandIn
 
         void Login(byte[] d)
         {
-            var r = new R(d);
+            var r = new TdsReader(d);
             r.P = 8; int requested = r.I32();
             r.P = 68; int dbOff = r.U16(), dbLen = r.U16();
             string db = dbLen > 0 ? Encoding.Unicode.GetString(d, dbOff, dbLen * 2) : "";
@@ -146,12 +146,12 @@ namespace SqlServerStandIn
             try { engine = new Engine(dbPath); }
             catch (Exception ex) { SendError("Cannot open database: " + ex.Message, 0xFD); return; }
             int size = requested >= 512 && requested <= 32767 ? requested : 4096;
-            var w = new W();
-            w.Token(0xE3, new W().B(1).BVar(db).BVar("master"));
-            w.Token(0xE3, new W().B(7).B(5).Bytes(Collation).B(0));
-            w.Token(0xE3, new W().B(2).BVar("us_english").BVar(""));
-            w.Token(0xAD, new W().B(1).B(0x74).B(0).B(0).B(4).BVar("Microsoft SQL Server").B(11).B(0).B(0x08).B(0x34));
-            w.Token(0xE3, new W().B(4).BVar(size.ToString()).BVar(packetSize.ToString()));
+            var w = new TdsWriter();
+            w.Token(0xE3, new TdsWriter().B(1).BVar(db).BVar("master"));
+            w.Token(0xE3, new TdsWriter().B(7).B(5).Bytes(Collation).B(0));
+            w.Token(0xE3, new TdsWriter().B(2).BVar("us_english").BVar(""));
+            w.Token(0xAD, new TdsWriter().B(1).B(0x74).B(0).B(0).B(4).BVar("Microsoft SQL Server").B(11).B(0).B(0x08).B(0x34));
+            w.Token(0xE3, new TdsWriter().B(4).BVar(size.ToString()).BVar(packetSize.ToString()));
             w.Token2Done(0xFD, DoneFinal, 0, 0);
             Send(w);
             packetSize = size;
@@ -169,8 +169,8 @@ namespace SqlServerStandIn
 
         void Rpc(byte[] d)
         {
-            var r = new R(d, SkipHeaders(d));
-            var w = new W();
+            var r = new TdsReader(d, SkipHeaders(d));
+            var w = new TdsWriter();
             try
             {
                 int nl = r.U16();
@@ -237,10 +237,10 @@ namespace SqlServerStandIn
             string error = null; List<Result> results = null;
             if (Watch(() => results = engine.Run(sql, pars, out error)))
             {   // ATTENTION (cancel / command timeout) arrived while the statement ran
-                Send(new W().Token2Done(0xFD, DoneAttn, 0, 0));
+                Send(new TdsWriter().Token2Done(0xFD, DoneAttn, 0, 0));
                 return;
             }
-            var w = new W();
+            var w = new TdsWriter();
             byte doneTok = (byte)(rpc ? 0xFF : 0xFD);
             for (int i = 0; i < results.Count; i++)
             {
@@ -257,9 +257,9 @@ namespace SqlServerStandIn
 
         void Transaction(byte[] d)
         {
-            var r = new R(d, SkipHeaders(d));
+            var r = new TdsReader(d, SkipHeaders(d));
             int req = r.U16();
-            var w = new W();
+            var w = new TdsWriter();
             try
             {
                 switch (req)
@@ -267,12 +267,12 @@ namespace SqlServerStandIn
                     case 5: // begin
                         engine.Exec("BEGIN");
                         tranId++;
-                        w.Token(0xE3, new W().B(8).B(8).I64(tranId).B(0));
+                        w.Token(0xE3, new TdsWriter().B(8).B(8).I64(tranId).B(0));
                         break;
                     case 7: // commit
                     case 8: // rollback
                         if (!engine.InAutocommit()) engine.Exec(req == 7 ? "COMMIT" : "ROLLBACK");
-                        w.Token(0xE3, new W().B(req == 7 ? 9 : 10).B(0).B(8).I64(tranId));
+                        w.Token(0xE3, new TdsWriter().B(req == 7 ? 9 : 10).B(0).B(8).I64(tranId));
                         break;
                     case 9: break; // save point: ignored
                     default: throw new SqlError("Distributed transactions are not supported by this stand-in.");
@@ -285,18 +285,18 @@ namespace SqlServerStandIn
 
         void SendError(string msg, int doneTok)
         {
-            var w = new W(); WriteError(w, msg);
+            var w = new TdsWriter(); WriteError(w, msg);
             w.Token2Done(doneTok, DoneError, 0, 0);
             Send(w);
         }
 
-        void WriteError(W w, string msg)
+        void WriteError(TdsWriter w, string msg)
         {
-            w.Token(0xAA, new W().I32(50000).B(1).B(16).UsVar(msg.Length > 4000 ? msg.Substring(0, 4000) : msg).BVar("SqlServerStandIn").BVar("").I32(1));
+            w.Token(0xAA, new TdsWriter().I32(50000).B(1).B(16).UsVar(msg.Length > 4000 ? msg.Substring(0, 4000) : msg).BVar("SqlServerStandIn").BVar("").I32(1));
         }
 
         // ------------------------------------------------------------ parameter values (TYPE_INFO + data)
-        static object ReadValue(R r)
+        static object ReadValue(TdsReader r)
         {
             byte t = r.U8();
             switch (t)
@@ -377,7 +377,7 @@ namespace SqlServerStandIn
             }
         }
 
-        static byte[] Plp(R r)
+        static byte[] Plp(TdsReader r)
         {
             long total = r.I64();
             if (total == -1) return null;
@@ -394,20 +394,20 @@ namespace SqlServerStandIn
             return Encoding.GetEncoding(cp);
         }
 
-        static int Int24(R r) { var b = r.Bytes(3); return b[0] | (b[1] << 8) | (b[2] << 16); }
-        static TimeSpan Time(R r, int len, int scale)
+        static int Int24(TdsReader r) { var b = r.Bytes(3); return b[0] | (b[1] << 8) | (b[2] << 16); }
+        static TimeSpan Time(TdsReader r, int len, int scale)
         {
             var b = r.Bytes(len); long v = 0;
             for (int i = len - 1; i >= 0; i--) v = (v << 8) | b[i];
             for (int i = scale; i < 7; i++) v *= 10;
             return new TimeSpan(v);
         }
-        static DateTime DateTime8(R r) { int days = r.I32(); uint ticks = r.U32(); return new DateTime(1900, 1, 1).AddDays(days).AddMilliseconds(Math.Round(ticks * 10.0 / 3.0)); }
-        static DateTime SmallDateTime(R r) { int days = r.U16(); int mins = r.U16(); return new DateTime(1900, 1, 1).AddDays(days).AddMinutes(mins); }
-        static decimal Money8(R r) { long hi = r.I32(); long lo = r.U32(); return (decimal)((hi << 32) | lo) / 10000m; }
+        static DateTime DateTime8(TdsReader r) { int days = r.I32(); uint ticks = r.U32(); return new DateTime(1900, 1, 1).AddDays(days).AddMilliseconds(Math.Round(ticks * 10.0 / 3.0)); }
+        static DateTime SmallDateTime(TdsReader r) { int days = r.U16(); int mins = r.U16(); return new DateTime(1900, 1, 1).AddDays(days).AddMinutes(mins); }
+        static decimal Money8(TdsReader r) { long hi = r.I32(); long lo = r.U32(); return (decimal)((hi << 32) | lo) / 10000m; }
 
         // ------------------------------------------------------------ result sets
-        static void WriteColumns(W w, List<Column> cols)
+        static void WriteColumns(TdsWriter w, List<Column> cols)
         {
             w.B(0x81).U16(cols.Count);
             foreach (var c in cols)
@@ -415,23 +415,23 @@ namespace SqlServerStandIn
                 w.U32(0).U16(0x0001 | 0x0008);   // user type; flags: nullable, updatable unknown
                 switch (c.Type)
                 {
-                    case TT.Int1: w.B(0x26).B(1); break;
-                    case TT.Int2: w.B(0x26).B(2); break;
-                    case TT.Int4: w.B(0x26).B(4); break;
-                    case TT.Int8: w.B(0x26).B(8); break;
-                    case TT.Bit: w.B(0x68).B(1); break;
-                    case TT.Float: w.B(0x6D).B(8); break;
-                    case TT.Decimal: w.B(0x6A).B(17).B(c.Prec).B(c.Scale); break;
-                    case TT.DateTime: w.B(0x6F).B(8); break;
-                    case TT.NVarChar: w.B(0xE7).U16(8000).Bytes(Collation); break;
-                    case TT.NVarCharMax: w.B(0xE7).U16(0xFFFF).Bytes(Collation); break;
-                    case TT.VarBinaryMax: w.B(0xA5).U16(0xFFFF); break;
+                    case ColumnType.Int1: w.B(0x26).B(1); break;
+                    case ColumnType.Int2: w.B(0x26).B(2); break;
+                    case ColumnType.Int4: w.B(0x26).B(4); break;
+                    case ColumnType.Int8: w.B(0x26).B(8); break;
+                    case ColumnType.Bit: w.B(0x68).B(1); break;
+                    case ColumnType.Float: w.B(0x6D).B(8); break;
+                    case ColumnType.Decimal: w.B(0x6A).B(17).B(c.Prec).B(c.Scale); break;
+                    case ColumnType.DateTime: w.B(0x6F).B(8); break;
+                    case ColumnType.NVarChar: w.B(0xE7).U16(8000).Bytes(Collation); break;
+                    case ColumnType.NVarCharMax: w.B(0xE7).U16(0xFFFF).Bytes(Collation); break;
+                    case ColumnType.VarBinaryMax: w.B(0xA5).U16(0xFFFF); break;
                 }
                 w.BVar(c.Name.Length > 128 ? c.Name.Substring(0, 128) : c.Name);
             }
         }
 
-        static void WriteRow(W w, List<Column> cols, object[] row)
+        static void WriteRow(TdsWriter w, List<Column> cols, object[] row)
         {
             w.B(0xD1);
             for (int i = 0; i < cols.Count; i++)
@@ -439,14 +439,14 @@ namespace SqlServerStandIn
                 var v = row[i]; var c = cols[i];
                 switch (c.Type)
                 {
-                    case TT.Int1: case TT.Int2: case TT.Int4: case TT.Int8:
+                    case ColumnType.Int1: case ColumnType.Int2: case ColumnType.Int4: case ColumnType.Int8:
                         if (v == null) { w.B(0); break; }
                         long l = (long)v;
-                        if (c.Type == TT.Int1) w.B(1).B((int)l); else if (c.Type == TT.Int2) w.B(2).U16((int)l); else if (c.Type == TT.Int4) w.B(4).I32((int)l); else w.B(8).I64(l);
+                        if (c.Type == ColumnType.Int1) w.B(1).B((int)l); else if (c.Type == ColumnType.Int2) w.B(2).U16((int)l); else if (c.Type == ColumnType.Int4) w.B(4).I32((int)l); else w.B(8).I64(l);
                         break;
-                    case TT.Bit: if (v == null) w.B(0); else w.B(1).B((bool)v ? 1 : 0); break;
-                    case TT.Float: if (v == null) w.B(0); else w.B(8).I64(BitConverter.DoubleToInt64Bits((double)v)); break;
-                    case TT.Decimal:
+                    case ColumnType.Bit: if (v == null) w.B(0); else w.B(1).B((bool)v ? 1 : 0); break;
+                    case ColumnType.Float: if (v == null) w.B(0); else w.B(8).I64(BitConverter.DoubleToInt64Bits((double)v)); break;
+                    case ColumnType.Decimal:
                         {
                             if (v == null) { w.B(0); break; }
                             decimal m = (decimal)v;
@@ -456,7 +456,7 @@ namespace SqlServerStandIn
                             for (int k = 0; k < 16; k++) w.B(k < bytes.Length ? bytes[k] : 0);
                             break;
                         }
-                    case TT.DateTime:
+                    case ColumnType.DateTime:
                         {
                             if (v == null) { w.B(0); break; }
                             var dt = (DateTime)v;
@@ -466,11 +466,11 @@ namespace SqlServerStandIn
                             w.B(8).I32(days).U32(ticks);
                             break;
                         }
-                    case TT.NVarChar:
+                    case ColumnType.NVarChar:
                         if (v == null) w.U16(0xFFFF);
                         else { var b = Encoding.Unicode.GetBytes((string)v); w.U16(b.Length).Bytes(b); }
                         break;
-                    case TT.NVarCharMax: case TT.VarBinaryMax:
+                    case ColumnType.NVarCharMax: case ColumnType.VarBinaryMax:
                         {
                             if (v == null) { w.I64(-1); break; }
                             var b = v as byte[] ?? Encoding.Unicode.GetBytes((string)v);
@@ -484,9 +484,9 @@ namespace SqlServerStandIn
         }
     }
 
-    static class WExt
+    static class TdsWriterExtensions
     {
-        public static W Token2Done(this W w, int token, int status, int curCmd, long count)
+        public static TdsWriter Token2Done(this TdsWriter w, int token, int status, int curCmd, long count)
             => w.B(token).U16(status).U16(curCmd).I64(count);
     }
 }
