@@ -145,23 +145,23 @@ namespace Galsalor.App_Code
         /// <returns></returns>
         public string TranEnroll(string str)
         {
-            string signType = "参数错误";
+            string enrollType = "参数错误";
             if (!cf.IsNullOrEmpty(str))
             {
                 switch (str)
                 {
                     case "0":
-                        signType = "按时间";
+                        enrollType = "按时间";
                         break;
                     case "1":
-                        signType = "老师甄选";
+                        enrollType = "老师甄选";
                         break;
                     default:
-                        signType = "参数溢出";
+                        enrollType = "参数溢出";
                         break;
                 }
             }
-            return signType;
+            return enrollType;
         }
 
         /// <summary>
@@ -171,23 +171,23 @@ namespace Galsalor.App_Code
         /// <returns></returns>
         public string TranEndType(string str)
         {
-            string signType = "参数错误";
+            string endType = "参数错误";
             if (!cf.IsNullOrEmpty(str))
             {
                 switch (str)
                 {
                     case "C":
-                        signType = "学分";
+                        endType = "学分";
                         break;
                     case "R":
-                        signType = "等级";
+                        endType = "等级";
                         break;
                     default:
-                        signType = "参数溢出";
+                        endType = "参数溢出";
                         break;
                 }
             }
-            return signType;
+            return endType;
         }
 
 
