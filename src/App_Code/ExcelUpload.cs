@@ -48,7 +48,7 @@ namespace Galsalor.App_Code
         {
             bool filexsl = false;
             string[] filetype = { ".xls", ".xlsx" };//上传文件类型字符串数组
-            string SQz = "";
+            string msg = "";
             string filePath = System.Web.HttpContext.Current.Request.MapPath("~/upload/");//默认路径
             if (myFileUpload.HasFile) //验证文件是否存在  
             {   //检测是否符合文件类型
@@ -58,7 +58,7 @@ namespace Galsalor.App_Code
                     if (FileClass == filetype[i])
                     {
                         filexsl = true;
-                        SQz = filetype[i];
+                        msg = filetype[i];
                     }
                 }
                 if (filexsl) //符合文件类型  
@@ -67,11 +67,11 @@ namespace Galsalor.App_Code
                     int FileLen = myFileUpload.PostedFile.ContentLength;
                     if (FileLen <= 50)
                     {
-                        SQz = "上传的文件没有资料";
+                        msg = "上传的文件没有资料";
                     }
                     else if (FileLen >= 1048576)
                     {
-                        SQz = "上传的文件超过1M";
+                        msg = "上传的文件超过1M";
                     }
                     else
                     {
@@ -81,21 +81,21 @@ namespace Galsalor.App_Code
                         }
                         catch (Exception ex)//文件保存出错  
                         {
-                            SQz = SQz + ex.Message;
+                            msg = msg + ex.Message;
                         }
                     }
                 }
                 else//文件类型不符，返回文件名  
                 {
-                    SQz = "不允许上传其他类型的文件：" + myFileUpload.PostedFile.FileName;
+                    msg = "不允许上传其他类型的文件：" + myFileUpload.PostedFile.FileName;
                 }
             }
             else //文件不存在
             {
-                SQz = "请选择要上传的Excel文件";
+                msg = "请选择要上传的Excel文件";
             }
 
-            return SQz;
+            return msg;
         }
 
         /// <summary>
