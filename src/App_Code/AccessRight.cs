@@ -200,7 +200,7 @@ namespace Galsalor.App_Code
         {
             int ResultValue = 10;
             string strSql = "select ConfigValue from BS_Config where ConfigCode='C011'";
-            System.Data.SqlClient.SqlDataReader sdr = db.ExcuteReader(strSql.ToString());
+            System.Data.SqlClient.SqlDataReader sdr = db.ExcuteReader(strSql);
             while (sdr.Read())
             {
                 ResultValue = Convert.ToInt32(sdr[0].ToString());

@@ -28,9 +28,9 @@ namespace Galsalor.register
         protected void btnUpdate_Click(object sender, EventArgs e)
         {
             bool saveEndFlag = true;
-            string strID = TxtUserID.Text.ToString();//当前账号ID
-            string strPass = txtt_pass.Text.ToString();//第一次输入的新密码
-            string strPass2 = txtt_pass2.Text.ToString();//第二次输入的新密码
+            string strID = TxtUserID.Text;//当前账号ID
+            string strPass = txtt_pass.Text;//第一次输入的新密码
+            string strPass2 = txtt_pass2.Text;//第二次输入的新密码
 
             if (txtt_pass.Text.Length > 100)
             {
