@@ -153,8 +153,8 @@ namespace Galsalor
         {
             bool isCheck = true;
             string ErrMsg = "";
-            string UserID = TxtUserID.Text.ToString();
-            string PassWord = TxtPassWord.Text.ToString();
+            string UserID = TxtUserID.Text;
+            string PassWord = TxtPassWord.Text;
             if (string.IsNullOrEmpty(UserID))
                 return;
             UserID = cf.InitString(UserID);

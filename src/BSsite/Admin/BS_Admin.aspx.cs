@@ -101,10 +101,10 @@ namespace Galsalor
         {
             GridViewRow gvr = GridView1.Rows[e.RowIndex];
             string strID = GridView1.DataKeys[e.RowIndex].Value.ToString();
-            string UserID = gvr.Cells[0].Text.ToString().Trim();
-            string UserName = ((TextBox)gvr.Cells[1].Controls[0]).Text.ToString().Trim();
-            string PassWord = ((TextBox)gvr.FindControl("TxtPassWord")).Text.ToString().Trim();
-            string State = ((DropDownList)gvr.FindControl("DDLState")).SelectedValue.ToString();
+            string UserID = gvr.Cells[0].Text.Trim();
+            string UserName = ((TextBox)gvr.Cells[1].Controls[0]).Text.Trim();
+            string PassWord = ((TextBox)gvr.FindControl("TxtPassWord")).Text.Trim();
+            string State = ((DropDownList)gvr.FindControl("DDLState")).SelectedValue;
 
             bool isUp = true;
             string Msg = "";
@@ -177,7 +177,7 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
-                    LabMsg.Text = "编辑管理员账号失败[" + UserID + "]" + ex.Message.ToString();
+                    LabMsg.Text = "编辑管理员账号失败[" + UserID + "]" + ex.Message;
                     this.Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
@@ -231,7 +231,7 @@ namespace Galsalor
                 {
                     string sqlstr = " delete from BS_Admin where ID='" + strID + "' ";
                     db.ExcuteCommandSql(sqlstr);
-                    string UserID = GridView1.Rows[e.RowIndex].Cells[0].Text.ToString();
+                    string UserID = GridView1.Rows[e.RowIndex].Cells[0].Text;
                     GridView1.EditIndex = -1;
                     ShowData();
 
@@ -239,7 +239,7 @@ namespace Galsalor
                 }
                 catch
                 {
-                    LabMsg.Text = "刪除一个管理员账号失败[" + GridView1.Rows[e.RowIndex].Cells[0].Text.ToString() + "]";
+                    LabMsg.Text = "刪除一个管理员账号失败[" + GridView1.Rows[e.RowIndex].Cells[0].Text + "]";
                     this.Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
@@ -290,10 +290,10 @@ namespace Galsalor
         {
             bool isAdd = true;
             string Msg = "";
-            string UserID = TxtUserID.Text.ToString();
-            string UserName = TxtUserName.Text.ToString();
-            string PassWord = TxtPassWord.Text.ToString();
-            string State = DDLState.SelectedValue.ToString();
+            string UserID = TxtUserID.Text;
+            string UserName = TxtUserName.Text;
+            string PassWord = TxtPassWord.Text;
+            string State = DDLState.SelectedValue;
 
             UserID = cf.InitString(UserID);
             UserName = cf.InitString(UserName);
@@ -388,7 +388,7 @@ namespace Galsalor
                 catch (Exception ex)
                 {
                     db.SqlConnClose();
-                    LabMsg.Text = "添加管理员账号失败[" + UserID + "]" + ex.Message.ToString();
+                    LabMsg.Text = "添加管理员账号失败[" + UserID + "]" + ex.Message;
                     this.Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }

@@ -105,9 +105,9 @@ namespace Galsalor
         {
             GridViewRow gvr = GridView1.Rows[e.RowIndex];
             string strID = GridView1.DataKeys[e.RowIndex].Value.ToString();
-            string ClassName = ((TextBox)gvr.Cells[1].Controls[0]).Text.ToString().Trim();
-            string State = ((DropDownList)gvr.FindControl("DDLState")).SelectedValue.ToString();
-            string GradeID = ((DropDownList)gvr.FindControl("DDLGradeName")).SelectedValue.ToString();
+            string ClassName = ((TextBox)gvr.Cells[1].Controls[0]).Text.Trim();
+            string State = ((DropDownList)gvr.FindControl("DDLState")).SelectedValue;
+            string GradeID = ((DropDownList)gvr.FindControl("DDLGradeName")).SelectedValue;
 
             bool isUp = true;
             string Msg = "";
@@ -162,7 +162,7 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
-                    LabMsg.Text = "编辑班级名称失败[" + ClassName + "]" + ex.Message.ToString();
+                    LabMsg.Text = "编辑班级名称失败[" + ClassName + "]" + ex.Message;
                     this.Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
@@ -200,7 +200,7 @@ namespace Galsalor
                     if (ddl != null)
                     {
                         string GID = (e.Row.DataItem as DataRowView)["GID"].ToString();
-                        ListItem li = ddl.Items.FindByValue(GID.ToString());
+                        ListItem li = ddl.Items.FindByValue(GID);
                         if (li != null)
                         {
                             ddl.SelectedIndex = -1;
@@ -225,7 +225,7 @@ namespace Galsalor
                 if (db.IsExistInTable(sql))
                 {
                     isDel = false;
-                    Msg = "刪除一个班级失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text.ToString() + "],其下有学生";
+                    Msg = "刪除一个班级失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text + "],其下有学生";
                     this.Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
 
@@ -233,7 +233,7 @@ namespace Galsalor
                 {
                     string sqlstr = " delete from BS_Class where ID='" + strID + "' ";
                     db.ExcuteCommandSql(sqlstr);
-                    string ClassName = GridView1.Rows[e.RowIndex].Cells[1].Text.ToString();
+                    string ClassName = GridView1.Rows[e.RowIndex].Cells[1].Text;
                     GridView1.EditIndex = -1;
                     ShowData();
 
@@ -243,7 +243,7 @@ namespace Galsalor
             catch
             {
                 isDel = false;
-                Msg = "刪除一个班级失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text.ToString() + "]";
+                Msg = "刪除一个班级失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text + "]";
             }
 
             if (isDel)
@@ -298,9 +298,9 @@ namespace Galsalor
         {
             bool isAdd = true;
             string Msg = "";
-            string ClassName = TxtClassName_Add.Text.ToString();
-            string State = DDLState_Add.Text.ToString();
-            string GradeID = DDLGradeName_Add.SelectedValue.ToString();
+            string ClassName = TxtClassName_Add.Text;
+            string State = DDLState_Add.Text;
+            string GradeID = DDLGradeName_Add.SelectedValue;
 
             ClassName = cf.InitString(ClassName);
 
@@ -356,7 +356,7 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
-                    LabMsg.Text = "添加班级名称失败[" + ClassName + "]" + ex.Message.ToString();
+                    LabMsg.Text = "添加班级名称失败[" + ClassName + "]" + ex.Message;
                     this.Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }

@@ -47,11 +47,11 @@ namespace Galsalor
         }
         protected void BT_Add_Click(object sender, EventArgs e)
         {
-            string StrID = TxtID.Text.ToString();
+            string StrID = TxtID.Text;
             string StrUserID = ar.SessionAdmin();
-            string StrUserName = TxtUserName.Text.ToString().Trim();
-            string StrPassWord = TxtPassWord.Text.ToString();
-            string StrState = DDLState.SelectedValue.ToString();
+            string StrUserName = TxtUserName.Text.Trim();
+            string StrPassWord = TxtPassWord.Text;
+            string StrState = DDLState.SelectedValue;
             bool PDate = true;
             string Msg = "";
             App_Code.CheckFunction cf = new App_Code.CheckFunction();
@@ -117,7 +117,7 @@ namespace Galsalor
                 }
                 catch (Exception E)
                 {
-                    LabMsg.Text = "设置个人资料失败" + E.Message.ToString();
+                    LabMsg.Text = "设置个人资料失败" + E.Message;
                     Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
