@@ -68,7 +68,7 @@ namespace Galsalor
             try
             {
                 
-                string strSearch = TxtSearchUser.Text.ToString();
+                string strSearch = TxtSearchUser.Text;
                 strSearch = cf.InitString(strSearch);
                 System.Text.StringBuilder strSql = new System.Text.StringBuilder();
 
@@ -82,7 +82,7 @@ namespace Galsalor
                     strSql.Append(" left join BS_Group gp on s.GroupID=gp.ID and gp.State='Y'");
                     strSql.Append(" inner join BS_Class c on s.ClassID=c.ID");
                     strSql.Append(" inner join BS_Grade ge on c.GradeID=ge.ID");
-                    strSql.AppendFormat(" where c.ID='{0}' ", DDLClass.SelectedValue.ToString());
+                    strSql.AppendFormat(" where c.ID='{0}' ", DDLClass.SelectedValue);
                     strSql.Append(" and sa.State='Y' and c.State='Y' and ge.State='Y' order by s.ID desc");
 
                 }
@@ -142,12 +142,12 @@ namespace Galsalor
             string ID, UserID, StuName, State, StuSex, ClassID, Password;
             GridViewRow row = GridView1.Rows[e.RowIndex];
             ID = GridView1.DataKeys[e.RowIndex].Value.ToString();
-            UserID = row.Cells[2].Text.ToString();
-            StuName = ((TextBox)row.FindControl("TxtStuName")).Text.ToString().Trim();
-            Password = ((TextBox)row.FindControl("TxtPassword")).Text.ToString().Trim();
-            State = ((DropDownList)row.FindControl("DDLState")).SelectedValue.ToString();
-            StuSex = ((DropDownList)row.FindControl("DDLStuSex")).SelectedValue.ToString();
-            ClassID = ((DropDownList)row.FindControl("DDLClassName")).SelectedValue.ToString();
+            UserID = row.Cells[2].Text;
+            StuName = ((TextBox)row.FindControl("TxtStuName")).Text.Trim();
+            Password = ((TextBox)row.FindControl("TxtPassword")).Text.Trim();
+            State = ((DropDownList)row.FindControl("DDLState")).SelectedValue;
+            StuSex = ((DropDownList)row.FindControl("DDLStuSex")).SelectedValue;
+            ClassID = ((DropDownList)row.FindControl("DDLClassName")).SelectedValue;
 
 
             bool ok = true;
@@ -210,7 +210,7 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
-                    LabMsg.Text = "编辑学生失败[" + UserID + "," + StuName + "]" + ex.Message.ToString();
+                    LabMsg.Text = "编辑学生失败[" + UserID + "," + StuName + "]" + ex.Message;
                     Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
@@ -364,24 +364,24 @@ namespace Galsalor
         {
             bool ok = true;
             string Str = "";
-            string UserID = TxtUserID_Add.Text.ToString();
-            string StuNumber = TxtStuNumber_Add.Text.ToString();
-            string StuExamNumber = TxtStuExamNumber_Add.Text.ToString();
-            string IDCard = TxtIDCard_Add.Text.ToString();
-            string StuName = TxtStuName_Add.Text.ToString();
-            string StuSex = DDLStuSex_Add.SelectedValue.ToString();
-            string Password = TxtPassword_ADD.Text.ToString();
-            string StuAge = TxtStuAge_Add.Text.ToString();
-            string SchAreaID = DDLSchAreaID_Add.SelectedValue.ToString();
-            string GroupID = DDLGroupID_Add.SelectedValue.ToString();
-            string ClassID = DDLClassID_Add.SelectedValue.ToString();
-            string StuExamNo = TxtStuExamNo_Add.Text.ToString();
-            string StuEmail = TxtStuEmail_Add.Text.ToString();
-            string StuHobby = TxtStuHobby_Add.Text.ToString();
-            string StuFinishSchool = TxtStuFinishSchool_Add.Text.ToString();
-            string StuFinishDate = TxtStuFinishDate_Add.Text.ToString();
-            string Comment = TxtComment_Add.Text.ToString();
-            string State = DDLState_Add.SelectedValue.ToString();
+            string UserID = TxtUserID_Add.Text;
+            string StuNumber = TxtStuNumber_Add.Text;
+            string StuExamNumber = TxtStuExamNumber_Add.Text;
+            string IDCard = TxtIDCard_Add.Text;
+            string StuName = TxtStuName_Add.Text;
+            string StuSex = DDLStuSex_Add.SelectedValue;
+            string Password = TxtPassword_ADD.Text;
+            string StuAge = TxtStuAge_Add.Text;
+            string SchAreaID = DDLSchAreaID_Add.SelectedValue;
+            string GroupID = DDLGroupID_Add.SelectedValue;
+            string ClassID = DDLClassID_Add.SelectedValue;
+            string StuExamNo = TxtStuExamNo_Add.Text;
+            string StuEmail = TxtStuEmail_Add.Text;
+            string StuHobby = TxtStuHobby_Add.Text;
+            string StuFinishSchool = TxtStuFinishSchool_Add.Text;
+            string StuFinishDate = TxtStuFinishDate_Add.Text;
+            string Comment = TxtComment_Add.Text;
+            string State = DDLState_Add.SelectedValue;
 
             UserID = cf.InitString(UserID);
             StuNumber = cf.InitString(StuNumber);
@@ -633,7 +633,7 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
-                    LabMsg.Text = "添加学生账号失败[" + UserID + "," + StuName + "]" + ex.Message.ToString();
+                    LabMsg.Text = "添加学生账号失败[" + UserID + "," + StuName + "]" + ex.Message;
                     Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
@@ -668,7 +668,7 @@ namespace Galsalor
             {
                 GridViewRow row = GridView1.Rows[jj];
                 string ID = GridView1.DataKeys[jj].Value.ToString();
-                string UserID = row.Cells[1].Text.ToString();
+                string UserID = row.Cells[1].Text;
 
                 TxtID_Edit.Text = ID;
 
@@ -716,25 +716,25 @@ namespace Galsalor
         //--------------------------------------------------------------------------------------
         protected void BT_Edit_Click(object sender, EventArgs e)
         {
-            string ID = TxtID_Edit.Text.ToString();
+            string ID = TxtID_Edit.Text;
             bool ok = true;
             string Str = "";
-            string UserID = TxtUserID_Edit.Text.ToString();
-            string StuName = TxtStuName_Edit.Text.ToString();
-            string StuSex = DDLStuSex_Edit.SelectedValue.ToString();
-            string Password = TxtPassword_Edit.Text.ToString();
-            string StuAge = TxtStuAge_Edit.Text.ToString();
-            string SchAreaID = DDLSchAreaID_Edit.SelectedValue.ToString();
-            string GroupID = DDLGroupID_Edit.SelectedValue.ToString();
-            string ClassID = DDLClassID_Edit.SelectedValue.ToString();
-            string IDCard = TxtIDCard_Edit.Text.ToString();
-            string StuExamNo = TxtStuExamNo_Edit.Text.ToString();
-            string StuEmail = TxtStuEmail_Edit.Text.ToString();
-            string StuHobby = TxtStuHobby_Edit.Text.ToString();
-            string StuFinishSchool = TxtStuFinishSchool_Edit.Text.ToString();
-            string StuFinishDate = TxtStuFinishDate_Edit.Text.ToString();
-            string Comment = TxtComment_Edit.Text.ToString();
-            string State = DDLState_Edit.SelectedValue.ToString();
+            string UserID = TxtUserID_Edit.Text;
+            string StuName = TxtStuName_Edit.Text;
+            string StuSex = DDLStuSex_Edit.SelectedValue;
+            string Password = TxtPassword_Edit.Text;
+            string StuAge = TxtStuAge_Edit.Text;
+            string SchAreaID = DDLSchAreaID_Edit.SelectedValue;
+            string GroupID = DDLGroupID_Edit.SelectedValue;
+            string ClassID = DDLClassID_Edit.SelectedValue;
+            string IDCard = TxtIDCard_Edit.Text;
+            string StuExamNo = TxtStuExamNo_Edit.Text;
+            string StuEmail = TxtStuEmail_Edit.Text;
+            string StuHobby = TxtStuHobby_Edit.Text;
+            string StuFinishSchool = TxtStuFinishSchool_Edit.Text;
+            string StuFinishDate = TxtStuFinishDate_Edit.Text;
+            string Comment = TxtComment_Edit.Text;
+            string State = DDLState_Edit.SelectedValue;
 
 
             IDCard = cf.InitString(IDCard);
@@ -932,7 +932,7 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
-                    LabMsg.Text = "编辑学生账号失败[" + UserID + "," + StuName + "]" + ex.Message.ToString();
+                    LabMsg.Text = "编辑学生账号失败[" + UserID + "," + StuName + "]" + ex.Message;
                     Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
@@ -999,7 +999,7 @@ namespace Galsalor
                     catch (Exception ex)
                     {
                         ok = false;
-                        Str = "删除数据失败[" + n + "]" + ex.Message.ToString();
+                        Str = "删除数据失败[" + n + "]" + ex.Message;
                     }
                 }
             }

@@ -76,7 +76,7 @@ namespace Galsalor
         {
             try
             {
-                string SearchMenu = TxtSearchUser.Text.ToString();
+                string SearchMenu = TxtSearchUser.Text;
                 SearchMenu = cf.InitString(SearchMenu);//初始化
                 StringBuilder SBR = new StringBuilder();
 
@@ -129,11 +129,11 @@ namespace Galsalor
         {
             GridViewRow row = GridView1.Rows[e.RowIndex];
             string ID = GridView1.DataKeys[e.RowIndex].Value.ToString();//索引值
-            string UserID = row.Cells[1].Text.ToString();
-            string TeaName = ((TextBox)row.FindControl("TxtUserName")).Text.ToString().Trim();
-            string IDCard = ((TextBox)row.FindControl("TxtIDCard")).Text.ToString().Trim();
-            string Password = ((TextBox)row.FindControl("TxtPassword")).Text.ToString();
-            string State = ((DropDownList)row.FindControl("DDLState")).SelectedValue.ToString();
+            string UserID = row.Cells[1].Text;
+            string TeaName = ((TextBox)row.FindControl("TxtUserName")).Text.Trim();
+            string IDCard = ((TextBox)row.FindControl("TxtIDCard")).Text.Trim();
+            string Password = ((TextBox)row.FindControl("TxtPassword")).Text;
+            string State = ((DropDownList)row.FindControl("DDLState")).SelectedValue;
 
             bool Success = true;
             string Message = "";
@@ -209,7 +209,7 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
-                    LabMsg.Text = "编辑老师失败[" + UserID + "," + TeaName + "]" + ex.Message.ToString();
+                    LabMsg.Text = "编辑老师失败[" + UserID + "," + TeaName + "]" + ex.Message;
                     Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
@@ -299,16 +299,16 @@ namespace Galsalor
             bool Success = true;
             string Message = "";
 
-            string UserID = TxtUserID_Add.Text.ToString().Trim();
-            string State = DDLState_Add.Text.ToString();
-            string Comment = TxtComment_Add.Text.ToString().Trim();
-            string TeaName = TxtUserName_Add.Text.ToString().Trim();
-            string Password = TxtPassword_ADD.Text.ToString();
-            string IDCard = TxtIDCard_Add.Text.ToString().Trim();
-            string GraduateSchool = TxtGraduteSchool_Add.Text.ToString().Trim();
-            string Education = TxtEducation_Add.Text.ToString().Trim();
-            string Position = TxtPosition_Add.Text.ToString().Trim();
-            string Intro = TxtIntro_Add.Text.ToString().Trim();
+            string UserID = TxtUserID_Add.Text.Trim();
+            string State = DDLState_Add.Text;
+            string Comment = TxtComment_Add.Text.Trim();
+            string TeaName = TxtUserName_Add.Text.Trim();
+            string Password = TxtPassword_ADD.Text;
+            string IDCard = TxtIDCard_Add.Text.Trim();
+            string GraduateSchool = TxtGraduteSchool_Add.Text.Trim();
+            string Education = TxtEducation_Add.Text.Trim();
+            string Position = TxtPosition_Add.Text.Trim();
+            string Intro = TxtIntro_Add.Text.Trim();
 
             UserID = cf.InitString(UserID);
             TeaName = cf.InitString(TeaName);
@@ -457,7 +457,7 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
-                    LabMsg.Text = "添加老师账号失败[" + UserID + "," + TeaName + "]" + ex.Message.ToString();
+                    LabMsg.Text = "添加老师账号失败[" + UserID + "," + TeaName + "]" + ex.Message;
                     Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
@@ -524,9 +524,9 @@ namespace Galsalor
             bool Success = true;
             string Message = "";
 
-            string ID = TxtID_Edit.Text.ToString();
+            string ID = TxtID_Edit.Text;
             string UserID = TxtUserID_Edit.Text.Trim();
-            string State = DDLState_Edit.SelectedValue.ToString();
+            string State = DDLState_Edit.SelectedValue;
             string Comment = TxtComment_Edit.Text.Trim();
             string TeaName = TxtUserName_Edit.Text.Trim();
             string Password = TxtPassword_Edit.Text;
@@ -647,7 +647,7 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
-                    LabMsg.Text = "编辑老师失败[" + UserID + "]" + ex.Message.ToString();
+                    LabMsg.Text = "编辑老师失败[" + UserID + "]" + ex.Message;
                     Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
@@ -728,7 +728,7 @@ namespace Galsalor
                 catch (Exception ex)
                 {
                     Success = false;
-                    Message = "删除数据失败[" + counter + "]" + ex.Message.ToString();
+                    Message = "删除数据失败[" + counter + "]" + ex.Message;
                 }
             }
 
