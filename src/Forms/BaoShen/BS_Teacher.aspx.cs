@@ -75,12 +75,12 @@ namespace Galsalor
         {
             GridViewRow row = GridView1.Rows[e.RowIndex];
             string ID = GridView1.DataKeys[e.RowIndex].Value.ToString();
-            string TeaID = ((Label)row.FindControl("LabTID")).Text.ToString();
-            string TeaName = ((Label)row.FindControl("LabTeaName")).Text.ToString();
-            string ClassName = ((DropDownList)row.FindControl("DDLClassName")).SelectedValue.ToString();
-            string State = ((DropDownList)row.FindControl("DDLState")).SelectedValue.ToString();
-            string GradeName = ((DropDownList)row.FindControl("DDLGradeName")).SelectedValue.ToString();
-            string Mycomment = ((TextBox)row.FindControl("TxtComment")).Text.ToString().Trim();
+            string TeaID = ((Label)row.FindControl("LabTID")).Text;
+            string TeaName = ((Label)row.FindControl("LabTeaName")).Text;
+            string ClassName = ((DropDownList)row.FindControl("DDLClassName")).SelectedValue;
+            string State = ((DropDownList)row.FindControl("DDLState")).SelectedValue;
+            string GradeName = ((DropDownList)row.FindControl("DDLGradeName")).SelectedValue;
+            string Mycomment = ((TextBox)row.FindControl("TxtComment")).Text.Trim();
 
             bool ifRunEditSql = true;
             string EditSqlMsg = "";
@@ -130,7 +130,7 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
-                    LabMsg.Text = "编辑班主任失败[" + TeaName + "]" + ex.Message.ToString();
+                    LabMsg.Text = "编辑班主任失败[" + TeaName + "]" + ex.Message;
                     Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
 
@@ -154,7 +154,7 @@ namespace Galsalor
             {
                 if ((e.Row.RowState == DataControlRowState.Normal) || (e.Row.RowState == DataControlRowState.Alternate))
                 {
-                    ((LinkButton)e.Row.Cells[7].Controls[0]).Attributes.Add("onclick", "javascript:return confirm('你确认要删除班主任\"" + System.Web.HttpUtility.JavaScriptStringEncode(((Label)e.Row.Cells[1].FindControl("LabTeaName")).Text.ToString()) + "\"吗?')");
+                    ((LinkButton)e.Row.Cells[7].Controls[0]).Attributes.Add("onclick", "javascript:return confirm('你确认要删除班主任\"" + System.Web.HttpUtility.JavaScriptStringEncode(((Label)e.Row.Cells[1].FindControl("LabTeaName")).Text) + "\"吗?')");
                 }
 
                 DropDownList DDLGradeName = (DropDownList)e.Row.FindControl("DDLGradeName");
@@ -166,7 +166,7 @@ namespace Galsalor
                         //查找得到当前绑定记录GradeID 在下拉菜单中的位置
                         DataRowView drv = (DataRowView)e.Row.DataItem;
                         String GradeID = (drv["GID"]).ToString();
-                        ListItem myItem = DDLGradeName.Items.FindByValue(GradeID.ToString());
+                        ListItem myItem = DDLGradeName.Items.FindByValue(GradeID);
                         //如果找得到,设置SelectedIndex 为找到的ListItem的序号
                         if (myItem != null)
                         {
@@ -186,7 +186,7 @@ namespace Galsalor
                     {
                         //查找得到当前绑定记录ClassID 在下拉菜单中的位置
                         String ClsID = (drv["CID"]).ToString();
-                        ListItem myItem = DDLClassName.Items.FindByValue(ClsID.ToString());
+                        ListItem myItem = DDLClassName.Items.FindByValue(ClsID);
                         //如果找得到,设置SelectedIndex 为找到的ListItem的序号
                         if (myItem != null)
                         {
@@ -205,7 +205,7 @@ namespace Galsalor
             {
                 String sqlString = " delete from BS_Teacher where ID='" + ID + "' ";
                 db.ExcuteCommandSql(sqlString);
-                String TeaName = GridView1.Rows[e.RowIndex].Cells[1].Text.ToString();
+                String TeaName = GridView1.Rows[e.RowIndex].Cells[1].Text;
                 GridView1.EditIndex = -1;
                 ShowData();
                 LabMsg.Text = "刪除一个班主任成功[" + TeaName + "]";
@@ -213,7 +213,7 @@ namespace Galsalor
             }
             catch
             {
-                LabMsg.Text = "刪除一个班主任失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text.ToString() + "]";
+                LabMsg.Text = "刪除一个班主任失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text + "]";
                 Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "",
                         "ChangeMsgClass('Danger')", true);
             }
@@ -236,7 +236,7 @@ namespace Galsalor
             PanelAdd.Visible = true;
             PanelData.Visible = false;
             db.BindDDLList(DDLGradeName_Add, "N", "BS_Grade", "ID", "GradeName", "State='Y'", "ID");
-            db.BindDDLList(DDLClassName_Add, "N", "BS_Class", "ID", "ClassName", "GradeID='" + DDLGradeName_Add.SelectedValue.ToString() + "' and State='Y'", "ID");
+            db.BindDDLList(DDLClassName_Add, "N", "BS_Class", "ID", "ClassName", "GradeID='" + DDLGradeName_Add.SelectedValue + "' and State='Y'", "ID");
         }
 
         protected void BtMenuList_Click(object sender, EventArgs e)
@@ -251,12 +251,12 @@ namespace Galsalor
         {
             bool ifRunSql = true;
             String msgInfo = "";
-            String myTeaID = DDLTeaName_Add.SelectedValue.ToString();
+            String myTeaID = DDLTeaName_Add.SelectedValue;
             String myTeaName = "";
-            String myGradeID = DDLGradeName_Add.Text.ToString();
-            String myClassID = DDLClassName_Add.Text.ToString();
-            String myState = DDLState_Add.Text.ToString();
-            String myComment = TxtComment_Add.Text.ToString();
+            String myGradeID = DDLGradeName_Add.Text;
+            String myClassID = DDLClassName_Add.Text;
+            String myState = DDLState_Add.Text;
+            String myComment = TxtComment_Add.Text;
             myComment = cf.InitString(myComment);
             if (myTeaID == "")
             {
@@ -265,7 +265,7 @@ namespace Galsalor
             }
             else
             {
-                myTeaName = DDLTeaName_Add.SelectedItem.Text.ToString();
+                myTeaName = DDLTeaName_Add.SelectedItem.Text;
             }
             if (ifRunSql)
             {
@@ -314,7 +314,7 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
-                    LabMsg.Text = "添加班主任失败[" + myTeaName + "]" + ex.Message.ToString();
+                    LabMsg.Text = "添加班主任失败[" + myTeaName + "]" + ex.Message;
                     Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "",
                             "ChangeMsgClass('Danger')", true);
                 }
@@ -336,7 +336,7 @@ namespace Galsalor
         {
             bool ifRunSql = true;
             String msgInfo = "";
-            String myCheckInfo = TxtSearch.Text.ToString();
+            String myCheckInfo = TxtSearch.Text;
             myCheckInfo = cf.InitString(myCheckInfo);
             if (myCheckInfo == "")
             {
@@ -368,7 +368,7 @@ namespace Galsalor
             GridViewRow gvrow = (GridViewRow)ddlst.NamingContainer;
             int selectedrowindex = gvrow.RowIndex;
 
-            String GradeID = ddlst.SelectedValue.ToString();
+            String GradeID = ddlst.SelectedValue;
             DropDownList ddlClassName = (DropDownList)GridView1.Rows[selectedrowindex].Cells[3].FindControl("DDLClassName");
             db.BindDDLList(ddlClassName, "N", "BS_Class", "ID", "ClassName", "GradeID='" + GradeID + "' and State='Y'", "ID");
         }

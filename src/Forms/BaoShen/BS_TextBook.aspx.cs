@@ -52,7 +52,7 @@ namespace Galsalor
         {
             GridViewRow row = GridView1.Rows[e.RowIndex];
             string ID = GridView1.DataKeys[e.RowIndex].Value.ToString();
-            string HaveBook = ((DropDownList)row.FindControl("DDLState")).SelectedValue.ToString();
+            string HaveBook = ((DropDownList)row.FindControl("DDLState")).SelectedValue;
 
             bool ifRunEditSql = true;
             string EditSqlMsg = "";
@@ -77,7 +77,7 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
-                    LabMsg.Text = "编辑预定教材失败,ID[" + ID + "]" + ex.Message.ToString();
+                    LabMsg.Text = "编辑预定教材失败,ID[" + ID + "]" + ex.Message;
                     Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
 

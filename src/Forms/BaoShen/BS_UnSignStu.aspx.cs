@@ -34,7 +34,7 @@ namespace Galsalor
         {
             try
             {
-                String myCheckInfo = TxtSearchUser.Text.ToString();
+                String myCheckInfo = TxtSearchUser.Text;
                 myCheckInfo = cf.InitString(myCheckInfo);
                 //显示基础资料
                 StringBuilder sb = new StringBuilder();
@@ -97,8 +97,8 @@ namespace Galsalor
         {
             GridViewRow row = GridView1.Rows[e.RowIndex];
             string ID = GridView1.DataKeys[e.RowIndex].Value.ToString();
-            string StuInfo = row.Cells[0].Text.ToString() + "-" + row.Cells[1].Text.ToString();
-            string Mycomment = ((TextBox)row.FindControl("TxtComment")).Text.ToString().Trim();
+            string StuInfo = row.Cells[0].Text + "-" + row.Cells[1].Text;
+            string Mycomment = ((TextBox)row.FindControl("TxtComment")).Text.Trim();
 
             bool ifRunEditSql = true;
             string EditSqlMsg = "";
@@ -126,7 +126,7 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
-                    LabMsg.Text = "编辑禁选资料失败[" + StuInfo + "]" + ex.Message.ToString();
+                    LabMsg.Text = "编辑禁选资料失败[" + StuInfo + "]" + ex.Message;
                     Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
 
@@ -161,7 +161,7 @@ namespace Galsalor
             {
                 if ((e.Row.RowState == DataControlRowState.Normal) || (e.Row.RowState == DataControlRowState.Alternate))
                 {
-                    ((LinkButton)e.Row.Cells[7].Controls[0]).Attributes.Add("onclick", "javascript:return confirm('你确认要删除禁选资料\"" + e.Row.Cells[0].Text.ToString() + "-" + e.Row.Cells[1].Text.ToString() + "\"吗?')");
+                    ((LinkButton)e.Row.Cells[7].Controls[0]).Attributes.Add("onclick", "javascript:return confirm('你确认要删除禁选资料\"" + e.Row.Cells[0].Text + "-" + e.Row.Cells[1].Text + "\"吗?')");
                 }
             }
         }
@@ -173,7 +173,7 @@ namespace Galsalor
             {
                 String sqlString = " delete from BS_UnSignStu where ID='" + ID + "' ";
                 db.ExcuteCommandSql(sqlString);
-                String StuInfo = GridView1.Rows[e.RowIndex].Cells[1].Text.ToString();
+                String StuInfo = GridView1.Rows[e.RowIndex].Cells[1].Text;
                 GridView1.EditIndex = -1;
                 ShowData();
                 LabMsg.Text = "刪除一个禁选资料成功[" + StuInfo + "]";
@@ -181,7 +181,7 @@ namespace Galsalor
             }
             catch
             {
-                LabMsg.Text = "刪除一个禁选资料失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text.ToString() + "]";
+                LabMsg.Text = "刪除一个禁选资料失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text + "]";
                 Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "",
                         "ChangeMsgClass('Danger')", true);
             }
@@ -220,11 +220,11 @@ namespace Galsalor
         {
             bool ifRunSql = true;
             String msgInfo = "";
-            String myStuID = DDLStuName_Add.SelectedValue.ToString();
+            String myStuID = DDLStuName_Add.SelectedValue;
             String myStuName = "";
-            String mySubName = DDLSubName_Add.Text.ToString();
+            String mySubName = DDLSubName_Add.Text;
             bool mySubNameAll = ChkSub.Checked;
-            String myComment = TxtComment_Add.Text.ToString();
+            String myComment = TxtComment_Add.Text;
             myComment = cf.InitString(myComment);
             if (myStuID == "")
             {
@@ -233,7 +233,7 @@ namespace Galsalor
             }
             else
             {
-                myStuName = DDLStuName_Add.SelectedItem.Text.ToString();
+                myStuName = DDLStuName_Add.SelectedItem.Text;
             }
             if (ifRunSql)
             {
@@ -296,7 +296,7 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
-                    LabMsg.Text = "添加禁选学生失败[" + myStuName + "]" + ex.Message.ToString();
+                    LabMsg.Text = "添加禁选学生失败[" + myStuName + "]" + ex.Message;
                     Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "",
                             "ChangeMsgClass('Danger')", true);
                 }
@@ -313,7 +313,7 @@ namespace Galsalor
         {
             bool ifRunSql = true;
             String msgInfo = "";
-            String myInputName = TxtSearch.Text.ToString();
+            String myInputName = TxtSearch.Text;
             myInputName = cf.InitString(myInputName);
             if (myInputName == "")
             {

@@ -109,7 +109,7 @@ namespace Galsalor
                         }
                         else
                         {
-                            DataTable dt2 = dt.DefaultView.ToTable(false, dt.Columns[0].ColumnName.ToString(), dt.Columns[1].ColumnName.ToString(), dt.Columns[2].ColumnName.ToString(), dt.Columns[3].ColumnName.ToString(), dt.Columns[4].ColumnName.ToString(), dt.Columns[5].ColumnName.ToString(), dt.Columns[6].ColumnName.ToString());
+                            DataTable dt2 = dt.DefaultView.ToTable(false, dt.Columns[0].ColumnName, dt.Columns[1].ColumnName, dt.Columns[2].ColumnName, dt.Columns[3].ColumnName, dt.Columns[4].ColumnName, dt.Columns[5].ColumnName, dt.Columns[6].ColumnName);
                             GridView1.DataSource = dt2;
                             GridView1.DataBind();
                             PanelUpload.Visible = false;
@@ -133,7 +133,7 @@ namespace Galsalor
                         }
                         else
                         {
-                            DataTable dt2 = dt.DefaultView.ToTable(false, dt.Columns[0].ColumnName.ToString(), dt.Columns[1].ColumnName.ToString(), dt.Columns[2].ColumnName.ToString(), dt.Columns[3].ColumnName.ToString(), dt.Columns[4].ColumnName.ToString());
+                            DataTable dt2 = dt.DefaultView.ToTable(false, dt.Columns[0].ColumnName, dt.Columns[1].ColumnName, dt.Columns[2].ColumnName, dt.Columns[3].ColumnName, dt.Columns[4].ColumnName);
                             GridView1.DataSource = dt2;
                             GridView1.DataBind();
                             PanelUpload.Visible = false;
@@ -172,9 +172,9 @@ namespace Galsalor
             string msg = "";
             if (Rbt1.Checked)
             {
-                string SchAreaID = DDLSchAreaID_Add.SelectedValue.ToString(); //校区
-                string GroupID = DDLGroupID_Add.SelectedValue.ToString(); //组号
-                string ClassID = DDLClassID_Add.SelectedValue.ToString(); //班号
+                string SchAreaID = DDLSchAreaID_Add.SelectedValue; //校区
+                string GroupID = DDLGroupID_Add.SelectedValue; //组号
+                string ClassID = DDLClassID_Add.SelectedValue; //班号
                 if (cf.IsNullOrEmpty(SchAreaID) || cf.IsNullOrEmpty(GroupID) || cf.IsNullOrEmpty(ClassID))
                 {
                     flg = false;
@@ -185,13 +185,13 @@ namespace Galsalor
                     for (int i = 0; i < GridView1.Rows.Count; i++)
                     {
                         //上传数据检查
-                        string table_no = GridView1.Rows[i].Cells[0].Text.ToString();  //序号
-                        string table_UserID = cf.InitString(GridView1.Rows[i].Cells[1].Text.ToString());    //账号
-                        string table_StuName = cf.InitString(GridView1.Rows[i].Cells[2].Text.ToString());   //姓名
-                        string table_StuNumber = cf.InitString(GridView1.Rows[i].Cells[3].Text.ToString());     //学号
-                        string table_StuExamNumber = cf.InitString(GridView1.Rows[i].Cells[4].Text.ToString());     //考号
-                        string table_IDCard = cf.InitString(GridView1.Rows[i].Cells[5].Text.ToString());     //身份证
-                        string table_StuSex = cf.InitString(GridView1.Rows[i].Cells[6].Text.ToString());     //性別，男、女  
+                        string table_no = GridView1.Rows[i].Cells[0].Text;  //序号
+                        string table_UserID = cf.InitString(GridView1.Rows[i].Cells[1].Text);    //账号
+                        string table_StuName = cf.InitString(GridView1.Rows[i].Cells[2].Text);   //姓名
+                        string table_StuNumber = cf.InitString(GridView1.Rows[i].Cells[3].Text);     //学号
+                        string table_StuExamNumber = cf.InitString(GridView1.Rows[i].Cells[4].Text);     //考号
+                        string table_IDCard = cf.InitString(GridView1.Rows[i].Cells[5].Text);     //身份证
+                        string table_StuSex = cf.InitString(GridView1.Rows[i].Cells[6].Text);     //性別，男、女  
 
                         if (table_UserID == "")
                         {
@@ -207,28 +207,28 @@ namespace Galsalor
                         }
                         for (int j = i + 1; j < GridView1.Rows.Count; j++)
                         {
-                            if (table_UserID.Equals(cf.InitString(GridView1.Rows[j].Cells[1].Text.ToString())))
+                            if (table_UserID.Equals(cf.InitString(GridView1.Rows[j].Cells[1].Text)))
                             {
                                 flg = false;
-                                msg = "序号[" + table_no + "]的账号和序号[" + GridView1.Rows[j].Cells[0].Text.ToString() + "]重复";
+                                msg = "序号[" + table_no + "]的账号和序号[" + GridView1.Rows[j].Cells[0].Text + "]重复";
                                 break;
                             }
-                            else if (flg && table_StuNumber.Equals(cf.InitString(GridView1.Rows[j].Cells[3].Text.ToString())))
+                            else if (flg && table_StuNumber.Equals(cf.InitString(GridView1.Rows[j].Cells[3].Text)))
                             {
                                 flg = false;
-                                msg = "序号[" + table_no + "]的学号和序号[" + GridView1.Rows[j].Cells[0].Text.ToString() + "]重复";
+                                msg = "序号[" + table_no + "]的学号和序号[" + GridView1.Rows[j].Cells[0].Text + "]重复";
                                 break;
                             }
-                            else if (flg && table_StuExamNumber.Equals(cf.InitString(GridView1.Rows[j].Cells[4].Text.ToString())))
+                            else if (flg && table_StuExamNumber.Equals(cf.InitString(GridView1.Rows[j].Cells[4].Text)))
                             {
                                 flg = false;
-                                msg = "序号[" + table_no + "]的考号和序号[" + GridView1.Rows[j].Cells[0].Text.ToString() + "]重复";
+                                msg = "序号[" + table_no + "]的考号和序号[" + GridView1.Rows[j].Cells[0].Text + "]重复";
                                 break;
                             }
-                            else if (flg && table_IDCard.Equals(cf.InitString(GridView1.Rows[j].Cells[5].Text.ToString())))
+                            else if (flg && table_IDCard.Equals(cf.InitString(GridView1.Rows[j].Cells[5].Text)))
                             {
                                 flg = false;
-                                msg = "序号[" + table_no + "]的身份证号和序号[" + GridView1.Rows[j].Cells[0].Text.ToString() + "]重复";
+                                msg = "序号[" + table_no + "]的身份证号和序号[" + GridView1.Rows[j].Cells[0].Text + "]重复";
                                 break;
                             }
                         }
@@ -335,13 +335,13 @@ namespace Galsalor
                 {
                     foreach (GridViewRow gvr in GridView1.Rows)
                     {
-                        string table_no = gvr.Cells[0].Text.ToString();  //序号
-                        string table_UserID = cf.InitString(gvr.Cells[1].Text.ToString());    //账号
-                        string table_StuName = cf.InitString(gvr.Cells[2].Text.ToString());   //姓名
-                        string table_StuNumber = cf.InitString(gvr.Cells[3].Text.ToString());     //学号
-                        string table_StuExamNumber = cf.InitString(gvr.Cells[4].Text.ToString());     //考号
-                        string table_IDCard = cf.InitString(gvr.Cells[5].Text.ToString());     //身份证
-                        string table_StuSex = cf.InitString(gvr.Cells[6].Text.ToString());     //性別，男、女        
+                        string table_no = gvr.Cells[0].Text;  //序号
+                        string table_UserID = cf.InitString(gvr.Cells[1].Text);    //账号
+                        string table_StuName = cf.InitString(gvr.Cells[2].Text);   //姓名
+                        string table_StuNumber = cf.InitString(gvr.Cells[3].Text);     //学号
+                        string table_StuExamNumber = cf.InitString(gvr.Cells[4].Text);     //考号
+                        string table_IDCard = cf.InitString(gvr.Cells[5].Text);     //身份证
+                        string table_StuSex = cf.InitString(gvr.Cells[6].Text);     //性別，男、女        
 
                         try
                         {
@@ -374,11 +374,11 @@ namespace Galsalor
                 for (int i = 0; i < GridView1.Rows.Count; i++)
                 {
                     //上传数据检查
-                    string table_no = GridView1.Rows[i].Cells[0].Text.ToString();  //序号
-                    string table_UserID = cf.InitString(GridView1.Rows[i].Cells[1].Text.ToString());    //账号
-                    string table_TeaName = cf.InitString(GridView1.Rows[i].Cells[2].Text.ToString());   //姓名
-                    string table_Password = cf.InitString(GridView1.Rows[i].Cells[3].Text.ToString());     //密碼
-                    string table_IDCard = cf.InitString(GridView1.Rows[i].Cells[4].Text.ToString());     //身份证  
+                    string table_no = GridView1.Rows[i].Cells[0].Text;  //序号
+                    string table_UserID = cf.InitString(GridView1.Rows[i].Cells[1].Text);    //账号
+                    string table_TeaName = cf.InitString(GridView1.Rows[i].Cells[2].Text);   //姓名
+                    string table_Password = cf.InitString(GridView1.Rows[i].Cells[3].Text);     //密碼
+                    string table_IDCard = cf.InitString(GridView1.Rows[i].Cells[4].Text);     //身份证  
 
                     if (table_UserID == "")
                     {
@@ -394,10 +394,10 @@ namespace Galsalor
                     }
                     for (int j = i + 1; j < GridView1.Rows.Count; j++)
                     {
-                        if (table_UserID.Equals(cf.InitString(GridView1.Rows[j].Cells[1].Text.ToString())))
+                        if (table_UserID.Equals(cf.InitString(GridView1.Rows[j].Cells[1].Text)))
                         {
                             flg = false;
-                            msg = "序号[" + table_no + "]的账号和序号[" + GridView1.Rows[j].Cells[0].Text.ToString() + "]重复";
+                            msg = "序号[" + table_no + "]的账号和序号[" + GridView1.Rows[j].Cells[0].Text + "]重复";
                             break;
                         }
                     }
@@ -463,11 +463,11 @@ namespace Galsalor
                 {
                     foreach (GridViewRow gvr in GridView1.Rows)
                     {
-                        string table_no = gvr.Cells[0].Text.ToString();  //序号
-                        string table_UserID = cf.InitString(gvr.Cells[1].Text.ToString());    //账号
-                        string table_TeaName = cf.InitString(gvr.Cells[2].Text.ToString());   //姓名
-                        string table_Password = HttpUtility.HtmlDecode(gvr.Cells[3].Text.ToString());     //密碼
-                        string table_IDCard = cf.InitString(gvr.Cells[4].Text.ToString());     //身份证       
+                        string table_no = gvr.Cells[0].Text;  //序号
+                        string table_UserID = cf.InitString(gvr.Cells[1].Text);    //账号
+                        string table_TeaName = cf.InitString(gvr.Cells[2].Text);   //姓名
+                        string table_Password = HttpUtility.HtmlDecode(gvr.Cells[3].Text);     //密碼
+                        string table_IDCard = cf.InitString(gvr.Cells[4].Text);     //身份证       
 
                         try
                         {
