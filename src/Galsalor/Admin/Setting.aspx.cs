@@ -52,35 +52,35 @@ namespace Galsalor
             string StrUserName = TxtUserName.Text.Trim();
             string StrPassWord = TxtPassWord.Text;
             string StrState = DDLState.SelectedValue;
-            bool PDate = true;
+            bool isSet = true;
             string Msg = "";
             App_Code.CheckFunction cf = new App_Code.CheckFunction();
             StrUserName = cf.InitString(StrUserName);
             if (cf.IsNullOrEmpty(StrID) == true)
             {
-                PDate = false;
+                isSet = false;
                 Msg = "ID错误";
             }            
-            if (PDate == true)
+            if (isSet == true)
             {
                 if (StrUserName == "")
                 {
-                    PDate = false;
+                    isSet = false;
                     Msg = "请输入姓名";
                 }
                 else if (StrUserName.Length > 20)
                 {
-                    PDate = false;
+                    isSet = false;
                     Msg = "姓名不得大于20字";
                 }
             }
-            if (PDate == true)
+            if (isSet == true)
             {
                 if (StrPassWord != "")
                 {
                     if (StrPassWord.Length > 30)
                     {
-                        PDate = false;
+                        isSet = false;
                         Msg = "密码不得大于30字";
                     }
                     else
@@ -89,21 +89,21 @@ namespace Galsalor
                     }
                 }
             }
-            if (PDate == true)
+            if (isSet == true)
             {
                 if (StrState != "Y" && StrState != "N")
                 {
-                    PDate = false;
+                    isSet = false;
                     Msg = "状态值设定错误";
                 }
             }
-            if (PDate == true)
+            if (isSet == true)
             {
                 try
                 {
                     StrUserName = StrUserName.Replace("'", "''");
                     StrID = StrID.Replace("'", "''");
-                    string StrDate = string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now); ;
+                    string StrDate = string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now);
                     string sqlGO = "Update BS_Admin set UserName='" + StrUserName + "',State='" + StrState + "' ";
                     sqlGO = sqlGO + " ,EditDate='" + StrDate + "' where ID='" + StrID + "' ";
                     if (StrPassWord.Length > 0)
