@@ -201,7 +201,7 @@ namespace Galsalor
                 {
                     db.SqlConnClose();
                     isCheck = false;
-                    ErrMsg = @ex.Message;
+                    ErrMsg = ex.Message;
                 }
             }
 
