@@ -12,7 +12,7 @@ namespace Galsalor
     public partial class BS_Upload : System.Web.UI.Page
     {
         ClassDatabase db = new ClassDatabase();
-        ExcelUpload ex = new ExcelUpload();
+        ExcelUpload eu = new ExcelUpload();
         AccessRight ar = new AccessRight();
         AutoTransfer at = new AutoTransfer();
         CheckFunction cf = new CheckFunction();
@@ -69,7 +69,6 @@ namespace Galsalor
             bool flg = true;
             string msg = "";
             string errmsg;
-            FileUpload fu = FileUploadExcel;
             string dtType = "";
             if(!Rbt1.Checked && !Rbt2.Checked)
             {
@@ -88,7 +87,7 @@ namespace Galsalor
                 }
                 try
                 {
-                    DataSet ds = ex.GetDataSetFromExcel(fu,out errmsg);
+                    DataSet ds = eu.GetDataSetFromExcel(FileUploadExcel,out errmsg);
                     if (ds == null)
                     {
                         msg = errmsg;
