@@ -56,9 +56,9 @@ namespace Galsalor
         protected void ShowClassData()
         {
             string strSql = "select count(*) from BS_Class where State='Y'";
-            string di = db.SqlDataTable(strSql).Rows[0][0].ToString();
+            string classCount = db.SqlDataTable(strSql).Rows[0][0].ToString();
 
-            LabMsg.Text = "当前有效的班级数 " + di;
+            LabMsg.Text = "当前有效的班级数 " + classCount;
         }
         //--------------------------------------------------------------------------------------
         protected void ShowData()
@@ -247,18 +247,16 @@ namespace Galsalor
                 if (myDDL != null)
                 {
                     DataRowView rowData = e.Row.DataItem as DataRowView;
-                    string myData = rowData["GEID"].ToString();
-                    db.BindDDLList(myDDL, "N", "BS_Class", "ID", "ClassName", "GradeID='" + myData + "' and State='Y'", "ID");
+                    string gradeID = rowData["GEID"].ToString();
+                    db.BindDDLList(myDDL, "N", "BS_Class", "ID", "ClassName", "GradeID='" + gradeID + "' and State='Y'", "ID");
                 }
 
                 if (myDDL != null)
                 {
                     DataRowView rowData = e.Row.DataItem as DataRowView;
-                    string myData = rowData[myDDLValue].ToString();
+                    string classID = rowData[myDDLValue].ToString();
 
-                    string gradeID = myData.ToString();
-
-                    ListItem sListItem = myDDL.Items.FindByValue(gradeID.ToString());
+                    ListItem sListItem = myDDL.Items.FindByValue(classID);
                     if (sListItem != null)
                     {
                         myDDL.SelectedIndex = -1;
@@ -647,14 +645,13 @@ namespace Galsalor
         protected void BtMenuEdit_Click(object sender, EventArgs e)
         {
             int n = 0;
-            int jj = 0;
+            int checkedIndex = 0;
             for (int i = 0; i < GridView1.Rows.Count; i++)
             {
                 CheckBox check = (CheckBox)GridView1.Rows[i].Cells[0].FindControl("CheckSelect");
-                string ID = GridView1.DataKeys[i].Value.ToString();
                 if (check.Checked)
                 {
-                    jj = i;
+                    checkedIndex = i;
                     n++;
                 }
             }
@@ -666,8 +663,8 @@ namespace Galsalor
             }
             if (n == 1)
             {
-                GridViewRow row = GridView1.Rows[jj];
-                string ID = GridView1.DataKeys[jj].Value.ToString();
+                GridViewRow row = GridView1.Rows[checkedIndex];
+                string ID = GridView1.DataKeys[checkedIndex].Value.ToString();
                 string UserID = row.Cells[1].Text;
 
                 TxtID_Edit.Text = ID;
@@ -699,8 +696,8 @@ namespace Galsalor
                 TxtStuEmail_Edit.Text = dict.Rows[0][10].ToString();
                 TxtStuHobby_Edit.Text = dict.Rows[0][11].ToString();
                 TxtStuFinishSchool_Edit.Text = dict.Rows[0][12].ToString();
-                string test = dict.Rows[0][13].ToString();
-                TxtStuFinishDate_Edit.Text = cf.IsDate(test) ? Convert.ToDateTime(test).ToShortDateString() : "2000-01-01";
+                string StuFinishDate = dict.Rows[0][13].ToString();
+                TxtStuFinishDate_Edit.Text = cf.IsDate(StuFinishDate) ? Convert.ToDateTime(StuFinishDate).ToShortDateString() : "2000-01-01";
                 TxtComment_Edit.Text = dict.Rows[0][14].ToString();
                 DDLState_Edit.SelectedValue = !cf.IsNullOrEmpty(dict.Rows[0][15].ToString()) ? dict.Rows[0][15].ToString() : "N";
                 TxtStuNumber_Edit.Text = dict.Rows[0][16].ToString();
