@@ -100,23 +100,23 @@ namespace Galsalor
                     strSql.AppendFormat(" where s.StuNumber like '%{0}%' ", strSearch);
                     strSql.Append(" and sa.State='Y' and c.State='Y' and ge.State='Y'");
                 }
-                DataTable dict = db.SqlDataTable(strSql.ToString());
+                DataTable dt = db.SqlDataTable(strSql.ToString());
 
-                if (dict.Rows.Count > 0)
+                if (dt.Rows.Count > 0)
                 {
-                    dict.Columns.Add("StuSexName", typeof(string));
-                    foreach (DataRow row in dict.Rows)
+                    dt.Columns.Add("StuSexName", typeof(string));
+                    foreach (DataRow row in dt.Rows)
                     {
                         row["StuSexName"] = at.TranSex(row["StuSex"].ToString());
                     }
 
-                    dict = dict.DefaultView.ToTable();
+                    dt = dt.DefaultView.ToTable();
                     GridView1.PageSize = ar.GridViewPageSize();
-                    GridView1.DataSource = dict;
+                    GridView1.DataSource = dt;
                     GridView1.DataBind();
 
 
-                    LabMsg.Text = "当前共有资料数：" + dict.Rows.Count + "，若查询学号最多显示100个";
+                    LabMsg.Text = "当前共有资料数：" + dt.Rows.Count + "，若查询学号最多显示100个";
                 }
                 else
                 {
@@ -681,27 +681,27 @@ namespace Galsalor
                 strSql.Append(" ClassID,IDCard,StuExamNo,StuEmail,StuHobby,StuFinishSchool,StuFinishDate,Comment,State, ");
                 strSql.Append(" StuNumber,StuExamNumber from Student ");
                 strSql.AppendFormat(" where ID='{0}' ", ID);
-                DataTable dict = db.SqlDataTable(strSql.ToString());
+                DataTable dt = db.SqlDataTable(strSql.ToString());
                 TxtUserID_Edit.Text = UserID;
-                TxtStuName_Edit.Text = dict.Rows[0][1].ToString();
-                DDLStuSex_Edit.Text = dict.Rows[0][2].ToString();
-                TxtStuAge_Edit.Text = dict.Rows[0][3].ToString();
-                DDLSchAreaID_Edit.Text = dict.Rows[0][4].ToString();
-                DDLGroupID_Edit.Text = dict.Rows[0][5].ToString();
-                DDLGradeID_Edit.Text = dict.Rows[0][6].ToString();
+                TxtStuName_Edit.Text = dt.Rows[0][1].ToString();
+                DDLStuSex_Edit.Text = dt.Rows[0][2].ToString();
+                TxtStuAge_Edit.Text = dt.Rows[0][3].ToString();
+                DDLSchAreaID_Edit.Text = dt.Rows[0][4].ToString();
+                DDLGroupID_Edit.Text = dt.Rows[0][5].ToString();
+                DDLGradeID_Edit.Text = dt.Rows[0][6].ToString();
                 InitDdlEdit();
-                DDLClassID_Edit.Text = dict.Rows[0][7].ToString();
-                TxtIDCard_Edit.Text = dict.Rows[0][8].ToString();
-                TxtStuExamNo_Edit.Text = dict.Rows[0][9].ToString();
-                TxtStuEmail_Edit.Text = dict.Rows[0][10].ToString();
-                TxtStuHobby_Edit.Text = dict.Rows[0][11].ToString();
-                TxtStuFinishSchool_Edit.Text = dict.Rows[0][12].ToString();
-                string StuFinishDate = dict.Rows[0][13].ToString();
+                DDLClassID_Edit.Text = dt.Rows[0][7].ToString();
+                TxtIDCard_Edit.Text = dt.Rows[0][8].ToString();
+                TxtStuExamNo_Edit.Text = dt.Rows[0][9].ToString();
+                TxtStuEmail_Edit.Text = dt.Rows[0][10].ToString();
+                TxtStuHobby_Edit.Text = dt.Rows[0][11].ToString();
+                TxtStuFinishSchool_Edit.Text = dt.Rows[0][12].ToString();
+                string StuFinishDate = dt.Rows[0][13].ToString();
                 TxtStuFinishDate_Edit.Text = cf.IsDate(StuFinishDate) ? Convert.ToDateTime(StuFinishDate).ToShortDateString() : "2000-01-01";
-                TxtComment_Edit.Text = dict.Rows[0][14].ToString();
-                DDLState_Edit.SelectedValue = !cf.IsNullOrEmpty(dict.Rows[0][15].ToString()) ? dict.Rows[0][15].ToString() : "N";
-                TxtStuNumber_Edit.Text = dict.Rows[0][16].ToString();
-                TxtStuExamNumber_Edit.Text = dict.Rows[0][17].ToString();
+                TxtComment_Edit.Text = dt.Rows[0][14].ToString();
+                DDLState_Edit.SelectedValue = !cf.IsNullOrEmpty(dt.Rows[0][15].ToString()) ? dt.Rows[0][15].ToString() : "N";
+                TxtStuNumber_Edit.Text = dt.Rows[0][16].ToString();
+                TxtStuExamNumber_Edit.Text = dt.Rows[0][17].ToString();
                 StyleEdit();
             }
             else
