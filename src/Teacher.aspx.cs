@@ -666,7 +666,7 @@ namespace Galsalor
 
             int counter = 0;
             List<string> indexi = new List<string>();
-            string stmp = "";
+            string sql = "";
 
 
             for (int i = 0; i < GridView1.Rows.Count; i++)
@@ -676,8 +676,8 @@ namespace Galsalor
                 if (ck1.Checked == true)
                 {
                     //判断是否有选课资料
-                    stmp = "select top 1 ID from TeaMapSub where TeacherID='" + myID + "' and State<>'D' ";
-                    if (db.IsExistInTable(stmp) == true)
+                    sql = "select top 1 ID from TeaMapSub where TeacherID='" + myID + "' and State<>'D' ";
+                    if (db.IsExistInTable(sql) == true)
                     {
                         Success = false;
                         Message = "删除老师失败[ID:" + myID + "],其下有选课";
@@ -686,8 +686,8 @@ namespace Galsalor
                     //判断是否有班主任信息
                     if (Success)
                     {
-                        stmp = "select top 1 ID from BS_Teacher where TeacherID='" + myID + "' ";
-                        if (db.IsExistInTable(stmp) == true)
+                        sql = "select top 1 ID from BS_Teacher where TeacherID='" + myID + "' ";
+                        if (db.IsExistInTable(sql) == true)
                         {
                             Success = false;
                             Message = "删除老师失败[ID:" + myID + "],其有班主任信息";
@@ -718,8 +718,8 @@ namespace Galsalor
                         if (ParaID != "")
                         {
                             //删除该老师
-                            stmp = "Delete from Teacher where ID='" + ParaID + "' ";
-                            db.ExcuteCommandSql(stmp);
+                            sql = "Delete from Teacher where ID='" + ParaID + "' ";
+                            db.ExcuteCommandSql(sql);
                         }
                     }
                     ShowData();
