@@ -77,22 +77,22 @@ namespace Galsalor
             string ID = GridView1.DataKeys[e.RowIndex].Value.ToString();
             string TeaID = ((Label)row.FindControl("LabTID")).Text;
             string TeaName = ((Label)row.FindControl("LabTeaName")).Text;
-            string ClassName = ((DropDownList)row.FindControl("DDLClassName")).SelectedValue;
+            string ClassID = ((DropDownList)row.FindControl("DDLClassName")).SelectedValue;
             string State = ((DropDownList)row.FindControl("DDLState")).SelectedValue;
-            string GradeName = ((DropDownList)row.FindControl("DDLGradeName")).SelectedValue;
+            string GradeID = ((DropDownList)row.FindControl("DDLGradeName")).SelectedValue;
             string Mycomment = ((TextBox)row.FindControl("TxtComment")).Text.Trim();
 
             bool ifRunEditSql = true;
             string EditSqlMsg = "";
             //检查备注
             Mycomment = cf.InitString(Mycomment);
-            if (ClassName == "")
+            if (ClassID == "")
             {
                 ifRunEditSql = false;
                 EditSqlMsg = "请选择班级";
             }
             //检查是否重复
-            else if (db.IsExistInTable("select top 1 id from BS_Teacher where ID<>'" + ID + "' and TeacherID='" + TeaID + "' and ClassID=" + ClassName + " "))
+            else if (db.IsExistInTable("select top 1 id from BS_Teacher where ID<>'" + ID + "' and TeacherID='" + TeaID + "' and ClassID=" + ClassID + " "))
             {
                 ifRunEditSql = false;
                 EditSqlMsg = "该班级下班主任[" + TeaName + "]重复，编辑失败";
@@ -122,7 +122,7 @@ namespace Galsalor
                 try
                 {
                     String nowDateTime = String.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now);
-                    String sqlString = " update BS_Teacher set ClassID='" + ClassName + "',State='" + State + "',Comment='" + Mycomment + "' where ID='" + ID + "' ";
+                    String sqlString = " update BS_Teacher set ClassID='" + ClassID + "',State='" + State + "',Comment='" + Mycomment + "' where ID='" + ID + "' ";
                     db.ExcuteCommandSql(sqlString);
                     GridView1.EditIndex = -1;
                     ShowData();
