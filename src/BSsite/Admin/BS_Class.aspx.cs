@@ -146,8 +146,6 @@ namespace Galsalor
             {
                 try
                 {
-                    string sqlTime = string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now);
-
                     string sqlstr = " update BS_Class set ClassName=@ClassName,State=@State,GradeID=@GradeID where ID=@ID ";
 
                     ExecuteParamSql(sqlstr,

@@ -121,7 +121,6 @@ namespace Galsalor
             {
                 try
                 {
-                    String nowDateTime = String.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now);
                     String sqlString = " update BS_Teacher set ClassID='" + ClassID + "',State='" + State + "',Comment='" + Mycomment + "' where ID='" + ID + "' ";
                     db.ExcuteCommandSql(sqlString);
                     GridView1.EditIndex = -1;

@@ -68,7 +68,6 @@ namespace Galsalor
             {
                 try
                 {
-                    String nowDateTime = String.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now);
                     String sqlString = " update BS_TextBook set State='" + HaveBook + "' where ID='" + ID + "' ";
                     db.ExcuteCommandSql(sqlString);
                     GridView1.EditIndex = -1;
