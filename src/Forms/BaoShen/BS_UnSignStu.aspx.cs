@@ -221,7 +221,7 @@ namespace Galsalor
             String msgInfo = "";
             String myStuID = DDLStuName_Add.SelectedValue;
             String myStuName = "";
-            String mySubName = DDLSubName_Add.Text;
+            String mySubNameID = DDLSubName_Add.Text;
             bool mySubNameAll = ChkSub.Checked;
             String myComment = TxtComment_Add.Text;
             myComment = cf.InitString(myComment);
@@ -239,7 +239,7 @@ namespace Galsalor
                 //全部课程处理
                 if (mySubNameAll)
                 {
-                    mySubName = "0";
+                    mySubNameID = "0";
                     //仅判断是否记录了全部课程，如果已记录，提示重复
                     if (db.IsExistInTable("select top 1 id from BS_UnSignStu where StudentID='" + myStuID + "' and SubNameID='0' "))
                     {
@@ -253,12 +253,12 @@ namespace Galsalor
                         msgInfo = "学生[" + myStuName + "]已有禁选课程，请先取消禁选课程再设置禁选所有";
                     }
                 }
-                else if (mySubName == "")
+                else if (mySubNameID == "")
                 {
                     ifRunSql = false;
                     msgInfo = "请选择一个课程";
                 }
-                else if (db.IsExistInTable("select top 1 id from BS_UnSignStu where StudentID='" + myStuID + "' and SubNameID='" + mySubName + "' "))
+                else if (db.IsExistInTable("select top 1 id from BS_UnSignStu where StudentID='" + myStuID + "' and SubNameID='" + mySubNameID + "' "))
                 {
                     ifRunSql = false;
                     msgInfo = "学生[" + myStuName + "]已有该门课程的禁选记录，不允許重复";
@@ -287,7 +287,7 @@ namespace Galsalor
                 {
                     //资料入库
                     var sqlString = " insert into BS_UnSignStu (ID,StudentID,SubNameID,Comment) ";
-                    sqlString += " values('" + at.AutoNewStrID() + "','" + myStuID + "','" + mySubName + "','" + myComment + "') ";
+                    sqlString += " values('" + at.AutoNewStrID() + "','" + myStuID + "','" + mySubNameID + "','" + myComment + "') ";
                     db.ExcuteCommandSql(sqlString);
                     LabMsg.Text = "添加禁选学生成功[" + myStuName + "]";
                     TxtComment_Add.Text = "";
