@@ -52,7 +52,7 @@ namespace Galsalor
         {
             GridViewRow row = GridView1.Rows[e.RowIndex];
             string ID = GridView1.DataKeys[e.RowIndex].Value.ToString();
-            string HaveBook = ((DropDownList)row.FindControl("DDLState")).SelectedValue.ToString();
+            string HaveBook = ((DropDownList)row.FindControl("DDLState")).SelectedValue;
 
             bool ifRunEditSql = true;
             string EditSqlMsg = "";
@@ -68,7 +68,6 @@ namespace Galsalor
             {
                 try
                 {
-                    String nowDateTime = String.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now);
                     String sqlString = " update BS_TextBook set State='" + HaveBook + "' where ID='" + ID + "' ";
                     db.ExcuteCommandSql(sqlString);
                     GridView1.EditIndex = -1;
@@ -77,7 +76,7 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
-                    LabMsg.Text = "编辑预定教材失败,ID[" + ID + "]" + ex.Message.ToString();
+                    LabMsg.Text = "编辑预定教材失败,ID[" + ID + "]" + ex.Message;
                     Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
 

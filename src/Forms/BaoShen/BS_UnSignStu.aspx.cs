@@ -34,7 +34,7 @@ namespace Galsalor
         {
             try
             {
-                String myCheckInfo = TxtSearchUser.Text.ToString();
+                String myCheckInfo = TxtSearchUser.Text;
                 myCheckInfo = cf.InitString(myCheckInfo);
                 //显示基础资料
                 StringBuilder sb = new StringBuilder();
@@ -97,8 +97,8 @@ namespace Galsalor
         {
             GridViewRow row = GridView1.Rows[e.RowIndex];
             string ID = GridView1.DataKeys[e.RowIndex].Value.ToString();
-            string StuInfo = row.Cells[0].Text.ToString() + "-" + row.Cells[1].Text.ToString();
-            string Mycomment = ((TextBox)row.FindControl("TxtComment")).Text.ToString().Trim();
+            string StuInfo = row.Cells[0].Text + "-" + row.Cells[1].Text;
+            string Mycomment = ((TextBox)row.FindControl("TxtComment")).Text.Trim();
 
             bool ifRunEditSql = true;
             string EditSqlMsg = "";
@@ -117,7 +117,6 @@ namespace Galsalor
             {
                 try
                 {
-                    String nowDateTime = String.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now);
                     String sqlString = " update BS_UnSignStu set Comment='" + Mycomment + "' where ID='" + ID + "' ";
                     db.ExcuteCommandSql(sqlString);
                     GridView1.EditIndex = -1;
@@ -126,7 +125,7 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
-                    LabMsg.Text = "编辑禁选资料失败[" + StuInfo + "]" + ex.Message.ToString();
+                    LabMsg.Text = "编辑禁选资料失败[" + StuInfo + "]" + ex.Message;
                     Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
 
@@ -161,7 +160,7 @@ namespace Galsalor
             {
                 if ((e.Row.RowState == DataControlRowState.Normal) || (e.Row.RowState == DataControlRowState.Alternate))
                 {
-                    ((LinkButton)e.Row.Cells[7].Controls[0]).Attributes.Add("onclick", "javascript:return confirm('你确认要删除禁选资料\"" + e.Row.Cells[0].Text.ToString() + "-" + e.Row.Cells[1].Text.ToString() + "\"吗?')");
+                    ((LinkButton)e.Row.Cells[7].Controls[0]).Attributes.Add("onclick", "javascript:return confirm('你确认要删除禁选资料\"" + e.Row.Cells[0].Text + "-" + e.Row.Cells[1].Text + "\"吗?')");
                 }
             }
         }
@@ -173,7 +172,7 @@ namespace Galsalor
             {
                 String sqlString = " delete from BS_UnSignStu where ID='" + ID + "' ";
                 db.ExcuteCommandSql(sqlString);
-                String StuInfo = GridView1.Rows[e.RowIndex].Cells[1].Text.ToString();
+                String StuInfo = GridView1.Rows[e.RowIndex].Cells[1].Text;
                 GridView1.EditIndex = -1;
                 ShowData();
                 LabMsg.Text = "刪除一个禁选资料成功[" + StuInfo + "]";
@@ -181,7 +180,7 @@ namespace Galsalor
             }
             catch
             {
-                LabMsg.Text = "刪除一个禁选资料失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text.ToString() + "]";
+                LabMsg.Text = "刪除一个禁选资料失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text + "]";
                 Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "",
                         "ChangeMsgClass('Danger')", true);
             }
@@ -220,11 +219,11 @@ namespace Galsalor
         {
             bool ifRunSql = true;
             String msgInfo = "";
-            String myStuID = DDLStuName_Add.SelectedValue.ToString();
+            String myStuID = DDLStuName_Add.SelectedValue;
             String myStuName = "";
-            String mySubName = DDLSubName_Add.Text.ToString();
+            String mySubNameID = DDLSubName_Add.Text;
             bool mySubNameAll = ChkSub.Checked;
-            String myComment = TxtComment_Add.Text.ToString();
+            String myComment = TxtComment_Add.Text;
             myComment = cf.InitString(myComment);
             if (myStuID == "")
             {
@@ -233,14 +232,14 @@ namespace Galsalor
             }
             else
             {
-                myStuName = DDLStuName_Add.SelectedItem.Text.ToString();
+                myStuName = DDLStuName_Add.SelectedItem.Text;
             }
             if (ifRunSql)
             {
                 //全部课程处理
                 if (mySubNameAll)
                 {
-                    mySubName = "0";
+                    mySubNameID = "0";
                     //仅判断是否记录了全部课程，如果已记录，提示重复
                     if (db.IsExistInTable("select top 1 id from BS_UnSignStu where StudentID='" + myStuID + "' and SubNameID='0' "))
                     {
@@ -254,12 +253,12 @@ namespace Galsalor
                         msgInfo = "学生[" + myStuName + "]已有禁选课程，请先取消禁选课程再设置禁选所有";
                     }
                 }
-                else if (mySubName == "")
+                else if (mySubNameID == "")
                 {
                     ifRunSql = false;
                     msgInfo = "请选择一个课程";
                 }
-                else if (db.IsExistInTable("select top 1 id from BS_UnSignStu where StudentID='" + myStuID + "' and SubNameID='" + mySubName + "' "))
+                else if (db.IsExistInTable("select top 1 id from BS_UnSignStu where StudentID='" + myStuID + "' and SubNameID='" + mySubNameID + "' "))
                 {
                     ifRunSql = false;
                     msgInfo = "学生[" + myStuName + "]已有该门课程的禁选记录，不允許重复";
@@ -288,7 +287,7 @@ namespace Galsalor
                 {
                     //资料入库
                     var sqlString = " insert into BS_UnSignStu (ID,StudentID,SubNameID,Comment) ";
-                    sqlString += " values('" + at.AutoNewStrID() + "','" + myStuID + "','" + mySubName + "','" + myComment + "') ";
+                    sqlString += " values('" + at.AutoNewStrID() + "','" + myStuID + "','" + mySubNameID + "','" + myComment + "') ";
                     db.ExcuteCommandSql(sqlString);
                     LabMsg.Text = "添加禁选学生成功[" + myStuName + "]";
                     TxtComment_Add.Text = "";
@@ -296,7 +295,7 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
-                    LabMsg.Text = "添加禁选学生失败[" + myStuName + "]" + ex.Message.ToString();
+                    LabMsg.Text = "添加禁选学生失败[" + myStuName + "]" + ex.Message;
                     Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "",
                             "ChangeMsgClass('Danger')", true);
                 }
@@ -313,7 +312,7 @@ namespace Galsalor
         {
             bool ifRunSql = true;
             String msgInfo = "";
-            String myInputName = TxtSearch.Text.ToString();
+            String myInputName = TxtSearch.Text;
             myInputName = cf.InitString(myInputName);
             if (myInputName == "")
             {

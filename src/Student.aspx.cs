@@ -56,9 +56,9 @@ namespace Galsalor
         protected void ShowClassData()
         {
             string strSql = "select count(*) from BS_Class where State='Y'";
-            string di = db.SqlDataTable(strSql).Rows[0][0].ToString();
+            string classCount = db.SqlDataTable(strSql).Rows[0][0].ToString();
 
-            LabMsg.Text = "当前有效的班级数 " + di;
+            LabMsg.Text = "当前有效的班级数 " + classCount;
         }
         //--------------------------------------------------------------------------------------
         protected void ShowData()
@@ -68,7 +68,7 @@ namespace Galsalor
             try
             {
                 
-                string strSearch = TxtSearchUser.Text.ToString();
+                string strSearch = TxtSearchUser.Text;
                 strSearch = cf.InitString(strSearch);
                 System.Text.StringBuilder strSql = new System.Text.StringBuilder();
 
@@ -82,7 +82,7 @@ namespace Galsalor
                     strSql.Append(" left join BS_Group gp on s.GroupID=gp.ID and gp.State='Y'");
                     strSql.Append(" inner join BS_Class c on s.ClassID=c.ID");
                     strSql.Append(" inner join BS_Grade ge on c.GradeID=ge.ID");
-                    strSql.AppendFormat(" where c.ID='{0}' ", DDLClass.SelectedValue.ToString());
+                    strSql.AppendFormat(" where c.ID='{0}' ", DDLClass.SelectedValue);
                     strSql.Append(" and sa.State='Y' and c.State='Y' and ge.State='Y' order by s.ID desc");
 
                 }
@@ -100,23 +100,23 @@ namespace Galsalor
                     strSql.AppendFormat(" where s.StuNumber like '%{0}%' ", strSearch);
                     strSql.Append(" and sa.State='Y' and c.State='Y' and ge.State='Y'");
                 }
-                DataTable dict = db.SqlDataTable(strSql.ToString());
+                DataTable dt = db.SqlDataTable(strSql.ToString());
 
-                if (dict.Rows.Count > 0)
+                if (dt.Rows.Count > 0)
                 {
-                    dict.Columns.Add("StuSexName", typeof(string));
-                    foreach (DataRow row in dict.Rows)
+                    dt.Columns.Add("StuSexName", typeof(string));
+                    foreach (DataRow row in dt.Rows)
                     {
                         row["StuSexName"] = at.TranSex(row["StuSex"].ToString());
                     }
 
-                    dict = dict.DefaultView.ToTable();
+                    dt = dt.DefaultView.ToTable();
                     GridView1.PageSize = ar.GridViewPageSize();
-                    GridView1.DataSource = dict;
+                    GridView1.DataSource = dt;
                     GridView1.DataBind();
 
 
-                    LabMsg.Text = "当前共有资料数：" + dict.Rows.Count + "，若查询学号最多显示100个";
+                    LabMsg.Text = "当前共有资料数：" + dt.Rows.Count + "，若查询学号最多显示100个";
                 }
                 else
                 {
@@ -142,12 +142,12 @@ namespace Galsalor
             string ID, UserID, StuName, State, StuSex, ClassID, Password;
             GridViewRow row = GridView1.Rows[e.RowIndex];
             ID = GridView1.DataKeys[e.RowIndex].Value.ToString();
-            UserID = row.Cells[2].Text.ToString();
-            StuName = ((TextBox)row.FindControl("TxtStuName")).Text.ToString().Trim();
-            Password = ((TextBox)row.FindControl("TxtPassword")).Text.ToString().Trim();
-            State = ((DropDownList)row.FindControl("DDLState")).SelectedValue.ToString();
-            StuSex = ((DropDownList)row.FindControl("DDLStuSex")).SelectedValue.ToString();
-            ClassID = ((DropDownList)row.FindControl("DDLClassName")).SelectedValue.ToString();
+            UserID = row.Cells[2].Text;
+            StuName = ((TextBox)row.FindControl("TxtStuName")).Text.Trim();
+            Password = ((TextBox)row.FindControl("TxtPassword")).Text.Trim();
+            State = ((DropDownList)row.FindControl("DDLState")).SelectedValue;
+            StuSex = ((DropDownList)row.FindControl("DDLStuSex")).SelectedValue;
+            ClassID = ((DropDownList)row.FindControl("DDLClassName")).SelectedValue;
 
 
             bool ok = true;
@@ -210,7 +210,7 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
-                    LabMsg.Text = "编辑学生失败[" + UserID + "," + StuName + "]" + ex.Message.ToString();
+                    LabMsg.Text = "编辑学生失败[" + UserID + "," + StuName + "]" + ex.Message;
                     Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
@@ -247,18 +247,16 @@ namespace Galsalor
                 if (myDDL != null)
                 {
                     DataRowView rowData = e.Row.DataItem as DataRowView;
-                    string myData = rowData["GEID"].ToString();
-                    db.BindDDLList(myDDL, "N", "BS_Class", "ID", "ClassName", "GradeID='" + myData + "' and State='Y'", "ID");
+                    string gradeID = rowData["GEID"].ToString();
+                    db.BindDDLList(myDDL, "N", "BS_Class", "ID", "ClassName", "GradeID='" + gradeID + "' and State='Y'", "ID");
                 }
 
                 if (myDDL != null)
                 {
                     DataRowView rowData = e.Row.DataItem as DataRowView;
-                    string myData = rowData[myDDLValue].ToString();
+                    string classID = rowData[myDDLValue].ToString();
 
-                    string gradeID = myData.ToString();
-
-                    ListItem sListItem = myDDL.Items.FindByValue(gradeID.ToString());
+                    ListItem sListItem = myDDL.Items.FindByValue(classID);
                     if (sListItem != null)
                     {
                         myDDL.SelectedIndex = -1;
@@ -364,24 +362,24 @@ namespace Galsalor
         {
             bool ok = true;
             string Str = "";
-            string UserID = TxtUserID_Add.Text.ToString();
-            string StuNumber = TxtStuNumber_Add.Text.ToString();
-            string StuExamNumber = TxtStuExamNumber_Add.Text.ToString();
-            string IDCard = TxtIDCard_Add.Text.ToString();
-            string StuName = TxtStuName_Add.Text.ToString();
-            string StuSex = DDLStuSex_Add.SelectedValue.ToString();
-            string Password = TxtPassword_ADD.Text.ToString();
-            string StuAge = TxtStuAge_Add.Text.ToString();
-            string SchAreaID = DDLSchAreaID_Add.SelectedValue.ToString();
-            string GroupID = DDLGroupID_Add.SelectedValue.ToString();
-            string ClassID = DDLClassID_Add.SelectedValue.ToString();
-            string StuExamNo = TxtStuExamNo_Add.Text.ToString();
-            string StuEmail = TxtStuEmail_Add.Text.ToString();
-            string StuHobby = TxtStuHobby_Add.Text.ToString();
-            string StuFinishSchool = TxtStuFinishSchool_Add.Text.ToString();
-            string StuFinishDate = TxtStuFinishDate_Add.Text.ToString();
-            string Comment = TxtComment_Add.Text.ToString();
-            string State = DDLState_Add.SelectedValue.ToString();
+            string UserID = TxtUserID_Add.Text;
+            string StuNumber = TxtStuNumber_Add.Text;
+            string StuExamNumber = TxtStuExamNumber_Add.Text;
+            string IDCard = TxtIDCard_Add.Text;
+            string StuName = TxtStuName_Add.Text;
+            string StuSex = DDLStuSex_Add.SelectedValue;
+            string Password = TxtPassword_ADD.Text;
+            string StuAge = TxtStuAge_Add.Text;
+            string SchAreaID = DDLSchAreaID_Add.SelectedValue;
+            string GroupID = DDLGroupID_Add.SelectedValue;
+            string ClassID = DDLClassID_Add.SelectedValue;
+            string StuExamNo = TxtStuExamNo_Add.Text;
+            string StuEmail = TxtStuEmail_Add.Text;
+            string StuHobby = TxtStuHobby_Add.Text;
+            string StuFinishSchool = TxtStuFinishSchool_Add.Text;
+            string StuFinishDate = TxtStuFinishDate_Add.Text;
+            string Comment = TxtComment_Add.Text;
+            string State = DDLState_Add.SelectedValue;
 
             UserID = cf.InitString(UserID);
             StuNumber = cf.InitString(StuNumber);
@@ -633,7 +631,7 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
-                    LabMsg.Text = "添加学生账号失败[" + UserID + "," + StuName + "]" + ex.Message.ToString();
+                    LabMsg.Text = "添加学生账号失败[" + UserID + "," + StuName + "]" + ex.Message;
                     Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
@@ -647,14 +645,13 @@ namespace Galsalor
         protected void BtMenuEdit_Click(object sender, EventArgs e)
         {
             int n = 0;
-            int jj = 0;
+            int checkedIndex = 0;
             for (int i = 0; i < GridView1.Rows.Count; i++)
             {
                 CheckBox check = (CheckBox)GridView1.Rows[i].Cells[0].FindControl("CheckSelect");
-                string ID = GridView1.DataKeys[i].Value.ToString();
                 if (check.Checked)
                 {
-                    jj = i;
+                    checkedIndex = i;
                     n++;
                 }
             }
@@ -666,9 +663,9 @@ namespace Galsalor
             }
             if (n == 1)
             {
-                GridViewRow row = GridView1.Rows[jj];
-                string ID = GridView1.DataKeys[jj].Value.ToString();
-                string UserID = row.Cells[1].Text.ToString();
+                GridViewRow row = GridView1.Rows[checkedIndex];
+                string ID = GridView1.DataKeys[checkedIndex].Value.ToString();
+                string UserID = row.Cells[1].Text;
 
                 TxtID_Edit.Text = ID;
 
@@ -684,27 +681,27 @@ namespace Galsalor
                 strSql.Append(" ClassID,IDCard,StuExamNo,StuEmail,StuHobby,StuFinishSchool,StuFinishDate,Comment,State, ");
                 strSql.Append(" StuNumber,StuExamNumber from Student ");
                 strSql.AppendFormat(" where ID='{0}' ", ID);
-                DataTable dict = db.SqlDataTable(strSql.ToString());
+                DataTable dt = db.SqlDataTable(strSql.ToString());
                 TxtUserID_Edit.Text = UserID;
-                TxtStuName_Edit.Text = dict.Rows[0][1].ToString();
-                DDLStuSex_Edit.Text = dict.Rows[0][2].ToString();
-                TxtStuAge_Edit.Text = dict.Rows[0][3].ToString();
-                DDLSchAreaID_Edit.Text = dict.Rows[0][4].ToString();
-                DDLGroupID_Edit.Text = dict.Rows[0][5].ToString();
-                DDLGradeID_Edit.Text = dict.Rows[0][6].ToString();
+                TxtStuName_Edit.Text = dt.Rows[0][1].ToString();
+                DDLStuSex_Edit.Text = dt.Rows[0][2].ToString();
+                TxtStuAge_Edit.Text = dt.Rows[0][3].ToString();
+                DDLSchAreaID_Edit.Text = dt.Rows[0][4].ToString();
+                DDLGroupID_Edit.Text = dt.Rows[0][5].ToString();
+                DDLGradeID_Edit.Text = dt.Rows[0][6].ToString();
                 InitDdlEdit();
-                DDLClassID_Edit.Text = dict.Rows[0][7].ToString();
-                TxtIDCard_Edit.Text = dict.Rows[0][8].ToString();
-                TxtStuExamNo_Edit.Text = dict.Rows[0][9].ToString();
-                TxtStuEmail_Edit.Text = dict.Rows[0][10].ToString();
-                TxtStuHobby_Edit.Text = dict.Rows[0][11].ToString();
-                TxtStuFinishSchool_Edit.Text = dict.Rows[0][12].ToString();
-                string test = dict.Rows[0][13].ToString();
-                TxtStuFinishDate_Edit.Text = cf.IsDate(test) ? Convert.ToDateTime(test).ToShortDateString() : "2000-01-01";
-                TxtComment_Edit.Text = dict.Rows[0][14].ToString();
-                DDLState_Edit.SelectedValue = !cf.IsNullOrEmpty(dict.Rows[0][15].ToString()) ? dict.Rows[0][15].ToString() : "N";
-                TxtStuNumber_Edit.Text = dict.Rows[0][16].ToString();
-                TxtStuExamNumber_Edit.Text = dict.Rows[0][17].ToString();
+                DDLClassID_Edit.Text = dt.Rows[0][7].ToString();
+                TxtIDCard_Edit.Text = dt.Rows[0][8].ToString();
+                TxtStuExamNo_Edit.Text = dt.Rows[0][9].ToString();
+                TxtStuEmail_Edit.Text = dt.Rows[0][10].ToString();
+                TxtStuHobby_Edit.Text = dt.Rows[0][11].ToString();
+                TxtStuFinishSchool_Edit.Text = dt.Rows[0][12].ToString();
+                string StuFinishDate = dt.Rows[0][13].ToString();
+                TxtStuFinishDate_Edit.Text = cf.IsDate(StuFinishDate) ? Convert.ToDateTime(StuFinishDate).ToShortDateString() : "2000-01-01";
+                TxtComment_Edit.Text = dt.Rows[0][14].ToString();
+                DDLState_Edit.SelectedValue = !cf.IsNullOrEmpty(dt.Rows[0][15].ToString()) ? dt.Rows[0][15].ToString() : "N";
+                TxtStuNumber_Edit.Text = dt.Rows[0][16].ToString();
+                TxtStuExamNumber_Edit.Text = dt.Rows[0][17].ToString();
                 StyleEdit();
             }
             else
@@ -716,25 +713,25 @@ namespace Galsalor
         //--------------------------------------------------------------------------------------
         protected void BT_Edit_Click(object sender, EventArgs e)
         {
-            string ID = TxtID_Edit.Text.ToString();
+            string ID = TxtID_Edit.Text;
             bool ok = true;
             string Str = "";
-            string UserID = TxtUserID_Edit.Text.ToString();
-            string StuName = TxtStuName_Edit.Text.ToString();
-            string StuSex = DDLStuSex_Edit.SelectedValue.ToString();
-            string Password = TxtPassword_Edit.Text.ToString();
-            string StuAge = TxtStuAge_Edit.Text.ToString();
-            string SchAreaID = DDLSchAreaID_Edit.SelectedValue.ToString();
-            string GroupID = DDLGroupID_Edit.SelectedValue.ToString();
-            string ClassID = DDLClassID_Edit.SelectedValue.ToString();
-            string IDCard = TxtIDCard_Edit.Text.ToString();
-            string StuExamNo = TxtStuExamNo_Edit.Text.ToString();
-            string StuEmail = TxtStuEmail_Edit.Text.ToString();
-            string StuHobby = TxtStuHobby_Edit.Text.ToString();
-            string StuFinishSchool = TxtStuFinishSchool_Edit.Text.ToString();
-            string StuFinishDate = TxtStuFinishDate_Edit.Text.ToString();
-            string Comment = TxtComment_Edit.Text.ToString();
-            string State = DDLState_Edit.SelectedValue.ToString();
+            string UserID = TxtUserID_Edit.Text;
+            string StuName = TxtStuName_Edit.Text;
+            string StuSex = DDLStuSex_Edit.SelectedValue;
+            string Password = TxtPassword_Edit.Text;
+            string StuAge = TxtStuAge_Edit.Text;
+            string SchAreaID = DDLSchAreaID_Edit.SelectedValue;
+            string GroupID = DDLGroupID_Edit.SelectedValue;
+            string ClassID = DDLClassID_Edit.SelectedValue;
+            string IDCard = TxtIDCard_Edit.Text;
+            string StuExamNo = TxtStuExamNo_Edit.Text;
+            string StuEmail = TxtStuEmail_Edit.Text;
+            string StuHobby = TxtStuHobby_Edit.Text;
+            string StuFinishSchool = TxtStuFinishSchool_Edit.Text;
+            string StuFinishDate = TxtStuFinishDate_Edit.Text;
+            string Comment = TxtComment_Edit.Text;
+            string State = DDLState_Edit.SelectedValue;
 
 
             IDCard = cf.InitString(IDCard);
@@ -932,7 +929,7 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
-                    LabMsg.Text = "编辑学生账号失败[" + UserID + "," + StuName + "]" + ex.Message.ToString();
+                    LabMsg.Text = "编辑学生账号失败[" + UserID + "," + StuName + "]" + ex.Message;
                     Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
@@ -999,7 +996,7 @@ namespace Galsalor
                     catch (Exception ex)
                     {
                         ok = false;
-                        Str = "删除数据失败[" + n + "]" + ex.Message.ToString();
+                        Str = "删除数据失败[" + n + "]" + ex.Message;
                     }
                 }
             }
