@@ -60,13 +60,13 @@ public class BS_Config : System.Web.UI.Page
     }
     protected void GridView1_RowUpdating(Object sender, GridViewUpdateEventArgs e)
     {
-        GridViewRow CurrentRow = (GridViewRow)GridView1.Rows[e.RowIndex] ;
+        GridViewRow CurrentRow = GridView1.Rows[e.RowIndex] ;
         string ID =GridView1.DataKeys[e.RowIndex].Value.ToString();
-        string CfgCode = GridView1.Rows[e.RowIndex].Cells[1].Text.ToString();
+        string CfgCode = GridView1.Rows[e.RowIndex].Cells[1].Text;
 
-        string CfgName = GridView1.Rows[e.RowIndex].Cells[2].Text.ToString();
+        string CfgName = GridView1.Rows[e.RowIndex].Cells[2].Text;
 
-        string CfgValue = ((TextBox)CurrentRow.FindControl("TxtConfigValueEdit")).Text.ToString();
+        string CfgValue = ((TextBox)CurrentRow.FindControl("TxtConfigValueEdit")).Text;
         bool okcfgvalue = true;
         string strresultcfg = "";
         CfgValue = cf.InitString(CfgValue);
@@ -188,7 +188,7 @@ public class BS_Config : System.Web.UI.Page
             }
             catch(Exception Ex)
             {
-                LabMsg.Text = "编辑设置失败[" + CfgName + "]"+Ex.Message.ToString();
+                LabMsg.Text = "编辑设置失败[" + CfgName + "]"+Ex.Message;
             Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
 
             }

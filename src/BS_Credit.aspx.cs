@@ -84,27 +84,27 @@ public class BS_Credit : System.Web.UI.Page
     
     protected void GridView1_RowUpdating(Object sender, GridViewUpdateEventArgs e)
     {
-        GridViewRow CurrentRow = (GridViewRow)GridView1.Rows[e.RowIndex] ;
+        GridViewRow CurrentRow = GridView1.Rows[e.RowIndex] ;
         string ID =GridView1.DataKeys[e.RowIndex].Value.ToString();
-        string CoursesState =((TextBox)CurrentRow.Cells[1].Controls[0]).Text.ToString().Trim();
-        string state = ((DropDownList)CurrentRow.FindControl("DDLState")).SelectedValue.ToString();
-        string comment = ((TextBox)CurrentRow.FindControl("TxtCommentEdit")).Text.ToString();
+        string CreditName =((TextBox)CurrentRow.Cells[1].Controls[0]).Text.Trim();
+        string state = ((DropDownList)CurrentRow.FindControl("DDLState")).SelectedValue;
+        string comment = ((TextBox)CurrentRow.FindControl("TxtCommentEdit")).Text;
         bool ok = true;
         string strresult = "";
-        if (CoursesState == "")
+        if (CreditName == "")
         {
             ok = false;
             strresult = "请输入学分";
         }
-        else if (CoursesState.Length > 20)
+        else if (CreditName.Length > 20)
         {
             ok = false;
             strresult = "学分不得大于20字";
         }
-        else if (db.IsExistInTable("select top 1 id from BS_Credit where ID<>" + ID + " and CreditName='" + CoursesState.Replace("'", "''") + "' "))
+        else if (db.IsExistInTable("select top 1 id from BS_Credit where ID<>" + ID + " and CreditName='" + CreditName.Replace("'", "''") + "' "))
         {
             ok = false;
-            strresult = "学分[" + CoursesState + "]重复，编辑失败";
+            strresult = "学分[" + CreditName + "]重复，编辑失败";
         }
         if (ok == true  &&  state != "Y" && state != "N")
         {
@@ -127,15 +127,15 @@ public class BS_Credit : System.Web.UI.Page
         {
             try 
             {
-                string strinitcmd=" update BS_Credit set CreditName='" + CoursesState.Replace("'", "''") + "',State='" + state + "',Comment='" + comment.Replace("'", "''") + "'" + " where ID=" + ID + " ";
+                string strinitcmd=" update BS_Credit set CreditName='" + CreditName.Replace("'", "''") + "',State='" + state + "',Comment='" + comment.Replace("'", "''") + "'" + " where ID=" + ID + " ";
                 db.ExcuteCommandSql(strinitcmd);
                 GridView1.EditIndex = -1;
                 ShowData();
-                LabMsg.Text = "编辑学分成功[" + CoursesState + "]";                
+                LabMsg.Text = "编辑学分成功[" + CreditName + "]";                
             }
             catch(Exception Ex)
             {
-              LabMsg.Text = "编辑学分失败[" + CoursesState + "]"+Ex.Message.ToString();
+              LabMsg.Text = "编辑学分失败[" + CreditName + "]"+Ex.Message;
               Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
 
             }
@@ -169,15 +169,15 @@ public class BS_Credit : System.Web.UI.Page
         {
             string strcmd=" delete from BS_Credit where ID='" + ID + "' ";
             db.ExcuteCommandSql(strcmd);
-            string CoursesState = GridView1.Rows[e.RowIndex].Cells[1].Text.ToString().ToString();
+            string CreditName = GridView1.Rows[e.RowIndex].Cells[1].Text;
             GridView1.EditIndex = -1;
             ShowData();
-            LabMsg.Text = "刪除一个学分成功[" + CoursesState + "]";
+            LabMsg.Text = "刪除一个学分成功[" + CreditName + "]";
             
         }
         catch 
         {
-            LabMsg.Text = "刪除一个学分失败[" +GridView1.Rows[e.RowIndex].Cells[1].Text.ToString() + "]";
+            LabMsg.Text = "刪除一个学分失败[" +GridView1.Rows[e.RowIndex].Cells[1].Text + "]";
               Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
 
         }
@@ -212,39 +212,39 @@ public class BS_Credit : System.Web.UI.Page
     {
       bool ok=true;
         string strresult = "";
-        string CoursesState=TxtSubName.Text.ToString();
-        string SubState=DDLState.Text.ToString();
-        string SubComment=TxtComment.Text.ToString();
+        string CreditName=TxtSubName.Text;
+        string state=DDLState.Text;
+        string comment=TxtComment.Text;
          CheckFunction cf = new CheckFunction();
-        if (!cf.IsNumeric(CoursesState))
+        if (!cf.IsNumeric(CreditName))
         {
             ok = false;
             strresult = "请正确输入学分";
 
         }
-        else if (!int.TryParse(CoursesState, out int credit) || credit > 10000)
+        else if (!int.TryParse(CreditName, out int credit) || credit > 10000)
         {
             ok = false;
             strresult = "学分不得大于10000";
 
         }
-        else if (db.IsExistInTable("select top 1 ID from BS_Credit where CreditName='"+CoursesState.Replace("'", "''")+"' "))
+        else if (db.IsExistInTable("select top 1 ID from BS_Credit where CreditName='"+CreditName.Replace("'", "''")+"' "))
         {
             ok = false;
-            strresult = "学分[" + CoursesState + "]已存在，不允許添加";
+            strresult = "学分[" + CreditName + "]已存在，不允許添加";
         }
-        if (ok==true &&  SubState != "Y" && SubState != "N")
+        if (ok==true &&  state != "Y" && state != "N")
         {
             ok = false;
             strresult = "状态值设定错误";
         }
         if (ok)
         {
-            if (SubComment == "")
+            if (comment == "")
             {
-                SubComment = " ";
+                comment = " ";
             }
-            else if (SubComment.Length > 200)
+            else if (comment.Length > 200)
             {
                 ok = false;
                 strresult = "备注不得大于200字";
@@ -254,10 +254,10 @@ public class BS_Credit : System.Web.UI.Page
         { 
             try 
             {              
-           string strinitcmd=" insert into BS_Credit(CreditName,State,Comment) values('" + CoursesState.Replace("'", "''") + "','" + SubState + "','" + SubComment.Replace("'", "''")+"' ) ";           
+           string strinitcmd=" insert into BS_Credit(CreditName,State,Comment) values('" + CreditName.Replace("'", "''") + "','" + state + "','" + comment.Replace("'", "''")+"' ) ";           
            db.ExcuteCommandSql(strinitcmd);  
                
-                LabMsg.Text = "添加学分成功[" + CoursesState + "]";               
+                LabMsg.Text = "添加学分成功[" + CreditName + "]";               
                 TxtSubName.Text = "";
                 DDLState.Text = "";
                 TxtComment.Text = "";
@@ -265,7 +265,7 @@ public class BS_Credit : System.Web.UI.Page
             }
             catch(Exception Ex)
             {
-                LabMsg.Text = "添加学分失败[" + CoursesState + "]"+Ex.Message.ToString();
+                LabMsg.Text = "添加学分失败[" + CreditName + "]"+Ex.Message;
               Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
 
             }

@@ -61,9 +61,9 @@ public class BS_Enroll : System.Web.UI.Page
     
     protected void GridView1_RowUpdating(Object sender, GridViewUpdateEventArgs e)
     {
-        GridViewRow CurrentRow = (GridViewRow)GridView1.Rows[e.RowIndex] ;
+        GridViewRow CurrentRow = GridView1.Rows[e.RowIndex] ;
         string ID =GridView1.DataKeys[e.RowIndex].Value.ToString();
-        string state = ((DropDownList)CurrentRow.FindControl("DDLState")).SelectedValue.ToString();
+        string state = ((DropDownList)CurrentRow.FindControl("DDLState")).SelectedValue;
      bool ok=true;
         string strresult = "";
         if (ok == true && state != "Y" && state != "N")
@@ -84,7 +84,7 @@ public class BS_Enroll : System.Web.UI.Page
             }
             catch(Exception Ex)
             {
-                LabMsg.Text = "编辑录取方式失败,ID[" + ID + "]"+Ex.Message.ToString();
+                LabMsg.Text = "编辑录取方式失败,ID[" + ID + "]"+Ex.Message;
               Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
 
             }
