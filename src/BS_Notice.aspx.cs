@@ -126,9 +126,9 @@ namespace Galsalor
         {
             GridViewRow row = GridView1.Rows[e.RowIndex];//确定记录间的定位
             string ID = GridView1.DataKeys[e.RowIndex].Value.ToString();//这里用.Text万一有特殊字符在前台转义后就会不一样了,非常危险!
-            string NoTitle = ((TextBox)row.FindControl("TxtNoTitle")).Text.ToString().Trim();
+            string NoTitle = ((TextBox)row.FindControl("TxtNoTitle")).Text.Trim();
              
-            string State = ((DropDownList)row.FindControl("DDLState")).SelectedValue.ToString();        
+            string State = ((DropDownList)row.FindControl("DDLState")).SelectedValue;        
 
             bool isMsg = true;
             string strMsg = "";
@@ -167,9 +167,6 @@ namespace Galsalor
             {
                 try
                 {
-                    string newNoDate = String.Format("{0:yyy-MM-dd HH:mm:ss}", DateTime.Now);//当前日期 
-                     
-
                     string sqlString = " update BS_Notice set NoTitle=@NoTitle,State=@State where ID=@ID ";
 
                     db.SqlConnOpen();
@@ -191,7 +188,7 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
-                    LabMsg.Text = "编辑公告失败[" + NoTitle + "]" + ex.Message.ToString();
+                    LabMsg.Text = "编辑公告失败[" + NoTitle + "]" + ex.Message;
                     Page.ClientScript.RegisterStartupScript(GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
@@ -216,7 +213,7 @@ namespace Galsalor
             {
                 if (e.Row.RowState == DataControlRowState.Normal || e.Row.RowState == DataControlRowState.Alternate)
                 {
-                    ((LinkButton)e.Row.Cells[6].Controls[0]).Attributes.Add("onclick", "javascript:return confirm('你确认要删除公告\"" + ((HyperLink)e.Row.Cells[1].FindControl("HyperLink1")).Text.ToString() + "\"吗?')");
+                    ((LinkButton)e.Row.Cells[6].Controls[0]).Attributes.Add("onclick", "javascript:return confirm('你确认要删除公告\"" + ((HyperLink)e.Row.Cells[1].FindControl("HyperLink1")).Text + "\"吗?')");
                 }
             }
         }
@@ -231,7 +228,7 @@ namespace Galsalor
 
                 ExecuteCommand(sqlString, new SqlParameter("@ID", SqlDbType.VarChar, 20) { Value = ID });
                 //获取标题
-                string NoTitle = ((HyperLink)GridView1.Rows[e.RowIndex].Cells[1].FindControl("HyperLink1")).Text.ToString();
+                string NoTitle = ((HyperLink)GridView1.Rows[e.RowIndex].Cells[1].FindControl("HyperLink1")).Text;
 
                 GridView1.EditIndex = -1;//完成删除，离开编辑模式
                 ShowData();
@@ -240,7 +237,7 @@ namespace Galsalor
             }
             catch
             {
-                LabMsg.Text = "刪除一个公告失败[" + ((HyperLink)GridView1.Rows[e.RowIndex].Cells[1].FindControl("HyperLink1")).Text.ToString() + "]";
+                LabMsg.Text = "刪除一个公告失败[" + ((HyperLink)GridView1.Rows[e.RowIndex].Cells[1].FindControl("HyperLink1")).Text + "]";
                 Page.ClientScript.RegisterStartupScript(GetType(), "", "ChangeMsgClass('Danger')", true);
             }
         }
@@ -289,11 +286,11 @@ namespace Galsalor
             bool isMsg = true;
             string strMsg = "";
 
-            string NoTitle = TxtNoTitle.Value.ToString();
+            string NoTitle = TxtNoTitle.Value;
 
-            string State = DDLState.Text.ToString();
+            string State = DDLState.Text;
 
-            string NoContent = TxtEditor.Value.ToString();
+            string NoContent = TxtEditor.Value;
 
             //对输入值进行初步有效化处理
             NoTitle = cf.InitString(NoTitle);
@@ -364,7 +361,7 @@ namespace Galsalor
                     }
                     catch (Exception ex)
                     {
-                        LabMsg.Text = "添加公告失败[" + NoTitle + "]" + ex.Message.ToString();
+                        LabMsg.Text = "添加公告失败[" + NoTitle + "]" + ex.Message;
                         Page.ClientScript.RegisterStartupScript(GetType(), "", "ChangeMsgClass('Danger')", true);
                     }
                 }
@@ -386,7 +383,7 @@ namespace Galsalor
         protected void BtMenuDel_Click(object sender, EventArgs e)
         {
             int SelectRow = 0;
-            List<string> ls = new List<string> { };//以宣告变量，windows窗体开发也可用多维数组
+            List<string> delIDs = new List<string> { };//以宣告变量，windows窗体开发也可用多维数组
             string SQLString = "";
 
             for (int i = 0; i < GridView1.Rows.Count; i++)
@@ -396,7 +393,7 @@ namespace Galsalor
                 if (myReadCb.Checked)
                 {
                     SelectRow += 1;
-                    ls.Add(myID);
+                    delIDs.Add(myID);
                 }
             }
             if (SelectRow == 0)
@@ -408,12 +405,12 @@ namespace Galsalor
             {
                 try
                 {
-                    foreach (string llsKey in ls)
+                    foreach (string delID in delIDs)
                     {
-                        if (llsKey != "")
+                        if (delID != "")
                         {
                             SQLString = " Delete from BS_Notice where ID=@ID ";
-                            ExecuteCommand(SQLString, new SqlParameter("@ID", SqlDbType.VarChar, 20) { Value = llsKey });
+                            ExecuteCommand(SQLString, new SqlParameter("@ID", SqlDbType.VarChar, 20) { Value = delID });
                         }
                     }
                     ShowData();
@@ -421,7 +418,7 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
-                    LabMsg.Text = "删除数据失败[" + SelectRow + "]" + ex.Message.ToString();
+                    LabMsg.Text = "删除数据失败[" + SelectRow + "]" + ex.Message;
                     Page.ClientScript.RegisterStartupScript(GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
@@ -453,7 +450,7 @@ namespace Galsalor
                 string ID = GridView1.DataKeys[rowIndex].Value.ToString();
 
                 //将当前记录ID存储到隐藏的文本框中供编辑时用的WHERE条件过滤传值用。
-                TxtID_Edit.Text = ID.ToString();//隐藏一个用着方便
+                TxtID_Edit.Text = ID;//隐藏一个用着方便
 
                 PanelData.Visible = false ;
                 PanelAdd.Visible = false;
@@ -479,10 +476,10 @@ namespace Galsalor
         //执行编辑
         protected void BT_Edit_Click(object sender, EventArgs e)
         {
-            string ID = TxtID_Edit.Text.ToString();
-            string NoTitle = TxtNoTitle_Edit.Text.ToString().Trim();
-            string State = DDLState_Edit.SelectedValue.ToString();
-            string NoContent = TxtEditorEdit.Value.ToString();
+            string ID = TxtID_Edit.Text;
+            string NoTitle = TxtNoTitle_Edit.Text.Trim();
+            string State = DDLState_Edit.SelectedValue;
+            string NoContent = TxtEditorEdit.Value;
 
             bool isMsg = true;
             string strMsg = "";
@@ -562,7 +559,7 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
-                    LabMsg.Text = "编辑公告失败[" + NoTitle + "]" + ex.Message.ToString();
+                    LabMsg.Text = "编辑公告失败[" + NoTitle + "]" + ex.Message;
                     Page.ClientScript.RegisterStartupScript(GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }

@@ -117,10 +117,10 @@ namespace Galsalor
         {
             GridViewRow row = GridView1.Rows[e.RowIndex];//确定记录间的定位
             string ID = GridView1.DataKeys[e.RowIndex].Value.ToString();//这里用.Text万一有特殊字符在前台转义后就会不一样了,非常危险!
-            string PeriodName = ((TextBox)row.Cells[1].Controls[0]).Text.ToString().Trim();
+            string PeriodName = ((TextBox)row.Cells[1].Controls[0]).Text.Trim();
 
-            string State = ((DropDownList)row.FindControl("DDLState")).SelectedValue.ToString();
-            string Comment = ((TextBox)row.FindControl("TxtCommentEdit")).Text.ToString();
+            string State = ((DropDownList)row.FindControl("DDLState")).SelectedValue;
+            string Comment = ((TextBox)row.FindControl("TxtCommentEdit")).Text;
 
             bool isMsg = true;
             string strMsg = "";
@@ -167,7 +167,6 @@ namespace Galsalor
             {
                 try
                 {
-                    string newBookDate = String.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now);//当前日期 
                     string sqlString = " update BS_Period set PeriodName=@PeriodName,State=@State,Comment=@Comment where ID=@ID ";
                     db.SqlConnOpen();
                     SqlCommand cmd = new SqlCommand(sqlString, db.SqlConn);
@@ -189,7 +188,7 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
-                    LabMsg.Text = "编辑学时失败[" + PeriodName + "]" + ex.Message.ToString();
+                    LabMsg.Text = "编辑学时失败[" + PeriodName + "]" + ex.Message;
                     Page.ClientScript.RegisterStartupScript(GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
@@ -227,7 +226,7 @@ namespace Galsalor
                 string sqlString = " delete from BS_Period where ID=@ID ";
                 ExecuteCommand(sqlString, new SqlParameter("@ID", ID));
                 //获取学时名称
-                string PeriodName = GridView1.Rows[e.RowIndex].Cells[1].Text.ToString();
+                string PeriodName = GridView1.Rows[e.RowIndex].Cells[1].Text;
 
                 GridView1.EditIndex = -1;//完成编辑，离开编辑模式
                 ShowData();
@@ -237,7 +236,7 @@ namespace Galsalor
             }
             catch
             {
-                LabMsg.Text = "刪除一个学时失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text.ToString() + "]";
+                LabMsg.Text = "刪除一个学时失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text + "]";
                 Page.ClientScript.RegisterStartupScript(GetType(), "", "ChangeMsgClass('Danger')", true);
             }
         }
@@ -289,11 +288,11 @@ namespace Galsalor
             bool isMsg = true;
             string strMsg = "";
 
-            string PeriodName = TxtSubName.Text.ToString();
+            string PeriodName = TxtSubName.Text;
 
-            string State = DDLState.Text.ToString();
+            string State = DDLState.Text;
 
-            string Comment = TxtComment.Text.ToString();
+            string Comment = TxtComment.Text;
             CheckFunction cf = new CheckFunction();
             if (!cf.IsNumeric(PeriodName))
             {
@@ -361,7 +360,7 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
-                    LabMsg.Text = "添加学时失败[" + PeriodName + "]" + ex.Message.ToString();
+                    LabMsg.Text = "添加学时失败[" + PeriodName + "]" + ex.Message;
                     Page.ClientScript.RegisterStartupScript(GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }

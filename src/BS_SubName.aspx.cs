@@ -75,11 +75,11 @@ namespace Galsalor
         {
             GridViewRow row = GridView1.Rows[e.RowIndex];
             string dk = GridView1.DataKeys[e.RowIndex].Value.ToString();
-            string subName = ((TextBox)row.FindControl("TxtSubName")).Text.ToString().Trim();
-            string state = ((DropDownList)row.FindControl("DDLState")).SelectedValue.ToString();
-            string subTypeID = ((DropDownList)row.FindControl("DDLSubTypeName")).SelectedValue.ToString();
-            string subjectID = ((DropDownList)row.FindControl("DDLSubjectName")).SelectedValue.ToString();
-            string comment = ((TextBox)row.FindControl("TxtCommentEdit")).Text.ToString();
+            string subName = ((TextBox)row.FindControl("TxtSubName")).Text.Trim();
+            string state = ((DropDownList)row.FindControl("DDLState")).SelectedValue;
+            string subTypeID = ((DropDownList)row.FindControl("DDLSubTypeName")).SelectedValue;
+            string subjectID = ((DropDownList)row.FindControl("DDLSubjectName")).SelectedValue;
+            string comment = ((TextBox)row.FindControl("TxtCommentEdit")).Text;
 
             bool validate = true;
             string msg = "";
@@ -133,7 +133,7 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
-                    LabMsg.Text = "编辑课程名称失败[" + subName + "]" + ex.Message.ToString();
+                    LabMsg.Text = "编辑课程名称失败[" + subName + "]" + ex.Message;
                     Page.ClientScript.RegisterStartupScript(GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
@@ -158,8 +158,8 @@ namespace Galsalor
                     db.BindDDLList(ddlItem, "N", "BS_Subject", "ID", "SubName", "State='Y'", "ID");
                     if (ddlItem != null)
                     {
-                        string xValue = ((DataRowView)e.Row.DataItem)["SJID"].ToString();
-                        ListItem querlItem = ddlItem.Items.FindByValue(xValue.ToString());
+                        string subjectID = ((DataRowView)e.Row.DataItem)["SJID"].ToString();
+                        ListItem querlItem = ddlItem.Items.FindByValue(subjectID);
                         if (querlItem != null)
                         {
                             ddlItem.SelectedIndex = -1;
@@ -173,8 +173,8 @@ namespace Galsalor
                     db.BindDDLList(ddlItem2, "N", "BS_SubType", "ID", "SubName", "State='Y'", "ID");
                     if (ddlItem2 != null)
                     {
-                        string xValue = ((DataRowView)e.Row.DataItem)["STID"].ToString();
-                        ListItem querlItem = ddlItem2.Items.FindByValue(xValue.ToString());
+                        string subTypeID = ((DataRowView)e.Row.DataItem)["STID"].ToString();
+                        ListItem querlItem = ddlItem2.Items.FindByValue(subTypeID);
                         if (querlItem != null)
                         {
                             ddlItem2.SelectedIndex = -1;
@@ -242,11 +242,11 @@ namespace Galsalor
             bool validate = true;
             string msg = "";
 
-            string subName = TxtSubName_Add.Text.ToString();
-            string state = DDLState_Add.Text.ToString();
-            string comment = TxtComment_Add.Text.ToString();
-            string subTypeID = DDLSubType_Add.SelectedValue.ToString();
-            string subjectID = DDLSubject_Add.SelectedValue.ToString();
+            string subName = TxtSubName_Add.Text;
+            string state = DDLState_Add.Text;
+            string comment = TxtComment_Add.Text;
+            string subTypeID = DDLSubType_Add.SelectedValue;
+            string subjectID = DDLSubject_Add.SelectedValue;
             subName = cf.InitString(subName);
             comment = cf.InitString(comment);
             if (subName == "")
@@ -315,7 +315,7 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
-                    LabMsg.Text = "添加课程名称失败[" + subName + "]" + ex.Message.ToString();
+                    LabMsg.Text = "添加课程名称失败[" + subName + "]" + ex.Message;
                     Page.ClientScript.RegisterStartupScript(GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
@@ -345,9 +345,9 @@ namespace Galsalor
             else if (count == 1)
             {
                 GridViewRow row = GridView1.Rows[line];
-                string id = ((Label)row.FindControl("LabID")).Text.ToString();
-                string subName = ((Label)row.Cells[2].FindControl("LabSubName")).Text.ToString();
-                TxtID_Edit.Text = id.ToString();
+                string id = ((Label)row.FindControl("LabID")).Text;
+                string subName = ((Label)row.Cells[2].FindControl("LabSubName")).Text;
+                TxtID_Edit.Text = id;
                 PanelData.Visible = false;
                 PanelAdd.Visible = false;
                 PanelEdit.Visible = true;
@@ -368,13 +368,13 @@ namespace Galsalor
         }
         protected void BT_Edit_Click(object sender, EventArgs e)
         {
-            string id = TxtID_Edit.Text.ToString();
+            string id = TxtID_Edit.Text;
             id = id.Replace("'", "''");
-            string subName = TxtSubName_Edit.Text.ToString().Trim();
-            string state = DDLState_Edit.SelectedValue.ToString();
-            string subTypeID = DDLSubType_Edit.SelectedValue.ToString();
-            string subjectID = DDLSubject_Edit.SelectedValue.ToString();
-            string comment = TxtComment_Edit.Text.ToString();
+            string subName = TxtSubName_Edit.Text.Trim();
+            string state = DDLState_Edit.SelectedValue;
+            string subTypeID = DDLSubType_Edit.SelectedValue;
+            string subjectID = DDLSubject_Edit.SelectedValue;
+            string comment = TxtComment_Edit.Text;
 
             bool validate = true;
             string msg = "";
@@ -426,7 +426,7 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
-                    LabMsg.Text = "编辑课程名称失败[" + subName + "]" + ex.Message.ToString();
+                    LabMsg.Text = "编辑课程名称失败[" + subName + "]" + ex.Message;
                     Page.ClientScript.RegisterStartupScript(GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
@@ -450,15 +450,15 @@ namespace Galsalor
                 Label lab = (Label)row.Cells[0].FindControl("LabID");
                 if (cb.Checked)
                 {
-                    cmdText = "select top 1 ID from TeaMapSub where SubNameID='" + lab.Text.ToString() + "' and State<>'D' ";
+                    cmdText = "select top 1 ID from TeaMapSub where SubNameID='" + lab.Text + "' and State<>'D' ";
                     if (db.IsExistInTable(cmdText))
                     {
                         validate = false;
-                        msg = "删除课程失败[ID:" + lab.Text.ToString() + "],其下有选课";
+                        msg = "删除课程失败[ID:" + lab.Text + "],其下有选课";
                         break;
                     }
                     count = count + 1;
-                    delIdList.Add(lab.Text.ToString());
+                    delIdList.Add(lab.Text);
                 }
             }
             if (validate)
@@ -486,7 +486,7 @@ namespace Galsalor
                     catch (Exception ex)
                     {
                         validate = false;
-                        msg = "删除数据失败[" + count + "]" + ex.Message.ToString();
+                        msg = "删除数据失败[" + count + "]" + ex.Message;
                     }
                 }
             }

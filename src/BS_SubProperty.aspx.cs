@@ -52,7 +52,7 @@ namespace Galsalor
         {
             GridViewRow row = GridView1.Rows[e.RowIndex];
             string dk = GridView1.DataKeys[e.RowIndex].Value.ToString();
-            string state = ((DropDownList)row.FindControl("DDLState")).SelectedValue.ToString();
+            string state = ((DropDownList)row.FindControl("DDLState")).SelectedValue;
 
             bool validate = true;
             string msg = "";
@@ -76,7 +76,7 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
-                    LabMsg.Text = "编辑课程性质失败,ID[" + dk + "]" + ex.Message.ToString();
+                    LabMsg.Text = "编辑课程性质失败,ID[" + dk + "]" + ex.Message;
                     Page.ClientScript.RegisterStartupScript(GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
