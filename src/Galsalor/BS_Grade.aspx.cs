@@ -75,10 +75,10 @@ namespace Galsalor
 
         protected void GridView1_RowUpdating(Object sender, GridViewUpdateEventArgs e)
         {
-            GridViewRow CurrentRow = (GridViewRow)GridView1.Rows[e.RowIndex];
+            GridViewRow CurrentRow = GridView1.Rows[e.RowIndex];
             string ID = GridView1.DataKeys[e.RowIndex].Value.ToString();
-            string ClassGrade = ((TextBox)CurrentRow.Cells[1].Controls[0]).Text.ToString().Trim();
-            string state = ((DropDownList)CurrentRow.FindControl("DDLState")).SelectedValue.ToString();
+            string ClassGrade = ((TextBox)CurrentRow.Cells[1].Controls[0]).Text.Trim();
+            string state = ((DropDownList)CurrentRow.FindControl("DDLState")).SelectedValue;
             bool ok = true;
             string strresult = "";
             ClassGrade = cf.InitString(ClassGrade);
@@ -115,7 +115,7 @@ namespace Galsalor
                 }
                 catch (Exception Ex)
                 {
-                    LabMsg.Text = "编辑年级名称失败[" + ClassGrade + "]" + Ex.Message.ToString();
+                    LabMsg.Text = "编辑年级名称失败[" + ClassGrade + "]" + Ex.Message;
                     Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
 
                 }
@@ -152,17 +152,17 @@ namespace Galsalor
                 if (db.IsExistInTable(strcmd))
                 {
                     ok = false;
-                    strresult = "刪除一个年级失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text.ToString() + "],其下有班级";
+                    strresult = "刪除一个年级失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text + "],其下有班级";
                     Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }         
                 if (ok)
                 {
                      strcmd = " delete from BS_Grade where ID='" + ID + "' ";
                     db.ExcuteCommandSql(strcmd);
-                    string className = GridView1.Rows[e.RowIndex].Cells[1].Text.ToString();
+                    string gradeName = GridView1.Rows[e.RowIndex].Cells[1].Text;
                     GridView1.EditIndex = -1;
                     ShowData();
-                    strresult = "刪除一个年级成功[" + className + "]";
+                    strresult = "刪除一个年级成功[" + gradeName + "]";
                 }
                 
               
@@ -170,7 +170,7 @@ namespace Galsalor
             catch
             {
                 ok = false;
-                strresult = "刪除一个年级失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text.ToString() + "]";
+                strresult = "刪除一个年级失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text + "]";
             }
             if (ok)
             {
@@ -210,8 +210,8 @@ namespace Galsalor
             bool ok = true;
             string strresult = "";
 
-            string ClassGrade = TxtGradeName.Text.ToString();
-            string state = DDLState.Text.ToString();
+            string ClassGrade = TxtGradeName.Text;
+            string state = DDLState.Text;
             ClassGrade = cf.InitString(ClassGrade);
             if (ClassGrade == "")
             {
@@ -246,7 +246,7 @@ namespace Galsalor
                 }
                 catch (Exception Ex)
                 {
-                    LabMsg.Text = "添加年级名称失败[" + ClassGrade + "]" + Ex.Message.ToString();
+                    LabMsg.Text = "添加年级名称失败[" + ClassGrade + "]" + Ex.Message;
                     Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }

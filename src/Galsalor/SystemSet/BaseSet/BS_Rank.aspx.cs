@@ -91,9 +91,9 @@ namespace Galsalor
         {
             GridViewRow row = GridView1.Rows[e.RowIndex];      //获取行数据
             string ID = GridView1.DataKeys[e.RowIndex].Value.ToString();     //此为索引号
-            string TxtEdit = ((TextBox)row.Cells[1].Controls[0]).Text.ToString().Trim();    //文本框数据
-            string State = ((DropDownList)row.FindControl("DDLState")).SelectedValue.ToString();//获取状态
-            string Comment = ((TextBox)row.FindControl("TxtCommentEdit")).Text.ToString();
+            string TxtEdit = ((TextBox)row.Cells[1].Controls[0]).Text.Trim();    //文本框数据
+            string State = ((DropDownList)row.FindControl("DDLState")).SelectedValue;//获取状态
+            string Comment = ((TextBox)row.FindControl("TxtCommentEdit")).Text;
 
             bool CanFlag = true;
             string StrInfo = "";
@@ -149,7 +149,7 @@ namespace Galsalor
                 }
                 catch (Exception EX)
                 {
-                    LabMsg.Text = "编辑等级失败[" + TxtEdit + "]" + EX.Message.ToString();
+                    LabMsg.Text = "编辑等级失败[" + TxtEdit + "]" + EX.Message;
                     Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
@@ -194,17 +194,17 @@ namespace Galsalor
                 string sql = " delete from BS_Rank where ID='" + ID + "' ";
                 db.ExcuteCommandSql(sql);
 
-                string L_GD_XY = GridView1.Rows[e.RowIndex].Cells[1].Text.ToString();     //等级名称
+                string RankName = GridView1.Rows[e.RowIndex].Cells[1].Text;     //等级名称
                 GridView1.EditIndex = -1;
                 ShowData();     //初始数据绑定
 
-                LabMsg.Text = "刪除一个等级成功[" + L_GD_XY + "]";
+                LabMsg.Text = "刪除一个等级成功[" + RankName + "]";
                 Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Info')", true);
 
             }
             catch
             {
-                LabMsg.Text = "刪除一个等级失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text.ToString() + "]";
+                LabMsg.Text = "刪除一个等级失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text + "]";
                 Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
             }
         }//End 行数据删除动作 GridView1_RowDeleting()
@@ -248,9 +248,9 @@ namespace Galsalor
         {
             bool CanFlag = true;
             string StrInfo = "";
-            string TxtAdd = TxtSubName.Text.ToString();
-            string State = DDLState.Text.ToString();
-            string Comment = TxtComment.Text.ToString();
+            string TxtAdd = TxtSubName.Text;
+            string State = DDLState.Text;
+            string Comment = TxtComment.Text;
 
             TxtAdd = cf.InitString(TxtAdd);
             Comment = cf.InitString(Comment);
@@ -305,7 +305,7 @@ namespace Galsalor
                 }
                 catch (Exception EX)
                 {
-                    LabMsg.Text = "添加等级失败[" + TxtAdd + "]" + EX.Message.ToString();
+                    LabMsg.Text = "添加等级失败[" + TxtAdd + "]" + EX.Message;
                     Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }

@@ -73,8 +73,8 @@ namespace Galsalor
         {
             GridViewRow row = GridView1.Rows[e.RowIndex];      //获取行数据
             string ID = GridView1.DataKeys[e.RowIndex].Value.ToString();     //此为索引号
-            string TxtEdit = ((TextBox)row.Cells[1].Controls[0]).Text.ToString().Trim();    //文本框数据
-            string State = ((DropDownList)row.FindControl("DDLState")).SelectedValue.ToString();//获取状态
+            string TxtEdit = ((TextBox)row.Cells[1].Controls[0]).Text.Trim();    //文本框数据
+            string State = ((DropDownList)row.FindControl("DDLState")).SelectedValue;//获取状态
 
             bool CanFlag = true;
             string StrInfo = "";
@@ -117,7 +117,7 @@ namespace Galsalor
                 }
                 catch (Exception EX)
                 {
-                    LabMsg.Text = "编辑校区代码失败[" + TxtEdit + "]" + EX.Message.ToString();
+                    LabMsg.Text = "编辑校区代码失败[" + TxtEdit + "]" + EX.Message;
                     Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
@@ -165,7 +165,7 @@ namespace Galsalor
                 if (db.IsExistInTable(sql))
                 {
                     CanFlag = false;
-                    StrInfo = "刪除一个校区代码失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text.ToString() + "],其下有选课";
+                    StrInfo = "刪除一个校区代码失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text + "],其下有选课";
                     Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
 
@@ -174,16 +174,16 @@ namespace Galsalor
                     sql = " delete from BS_SchArea where ID='" + ID + "' ";
                     db.ExcuteCommandSql(sql);
 
-                    string L_GD_XY = GridView1.Rows[e.RowIndex].Cells[1].Text.ToString();     //校区代码
+                    string SchAreaName = GridView1.Rows[e.RowIndex].Cells[1].Text;     //校区代码
                     GridView1.EditIndex = -1;
                     ShowData();     //初始数据绑定
-                    StrInfo = "刪除一个校区代码成功[" + L_GD_XY + "]";
+                    StrInfo = "刪除一个校区代码成功[" + SchAreaName + "]";
                 }
             }
             catch
             {
                 CanFlag = false;
-                StrInfo = "刪除一个校区代码失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text.ToString() + "]";
+                StrInfo = "刪除一个校区代码失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text + "]";
             }
             if (CanFlag)
             {
@@ -230,8 +230,8 @@ namespace Galsalor
         {
             bool CanFlag = true;
             string StrInfo = "";
-            string TxtAdd = TxtSchAreaName.Text.ToString();
-            string State = DDLState.Text.ToString();
+            string TxtAdd = TxtSchAreaName.Text;
+            string State = DDLState.Text;
 
             TxtAdd = cf.InitString(TxtAdd);
             //检测模块
@@ -271,7 +271,7 @@ namespace Galsalor
                 }
                 catch (Exception EX)
                 {
-                    LabMsg.Text = "添加校区代码失败[" + TxtAdd + "]" + EX.Message.ToString();
+                    LabMsg.Text = "添加校区代码失败[" + TxtAdd + "]" + EX.Message;
                     Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }

@@ -96,9 +96,9 @@ namespace Galsalor
         {
             GridViewRow row = GridView1.Rows[e.RowIndex];      //获取行数据
             string ID = GridView1.DataKeys[e.RowIndex].Value.ToString();     //此为索引号
-            string TxtEdit = ((TextBox)row.Cells[1].Controls[0]).Text.ToString().Trim();    //文本框数据
-            string State = ((DropDownList)row.FindControl("DDLState")).SelectedValue.ToString();//获取状态
-            string Comment = ((TextBox)row.FindControl("TxtCommentEdit")).Text.ToString();
+            string TxtEdit = ((TextBox)row.Cells[1].Controls[0]).Text.Trim();    //文本框数据
+            string State = ((DropDownList)row.FindControl("DDLState")).SelectedValue;//获取状态
+            string Comment = ((TextBox)row.FindControl("TxtCommentEdit")).Text;
 
             bool CanFlag = true;
             string StrInfo = "";
@@ -153,7 +153,7 @@ namespace Galsalor
                 }
                 catch (Exception EX)
                 {
-                    LabMsg.Text = "编辑上课地点失败[" + TxtEdit + "]" + EX.Message.ToString();
+                    LabMsg.Text = "编辑上课地点失败[" + TxtEdit + "]" + EX.Message;
                     Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
@@ -201,7 +201,7 @@ namespace Galsalor
                 if (db.IsExistInTable(sql))
                 {
                     CanFlag = false;
-                    StrInfo = "刪除一个上课地点失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text.ToString() + "],其下有选课";
+                    StrInfo = "刪除一个上课地点失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text + "],其下有选课";
                     Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
 
@@ -210,16 +210,16 @@ namespace Galsalor
                     sql = " delete from BS_SchPlace where ID='" + ID + "' ";
                     db.ExcuteCommandSql(sql);
 
-                    string L_GD_XY = GridView1.Rows[e.RowIndex].Cells[1].Text.ToString();     //上课地点
+                    string SchPlaceName = GridView1.Rows[e.RowIndex].Cells[1].Text;     //上课地点
                     GridView1.EditIndex = -1;
                     ShowData();     //初始数据绑定
-                    StrInfo = "刪除一个上课地点成功[" + L_GD_XY + "]";
+                    StrInfo = "刪除一个上课地点成功[" + SchPlaceName + "]";
                 }
             }
             catch
             {
                 CanFlag = false;
-                StrInfo = "刪除一个上课地点失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text.ToString() + "]";
+                StrInfo = "刪除一个上课地点失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text + "]";
             }
             if (CanFlag)
             {
@@ -274,9 +274,9 @@ namespace Galsalor
         {
             bool CanFlag = true;
             string StrInfo = "";
-            string TxtAdd = TxtSubName.Text.ToString();
-            string State = DDLState.Text.ToString();
-            string Comment = TxtComment.Text.ToString();
+            string TxtAdd = TxtSubName.Text;
+            string State = DDLState.Text;
+            string Comment = TxtComment.Text;
 
             //检测模块
             if (TxtAdd == "")
@@ -328,7 +328,7 @@ namespace Galsalor
                 }
                 catch (Exception EX)
                 {
-                    LabMsg.Text = "添加上课地点失败[" + TxtAdd + "]" + EX.Message.ToString();
+                    LabMsg.Text = "添加上课地点失败[" + TxtAdd + "]" + EX.Message;
                     Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
