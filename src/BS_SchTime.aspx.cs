@@ -56,8 +56,8 @@ namespace Galsalor
       {
          GridViewRow row = GridView1.Rows[e.RowIndex];
          string ID = GridView1.DataKeys[e.RowIndex].Value.ToString();
-         string SchTimeName = ((TextBox)row.Cells[1].Controls[0]).Text.ToString().Trim();
-         string State = ((DropDownList)row.FindControl("DDLState")).SelectedValue.ToString();
+         string SchTimeName = ((TextBox)row.Cells[1].Controls[0]).Text.Trim();
+         string State = ((DropDownList)row.FindControl("DDLState")).SelectedValue;
 
          bool blEdit = true; string err = "";
          if (SchTimeName == "")
@@ -84,14 +84,13 @@ namespace Galsalor
          {
             try
             {
-               string now = String.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now);
                string strsql = " update BS_SchTime set SchTimeName='" + SchTimeName.Replace("'", "''") + "',State='" + State + "' where ID='" + ID + "' ";
                db.ExcuteCommandSql(strsql);
                GridView1.EditIndex = -1; ShowData(); LabMsg.Text = "编辑学期成功[" + SchTimeName + "]";
             }
             catch (Exception ex)
             {
-               LabMsg.Text = "编辑学期失败[" + SchTimeName + "]" + ex.Message.ToString();
+               LabMsg.Text = "编辑学期失败[" + SchTimeName + "]" + ex.Message;
                Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
             }
          }
@@ -127,18 +126,18 @@ namespace Galsalor
          {
             string sql = " select top 1 ID from TeaMapSub where SchTimeID='" + ID + "' and State<>'D' ";
             if (db.IsExistInTable(sql))
-            { blDel = false; err = "刪除一个学期失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text.ToString() + "],其下有选课"; Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true); }
+            { blDel = false; err = "刪除一个学期失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text + "],其下有选课"; Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true); }
             if (blDel)
             {
                sql = " delete from BS_SchTime where ID='" + ID + "' ";
                db.ExcuteCommandSql(sql);
-               string SubName = GridView1.Rows[e.RowIndex].Cells[1].Text.ToString();
-               GridView1.EditIndex = -1; ShowData(); err = "刪除一个学期成功[" + SubName + "]";
+               string SchTimeName = GridView1.Rows[e.RowIndex].Cells[1].Text;
+               GridView1.EditIndex = -1; ShowData(); err = "刪除一个学期成功[" + SchTimeName + "]";
             }
          }
          catch
          {
-            blDel = false; err = "刪除一个学期失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text.ToString() + "]";
+            blDel = false; err = "刪除一个学期失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text + "]";
          }
          if (blDel) { LabMsg.Text = err; Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Info')", true); }
          else { LabMsg.Text = err; Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true); }
@@ -165,8 +164,8 @@ namespace Galsalor
       protected void BT_Add_Click(object sender, EventArgs e)
       {
          bool blAdd = true; string err = "";
-         String SchTimeName = TxtSubName.Text.ToString();
-         String State = DDLState.Text.ToString();
+         String SchTimeName = TxtSubName.Text;
+         String State = DDLState.Text;
 
          if (SchTimeName == "")
          {
@@ -198,7 +197,7 @@ namespace Galsalor
             }
             catch (Exception ex)
             {
-               LabMsg.Text = "添加学期失败[" + SchTimeName + "]" + ex.Message.ToString();
+               LabMsg.Text = "添加学期失败[" + SchTimeName + "]" + ex.Message;
                Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
             }
          }

@@ -54,7 +54,7 @@ namespace Galsalor
       {
          GridViewRow row = GridView1.Rows[e.RowIndex];
          string ID = GridView1.DataKeys[e.RowIndex].Value.ToString();
-         string State = ((DropDownList)row.FindControl("DDLState")).SelectedValue.ToString();
+         string State = ((DropDownList)row.FindControl("DDLState")).SelectedValue;
 
          bool blEdit = true; string err = "";
          if (blEdit)
@@ -65,14 +65,13 @@ namespace Galsalor
          {
             try
             {
-               string now = String.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now);
                string strsql = " update BS_SignType set State='" + State + "' where ID=" + ID + " ";
                db.ExcuteCommandSql(strsql);
                GridView1.EditIndex = -1; ShowData(); LabMsg.Text = "编辑报名方式成功,ID[" + ID + "]";
             }
             catch (Exception ex)
             {
-               LabMsg.Text = "编辑报名方式失败,ID[" + ID + "]" + ex.Message.ToString();
+               LabMsg.Text = "编辑报名方式失败,ID[" + ID + "]" + ex.Message;
                Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
             }
          }

@@ -95,10 +95,10 @@ namespace Galsalor
             GridViewRow row = GridView1.Rows[e.RowIndex];
             string strID = GridView1.DataKeys[e.RowIndex].Value.ToString();
 
-            string strDateStart = ((TextBox)row.FindControl("TxtDateStartEdit")).Text.ToString();
-            string strDateEnd = ((TextBox)row.FindControl("TxtDateEndEdit")).Text.ToString();
-			string strState = ((DropDownList)row.FindControl("DDLState")).SelectedValue.ToString();
-            string strComment = ((TextBox)row.FindControl("TxtCommentEdit")).Text.ToString();
+            string strDateStart = ((TextBox)row.FindControl("TxtDateStartEdit")).Text;
+            string strDateEnd = ((TextBox)row.FindControl("TxtDateEndEdit")).Text;
+			string strState = ((DropDownList)row.FindControl("DDLState")).SelectedValue;
+            string strComment = ((TextBox)row.FindControl("TxtCommentEdit")).Text;
             string strSql;
 
             bool ok = true;
@@ -177,7 +177,7 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
-                    LabMsg.Text = "编辑报名时间失败[" + strDateStart + "~" + strDateEnd + "]" + ex.Message.ToString();
+                    LabMsg.Text = "编辑报名时间失败[" + strDateStart + "~" + strDateEnd + "]" + ex.Message;
                     Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
@@ -213,16 +213,16 @@ namespace Galsalor
                 string strSql = " delete from BS_SubTermination where ID='" + SqlText(strID) + "' ";
                 db.ExcuteCommandSql(strSql);
 
-                string strNameA = GridView1.Rows[e.RowIndex].Cells[1].Text.ToString() + "~" + GridView1.Rows[e.RowIndex].Cells[2].Text.ToString();
+                string strDates = GridView1.Rows[e.RowIndex].Cells[1].Text + "~" + GridView1.Rows[e.RowIndex].Cells[2].Text;
 
                 GridView1.EditIndex = -1;
                 ShowData();
-                LabMsg.Text = "刪除一个报名时间成功[" + strNameA + "]";
+                LabMsg.Text = "刪除一个报名时间成功[" + strDates + "]";
                 Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Info')", true);
             }
             catch
             {
-                LabMsg.Text = "刪除一个报名时间失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text.ToString() + "]";
+                LabMsg.Text = "刪除一个报名时间失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text + "]";
                 Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
             }
         }
@@ -265,10 +265,10 @@ namespace Galsalor
             bool ok = true;
             string errMsg = "";
 
-            string strDateStart = TxtDateStart.Text.ToString();
-            string strDateEnd = TxtDateEnd.Text.ToString();
-            string strState = DDLState.Text.ToString();
-            string strComment = TxtComment.Text.ToString();
+            string strDateStart = TxtDateStart.Text;
+            string strDateEnd = TxtDateEnd.Text;
+            string strState = DDLState.Text;
+            string strComment = TxtComment.Text;
             string strSql;
 
             strDateStart = cf.InitString(strDateStart);
@@ -347,7 +347,7 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
-                    LabMsg.Text = "添加报名时间失败[" + strDateStart + "~" + strDateEnd + "]" + ex.Message.ToString();
+                    LabMsg.Text = "添加报名时间失败[" + strDateStart + "~" + strDateEnd + "]" + ex.Message;
                     Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }

@@ -96,9 +96,9 @@ namespace Galsalor
             GridViewRow row = GridView1.Rows[e.RowIndex];
             string ID = GridView1.DataKeys[e.RowIndex].Value.ToString();
 
-            string _SubName = ((TextBox)row.Cells[1].Controls[0]).Text.ToString().Trim();
-			string _State = ((DropDownList)row.FindControl("DDLState")).SelectedValue.ToString();
-            string _Comment = ((TextBox)row.FindControl("TxtCommentEdit")).Text.ToString();
+            string _SubName = ((TextBox)row.Cells[1].Controls[0]).Text.Trim();
+			string _State = ((DropDownList)row.FindControl("DDLState")).SelectedValue;
+            string _Comment = ((TextBox)row.FindControl("TxtCommentEdit")).Text;
             string strSql;
 
             bool ok = true;
@@ -157,7 +157,7 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
-                    LabMsg.Text = "编辑课程类型失败[" + _SubName + "]" + ex.Message.ToString();
+                    LabMsg.Text = "编辑课程类型失败[" + _SubName + "]" + ex.Message;
                     Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
@@ -198,7 +198,7 @@ namespace Galsalor
                 if(db.IsExistInTable(strSql))
                 { 
                     ok = false;
-                    errMsg = "刪除一个课程类型失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text.ToString() + "],其下有课程";
+                    errMsg = "刪除一个课程类型失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text + "],其下有课程";
                     Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
 
@@ -207,7 +207,7 @@ namespace Galsalor
                     strSql = " delete from BS_SubType where ID='" + SqlText(ID) + "' ";
                     db.ExcuteCommandSql(strSql);
 
-                    string _SubName = GridView1.Rows[e.RowIndex].Cells[1].Text.ToString();
+                    string _SubName = GridView1.Rows[e.RowIndex].Cells[1].Text;
 
                     GridView1.EditIndex = -1;
                     ShowData();
@@ -217,7 +217,7 @@ namespace Galsalor
             catch
             {
                 ok = false;
-                errMsg = "刪除一个课程类型失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text.ToString() + "]";
+                errMsg = "刪除一个课程类型失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text + "]";
             }
 
             if (ok)
@@ -263,9 +263,9 @@ namespace Galsalor
             bool ok = true;
             string errMsg = "";
 
-            string _SubName = TxtSubName.Text.ToString();
-            string _State = DDLState.Text.ToString();
-            string _Comment = TxtComment.Text.ToString();
+            string _SubName = TxtSubName.Text;
+            string _State = DDLState.Text;
+            string _Comment = TxtComment.Text;
             string strSql;
 
             if (_SubName=="")
@@ -321,7 +321,7 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
-                    LabMsg.Text = "添加课程类型失败[" + _SubName + "]" + ex.Message.ToString();
+                    LabMsg.Text = "添加课程类型失败[" + _SubName + "]" + ex.Message;
                     Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }

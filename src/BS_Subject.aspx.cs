@@ -75,9 +75,9 @@ namespace Galsalor
       {
          GridViewRow row = GridView1.Rows[e.RowIndex];
          string ID = GridView1.DataKeys[e.RowIndex].Value.ToString();
-         string SubName = ((TextBox)row.Cells[1].Controls[0]).Text.ToString().Trim();
-         string State = ((DropDownList)row.FindControl("DDLState")).SelectedValue.ToString();
-         string Comment = ((TextBox)row.FindControl("TxtCommentEdit")).Text.ToString();
+         string SubName = ((TextBox)row.Cells[1].Controls[0]).Text.Trim();
+         string State = ((DropDownList)row.FindControl("DDLState")).SelectedValue;
+         string Comment = ((TextBox)row.FindControl("TxtCommentEdit")).Text;
 
          bool blEdit = true; string err = "";
 
@@ -107,14 +107,13 @@ namespace Galsalor
          {
             try
             {
-               string now = String.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now);
                string strsql = " update BS_Subject set SubName='" + SubName.Replace("'", "''") + "',State='" + State + "',Comment='" + Comment.Replace("'", "''") + "' where ID='" + ID + "' ";
                db.ExcuteCommandSql(strsql);
                GridView1.EditIndex = -1; ShowData(); LabMsg.Text = "编辑学习领域成功[" + SubName + "]";
             }
             catch (Exception ex)
             {
-               LabMsg.Text = "编辑学习领域失败[" + SubName + "]" + ex.Message.ToString();
+               LabMsg.Text = "编辑学习领域失败[" + SubName + "]" + ex.Message;
                Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
             }
          }
@@ -150,18 +149,18 @@ namespace Galsalor
          {
             string sql = " select top 1 ID from BS_SubName where SubjectID='" + ID + "' ";
             if (db.IsExistInTable(sql))
-            { blDel = false; err = "刪除一个学习领域失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text.ToString() + "],其下有课程"; Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true); }
+            { blDel = false; err = "刪除一个学习领域失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text + "],其下有课程"; Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true); }
             if (blDel)
             {
                sql = " delete from BS_Subject where ID='" + ID + "' ";
                db.ExcuteCommandSql(sql);
-               string SubName = GridView1.Rows[e.RowIndex].Cells[1].Text.ToString();
+               string SubName = GridView1.Rows[e.RowIndex].Cells[1].Text;
                GridView1.EditIndex = -1; ShowData(); err = "刪除一个学习领域成功[" + SubName + "]";
             }
          }
          catch
          {
-            blDel = false; err = "刪除一个学习领域失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text.ToString() + "]";
+            blDel = false; err = "刪除一个学习领域失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text + "]";
          }
          if (blDel) { LabMsg.Text = err; Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Info')", true); }
          else { LabMsg.Text = err; Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true); }
@@ -192,9 +191,9 @@ namespace Galsalor
       protected void BT_Add_Click(object sender, EventArgs e)
       {
          bool blAdd = true; string err = "";
-         string SubName = TxtSubName.Text.ToString();
-         string State = DDLState.Text.ToString();
-         string Comment = TxtComment.Text.ToString();
+         string SubName = TxtSubName.Text;
+         string State = DDLState.Text;
+         string Comment = TxtComment.Text;
 
          if (SubName == "") { blAdd = false; err = "请输入学习领域"; }
          else
@@ -228,7 +227,7 @@ namespace Galsalor
             }
             catch (Exception ex)
             {
-               LabMsg.Text = "添加学习领域失败[" + SubName + "]" + ex.Message.ToString();
+               LabMsg.Text = "添加学习领域失败[" + SubName + "]" + ex.Message;
                Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
             }
          }
