@@ -61,39 +61,39 @@ namespace Galsalor      //要注意! 本文件的 class 名称和 namespace 必�
             GridViewRow myrow = GridView1.Rows[e.RowIndex];
             string id = GridView1.DataKeys[e.RowIndex].Value.ToString();
 
-            string groupname = ((TextBox)myrow.Cells[1].Controls[0]).Text.ToString().Trim();
-            string state = ((DropDownList)myrow.FindControl("DDLState")).SelectedValue.ToString();
+            string groupname = ((TextBox)myrow.Cells[1].Controls[0]).Text.Trim();
+            string state = ((DropDownList)myrow.FindControl("DDLState")).SelectedValue;
 
-            bool r = true;
+            bool ok = true;
             string errstr = "";
 
             groupname = cf.InitString(groupname);
             if (groupname == "")
             {
-                r = false;
+                ok = false;
                 errstr = "请输入开课组/系";
             }
             else if (groupname.Length > 20)
             {
-                r = false;
+                ok = false;
                 errstr = "开课组/系不得大于20字";
             }
             else if (db.IsExistInTable(" select top 1 id from BS_Group where ID<>'" + id.Replace("'", "''") + "' and GroupName='" + groupname.Replace("'", "''") + "' "))
             {
-                r = false;
+                ok = false;
                 errstr = "开课组/系[" + Server.HtmlEncode(groupname) + "]重复，编辑失败";
             }
 
-            if (r == true)
+            if (ok == true)
             {
                 if (state != "Y" && state != "N")
                 {
-                    r = false;
+                    ok = false;
                     errstr = "状态值设定错误";
                 }
             }
 
-            if (r == true)
+            if (ok == true)
             {
                 try
                 {
@@ -106,7 +106,7 @@ namespace Galsalor      //要注意! 本文件的 class 名称和 namespace 必�
                 }
                 catch (Exception e1)
                 {
-                    LabMsg.Text = "编辑开课组/系失败[" + Server.HtmlEncode(groupname) + "]" + Server.HtmlEncode(e1.Message.ToString());
+                    LabMsg.Text = "编辑开课组/系失败[" + Server.HtmlEncode(groupname) + "]" + Server.HtmlEncode(e1.Message);
                     Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
@@ -139,7 +139,7 @@ namespace Galsalor      //要注意! 本文件的 class 名称和 namespace 必�
         //删除资料
         protected void GridView1_RowDeleting(Object sender, GridViewDeleteEventArgs e)
         {
-            bool r = true;
+            bool ok = true;
             string errstr = "";
 
             string id = GridView1.DataKeys[e.RowIndex].Value.ToString();
@@ -149,40 +149,40 @@ namespace Galsalor      //要注意! 本文件的 class 名称和 namespace 必�
                 string mycmd = " select top 1 ID from TeaMapSub where GroupID='" + id.Replace("'", "''") + "' and State<>'D' ";
                 if (db.IsExistInTable(mycmd))
                 {
-                    r = false;
-                    errstr = "刪除一个开课组/系失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text.ToString() + "],其下有选课";
+                    ok = false;
+                    errstr = "刪除一个开课组/系失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text + "],其下有选课";
                     Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
 
-                if (r == true)
+                if (ok == true)
                 {
                     mycmd = " select top 1 ID from Student where GroupID='" + id.Replace("'", "''") + "' ";
                     if (db.IsExistInTable(mycmd))
                     {
-                        r = false;
-                        errstr = "刪除一个开课组/系失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text.ToString() + "],其下有学生";
+                        ok = false;
+                        errstr = "刪除一个开课组/系失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text + "],其下有学生";
                         Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                     }
                 }
 
-                if (r == true)
+                if (ok == true)
                 {
                     mycmd = " delete from BS_Group where ID='" + id.Replace("'", "''") + "' ";
                     db.ExcuteCommandSql(mycmd);
 
-                    String errtxt1 = GridView1.Rows[e.RowIndex].Cells[1].Text.ToString();
+                    String groupname = GridView1.Rows[e.RowIndex].Cells[1].Text;
                     GridView1.EditIndex = -1;
                     ShowData();
-                    errstr = "刪除一个开课组/系成功[" + errtxt1 + "]";
+                    errstr = "刪除一个开课组/系成功[" + groupname + "]";
                 }
             }
             catch
             {
-                r = false;
-                errstr = "刪除一个开课组/系失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text.ToString() + "]";
+                ok = false;
+                errstr = "刪除一个开课组/系失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text + "]";
             }
 
-            if (r == true)
+            if (ok == true)
             {
                 LabMsg.Text = errstr;
                 Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Info')", true);
@@ -223,39 +223,39 @@ namespace Galsalor      //要注意! 本文件的 class 名称和 namespace 必�
 
         protected void BT_Add_Click(object sender, EventArgs e)
         {
-            bool r = true;
+            bool ok = true;
             string errstr = "";
 
-            string groupname = TxtSchAreaName.Text.ToString();
-            string state = DDLState.Text.ToString();
+            string groupname = TxtSchAreaName.Text;
+            string state = DDLState.Text;
 
             groupname = cf.InitString(groupname);
             if (groupname == "")
             {
-                r = false;
+                ok = false;
                 errstr = "请输入开课组/系";
             }
             else if (groupname.Length > 20)
             {
-                r = false;
+                ok = false;
                 errstr = "开课组/系不得大于20字";
             }
             else if (db.IsExistInTable(" select top 1 id from BS_Group where GroupName='" + groupname.Replace("'", "''") + "' "))
             {
-                r = false;
+                ok = false;
                 errstr = "开课组/系[" + Server.HtmlEncode(groupname) + "]已存在，不允許添加";
             }
 
-            if (r == true)
+            if (ok == true)
             {
                 if (state != "Y" && state != "N")
                 {
-                    r = false;
+                    ok = false;
                     errstr = "状态值设定错误";
                 }
             }
 
-            if (r == true)
+            if (ok == true)
             {
                 try
                 {
@@ -268,7 +268,7 @@ namespace Galsalor      //要注意! 本文件的 class 名称和 namespace 必�
                 }
                 catch (Exception e1)
                 {
-                    LabMsg.Text = "添加开课组/系失败[" + Server.HtmlEncode(groupname) + "]" + Server.HtmlEncode(e1.Message.ToString());
+                    LabMsg.Text = "添加开课组/系失败[" + Server.HtmlEncode(groupname) + "]" + Server.HtmlEncode(e1.Message);
                     Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }

@@ -62,39 +62,39 @@ namespace Galsalor      //要注意! 本文件的 class 名称和 namespace 必�
             GridViewRow myrow = GridView1.Rows[e.RowIndex];
             string id = GridView1.DataKeys[e.RowIndex].Value.ToString();
 
-            string limitname = ((TextBox)myrow.Cells[1].Controls[0]).Text.ToString().Trim();
-            string state = ((DropDownList)myrow.FindControl("DDLState")).SelectedValue.ToString();
+            string limitname = ((TextBox)myrow.Cells[1].Controls[0]).Text.Trim();
+            string state = ((DropDownList)myrow.FindControl("DDLState")).SelectedValue;
 
-            bool r = true;
+            bool ok = true;
             string errstr = "";
 
             limitname = cf.InitString(limitname);
             if (limitname == "")
             {
-                r = false;
+                ok = false;
                 errstr = "请输入限制要求";
             }
             else if (limitname.Length > 20)
             {
-                r = false;
+                ok = false;
                 errstr = "限制要求不得大于20字";
             }
             else if (db.IsExistInTable(" select top 1 id from BS_Limit where ID<>'" + id.Replace("'", "''") + "' and LimitName='" + limitname.Replace("'", "''") + "' "))
             {
-                r = false;
+                ok = false;
                 errstr = "限制要求[" + Server.HtmlEncode(limitname) + "]重复，编辑失败";
             }
 
-            if (r == true)
+            if (ok == true)
             {
                 if (state != "Y" && state != "N")
                 {
-                    r = false;
+                    ok = false;
                     errstr = "状态值设定错误";
                 }
             }
 
-            if (r == true)
+            if (ok == true)
             {
                 try
                 {
@@ -107,7 +107,7 @@ namespace Galsalor      //要注意! 本文件的 class 名称和 namespace 必�
                 }
                 catch (Exception e1)
                 {
-                    LabMsg.Text = "编辑限制要求失败[" + Server.HtmlEncode(limitname) + "]" + Server.HtmlEncode(e1.Message.ToString());
+                    LabMsg.Text = "编辑限制要求失败[" + Server.HtmlEncode(limitname) + "]" + Server.HtmlEncode(e1.Message);
                     Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
@@ -146,14 +146,14 @@ namespace Galsalor      //要注意! 本文件的 class 名称和 namespace 必�
                 string mycmd = " delete from BS_Limit where ID='" + id.Replace("'", "''") + "' ";
                 db.ExcuteCommandSql(mycmd);
 
-                String errtxt1 = GridView1.Rows[e.RowIndex].Cells[1].Text.ToString();
+                String limitname = GridView1.Rows[e.RowIndex].Cells[1].Text;
                 GridView1.EditIndex = -1;
                 ShowData();
-                LabMsg.Text = "刪除一个限制要求成功[" + errtxt1 + "]";
+                LabMsg.Text = "刪除一个限制要求成功[" + limitname + "]";
             }
             catch
             {
-                LabMsg.Text = "刪除一个限制要求失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text.ToString() + "]";
+                LabMsg.Text = "刪除一个限制要求失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text + "]";
                 Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
             }
         }
@@ -187,39 +187,39 @@ namespace Galsalor      //要注意! 本文件的 class 名称和 namespace 必�
 
         protected void BT_Add_Click(object sender, EventArgs e)
         {
-            bool r = true;
+            bool ok = true;
             string errstr = "";
 
-            string limitname = TxtLimitName.Text.ToString();
-            string state = DDLState.Text.ToString();
+            string limitname = TxtLimitName.Text;
+            string state = DDLState.Text;
 
             limitname = cf.InitString(limitname);
             if (limitname == "")
             {
-                r = false;
+                ok = false;
                 errstr = "请输入限制要求";
             }
             else if (limitname.Length > 20)
             {
-                r = false;
+                ok = false;
                 errstr = "限制要求不得大于20字";
             }
             else if (db.IsExistInTable(" select top 1 id from BS_Limit where LimitName='" + limitname.Replace("'", "''") + "' "))
             {
-                r = false;
+                ok = false;
                 errstr = "限制要求[" + Server.HtmlEncode(limitname) + "]已存在，不允許添加";
             }
 
-            if (r == true)
+            if (ok == true)
             {
                 if (state != "Y" && state != "N")
                 {
-                    r = false;
+                    ok = false;
                     errstr = "状态值设定错误";
                 }
             }
 
-            if (r == true)
+            if (ok == true)
             {
                 try
                 {
@@ -232,7 +232,7 @@ namespace Galsalor      //要注意! 本文件的 class 名称和 namespace 必�
                 }
                 catch (Exception e1)
                 {
-                    LabMsg.Text = "添加限制要求失败[" + Server.HtmlEncode(limitname) + "]" + Server.HtmlEncode(e1.Message.ToString());
+                    LabMsg.Text = "添加限制要求失败[" + Server.HtmlEncode(limitname) + "]" + Server.HtmlEncode(e1.Message);
                     Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
