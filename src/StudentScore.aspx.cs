@@ -34,7 +34,7 @@ namespace Galsalor
                 db.BindDDLList(DDLSchTimeID, "N", "BS_SchTime", "ID", "SchTimeName", "State='Y'", "ID");
                 db.BindDDLList(DDLGrade, "N", "BS_Grade", "ID", "GradeName", "State='Y'", "ID");
                 db.BindDDLList(DDLSubName, "N", "BS_SubName", "ID", "SubName", "State='Y'", "ID");
-                db.BindDDLList(DDLClass, "N", "BS_Class", "ID", "ClassName", "State='Y' and GradeID='" + DDLGrade.SelectedValue.ToString().Replace("'", "''") + "'", "ID");
+                db.BindDDLList(DDLClass, "N", "BS_Class", "ID", "ClassName", "State='Y' and GradeID='" + DDLGrade.SelectedValue.Replace("'", "''") + "'", "ID");
                 PanelData.Visible = true;
             }
         }
@@ -48,7 +48,7 @@ namespace Galsalor
         {
             try
             {
-                string SearchUser = TxtSearchUser.Text.ToString();
+                string SearchUser = TxtSearchUser.Text;
                 SearchUser = cf.InitString(SearchUser);
                 System.Text.StringBuilder sbSql = new System.Text.StringBuilder();
 
@@ -62,9 +62,9 @@ namespace Galsalor
                     sbSql.Append(" inner join BS_Class C on C.ID=S.ClassID ");
                     sbSql.Append(" inner join BS_SubName SN on SN.ID=TMS.SubNameID ");
                     sbSql.Append(" inner join BS_SchTime ST on ST.ID=TMS.SchTimeID ");
-                    sbSql.AppendFormat(" where ST.ID='{0}' ", DDLSchTimeID.SelectedValue.ToString().Replace("'", "''"));
-                    sbSql.AppendFormat(" and C.ID='{0}' ", DDLClass.SelectedValue.ToString().Replace("'", "''"));
-                    sbSql.AppendFormat(" and SN.ID='{0}' ", DDLSubName.SelectedValue.ToString().Replace("'", "''"));
+                    sbSql.AppendFormat(" where ST.ID='{0}' ", DDLSchTimeID.SelectedValue.Replace("'", "''"));
+                    sbSql.AppendFormat(" and C.ID='{0}' ", DDLClass.SelectedValue.Replace("'", "''"));
+                    sbSql.AppendFormat(" and SN.ID='{0}' ", DDLSubName.SelectedValue.Replace("'", "''"));
                     sbSql.Append(" and SMS.State='Y' and TMS.State='Y' and S.State='Y' order by SMS.ID ");
                 }
                 else
@@ -128,7 +128,7 @@ namespace Galsalor
                 if (EndType == "C")
                 {
                     TextBox TxtScore = (TextBox)dr.Cells[8].FindControl("TxtScore");
-                    TxtScore.Text = ((Label)dr.Cells[9].FindControl("LabScore")).Text.ToString();
+                    TxtScore.Text = ((Label)dr.Cells[9].FindControl("LabScore")).Text;
                     TxtScore.Visible = true;
                     ((DropDownList)dr.Cells[8].FindControl("DDLScore")).Visible = false;
                 }
@@ -136,10 +136,10 @@ namespace Galsalor
                 {
                     DropDownList DDLScore = (DropDownList)dr.Cells[8].FindControl("DDLScore");
                     db.BindDDLBySql(DDLScore, "N", "RankName", "RankName", "select RankName from BS_Rank where State='Y'");
-                    string ScoreValue = ((Label)dr.Cells[9].FindControl("LabScore")).Text.ToString();
+                    string ScoreValue = ((Label)dr.Cells[9].FindControl("LabScore")).Text;
                     if (DDLScore != null)
                     {
-                        ListItem liItem = DDLScore.Items.FindByValue(ScoreValue.ToString());
+                        ListItem liItem = DDLScore.Items.FindByValue(ScoreValue);
                         if (liItem != null)
                         {
                             DDLScore.SelectedIndex = -1;
@@ -175,7 +175,7 @@ namespace Galsalor
             bool Flag = true;
             string Msg = "";
 
-            int SchedulingAutoCount = 0;
+            int CheckedCount = 0;
           
 
             List<string[]> lstHasCheck = new List<string[]>();
@@ -224,7 +224,7 @@ namespace Galsalor
                         }
                         if (Flag&&EndType=="C")
                         {
-                            string Score = ((TextBox)GridView1.Rows[i].Cells[8].FindControl("TxtScore")).Text.ToString();
+                            string Score = ((TextBox)GridView1.Rows[i].Cells[8].FindControl("TxtScore")).Text;
                             
                             if (cf.IsNumeric(Score))
                             {
@@ -240,7 +240,7 @@ namespace Galsalor
 
                         if (Flag)
                         {
-                            SchedulingAutoCount = SchedulingAutoCount + 1;
+                            CheckedCount = CheckedCount + 1;
                             ArrRow[0] = i.ToString();
                             ArrRow[1] = ThisKeyID;
                             lstHasCheck.Add(ArrRow);
@@ -252,7 +252,7 @@ namespace Galsalor
             
             if (Flag)
             {
-                if (SchedulingAutoCount == 0)
+                if (CheckedCount == 0)
                 {
                     LabMsg.Text = "请勾选需要保存的数据";
                     this.Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
@@ -268,25 +268,25 @@ namespace Galsalor
                             {
                                 if (EndType == "C")
                                 {
-                                    ScoreValue = ((TextBox)GridView1.Rows[int.Parse(ArrRow[0])].Cells[8].FindControl("TxtScore")).Text.ToString();
+                                    ScoreValue = ((TextBox)GridView1.Rows[int.Parse(ArrRow[0])].Cells[8].FindControl("TxtScore")).Text;
                                 }
                                 else if (EndType == "R")
                                 {
-                                    ScoreValue = ((DropDownList)GridView1.Rows[int.Parse(ArrRow[0])].Cells[8].FindControl("DDLScore")).SelectedValue.ToString();                                
+                                    ScoreValue = ((DropDownList)GridView1.Rows[int.Parse(ArrRow[0])].Cells[8].FindControl("DDLScore")).SelectedValue;                                
                                 }
                                                          
-                                sqlWhere = "update StuMapSub set ScoreValue='" + ScoreValue.Replace("'", "''") + "' where ID='" + ArrRow[1].ToString().Replace("'", "''") + "'";
+                                sqlWhere = "update StuMapSub set ScoreValue='" + ScoreValue.Replace("'", "''") + "' where ID='" + ArrRow[1].Replace("'", "''") + "'";
                                 db.ExcuteCommandSql(sqlWhere);
                                 
                             }
                         }
                         string Operation = DDLClass.SelectedItem.ToString();
                         ShowData();
-                        LabMsg.Text = "操作[" + Operation + "]的[" + SchedulingAutoCount + "]笔数据成功";
+                        LabMsg.Text = "操作[" + Operation + "]的[" + CheckedCount + "]笔数据成功";
                     }
                     catch (Exception ex)
                     {
-                        LabMsg.Text = "操作数据失败[" + SchedulingAutoCount + "]" + ex.Message.ToString();
+                        LabMsg.Text = "操作数据失败[" + CheckedCount + "]" + ex.Message;
                         this.Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                     }
                 }
@@ -303,14 +303,14 @@ namespace Galsalor
         
         protected void DDLGrade_SelectedIndexChanged(object sender, EventArgs e)
         {
-            db.BindDDLList(DDLClass, "N", "BS_Class", "ID", "ClassName", "State='Y' and GradeID='" + DDLGrade.SelectedValue.ToString().Replace("'", "''") + "'", "ID");
+            db.BindDDLList(DDLClass, "N", "BS_Class", "ID", "ClassName", "State='Y' and GradeID='" + DDLGrade.SelectedValue.Replace("'", "''") + "'", "ID");
         }
         protected void BtExport_Click(object sender, EventArgs e)
         {
             string fileName = "";
             try
             {
-                fileName = DDLClass.SelectedItem.Text.ToString();
+                fileName = DDLClass.SelectedItem.Text;
             }
             catch
             {

@@ -13,7 +13,7 @@ namespace Galsalor
         CheckFunction cf = new CheckFunction();
         AccessRight ar = new AccessRight();
         AutoTransfer at = new AutoTransfer();
-        DataTable T;
+        DataTable ScoreTable;
         protected void Page_Load(object sender, EventArgs e)
         {
             ar.AdminRight();
@@ -50,8 +50,8 @@ namespace Galsalor
                     sbSql.Append(" inner join BS_Class BC on BC.ID=S.ClassID  ");
                     sbSql.Append(" inner join BS_SchTime ST on ST.ID=TMS.SchTimeID ");
                     sbSql.Append(" inner join BS_SchPlace SP on SP.ID=TMS.SchPlaceID ");
-                    sbSql.AppendFormat(" where ST.ID='{0}' ", DDLSchTimeID.SelectedValue.ToString().Replace("'", "''"));
-                    sbSql.AppendFormat(" and BC.GradeID='{0}' ", DDLGrade.SelectedValue.ToString().Replace("'", "''"));
+                    sbSql.AppendFormat(" where ST.ID='{0}' ", DDLSchTimeID.SelectedValue.Replace("'", "''"));
+                    sbSql.AppendFormat(" and BC.GradeID='{0}' ", DDLGrade.SelectedValue.Replace("'", "''"));
                     sbSql.Append(" and SMS.State='Y' and TMS.State='Y' order by SMS.ID ");
                 }
                 else
@@ -60,15 +60,15 @@ namespace Galsalor
                     sbSql.Append(" (select distinct s.ID,s.StuNumber,s.StuName,sn.ID as SubNameID,sn.SubName,");
                     sbSql.Append(" st.SchTimeName,c.ClassName,t.TeaName,sp.SchPlaceName,' ' as ExamDate,' ' as ScoreValue from Student s");
                     sbSql.Append(" inner join BS_Class c on c.ID=s.ClassID");
-                    sbSql.AppendFormat(" inner join TeaMapSub tms on ','+tms.GradeValue like '%,{0},%'", DDLGrade.SelectedValue.ToString().Replace("'", "''"));
+                    sbSql.AppendFormat(" inner join TeaMapSub tms on ','+tms.GradeValue like '%,{0},%'", DDLGrade.SelectedValue.Replace("'", "''"));
                     sbSql.Append(" inner join BS_SchTime st on st.ID=tms.SchTimeID");
                     sbSql.Append(" inner join BS_SubName sn on sn.ID=tms.SubNameID");
                     sbSql.Append(" inner join Teacher t on t.ID=tms.TeacherID");
                     sbSql.Append(" inner join BS_SchPlace sp on sp.ID=tms.SchPlaceID");
                     sbSql.Append(" inner join BS_SubProperty spp on spp.ID=tms.SubPropertyID and spp.PropertyNameCode='A1100'");
 
-                    sbSql.AppendFormat(" where st.ID='{0}'", DDLSchTimeID.SelectedValue.ToString().Replace("'", "''"));
-                    sbSql.AppendFormat(" and c.GradeID='{0}'", DDLGrade.SelectedValue.ToString().Replace("'", "''"));
+                    sbSql.AppendFormat(" where st.ID='{0}'", DDLSchTimeID.SelectedValue.Replace("'", "''"));
+                    sbSql.AppendFormat(" and c.GradeID='{0}'", DDLGrade.SelectedValue.Replace("'", "''"));
                     sbSql.Append(" and s.State='Y' and c.State='Y' and tms.State='Y' and sn.State='Y' and t.State='Y' and sp.State='Y'");
                     sbSql.Append(" ) x left join");
                     sbSql.Append(" (select distinct s.ID,tms.SubNameID from Student s");
@@ -76,8 +76,8 @@ namespace Galsalor
                     sbSql.Append(" inner join StuMapSub sms on sms.StudentID=s.ID");
                     sbSql.Append(" inner join TeaMapSub tms on tms.ID=sms.TeaMapSubID");
                     sbSql.Append(" inner join BS_SchTime st on st.ID=tms.SchTimeID");
-                    sbSql.AppendFormat(" where st.ID='{0}'", DDLSchTimeID.SelectedValue.ToString().Replace("'", "''"));
-                    sbSql.AppendFormat(" and c.GradeID='{0}'", DDLGrade.SelectedValue.ToString().Replace("'", "''"));
+                    sbSql.AppendFormat(" where st.ID='{0}'", DDLSchTimeID.SelectedValue.Replace("'", "''"));
+                    sbSql.AppendFormat(" and c.GradeID='{0}'", DDLGrade.SelectedValue.Replace("'", "''"));
                     sbSql.Append("and s.State='Y' and c.State='Y' and tms.State='Y' and sms.State='Y'");
                     sbSql.Append(" ) y on x.ID=y.ID and x.SubNameID=y.SubNameID");
                     sbSql.Append(" where y.ID is null");
@@ -100,7 +100,7 @@ namespace Galsalor
                     BtExport.Visible = false;
                     LabMsg.Text = "当前无资料";
                 }
-                T = dt;
+                ScoreTable = dt;
             }
             catch (Exception ex)
             {
@@ -128,7 +128,7 @@ namespace Galsalor
             string fileName = "";
             try
             {
-                fileName = DDLGrade.SelectedItem.Text.ToString();
+                fileName = DDLGrade.SelectedItem.Text;
             }
             catch
             {
