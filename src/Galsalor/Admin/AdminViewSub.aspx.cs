@@ -51,13 +51,13 @@ namespace Galsalor
         }
         protected void BT_Save_Click(object sender, EventArgs e)
         {
-            DataTable dtsend = db.SqlDataTable("select TMS.State from TeaMapSub TMS where TMS.ID='" + StrID + "'");
+            DataTable dtState = db.SqlDataTable("select TMS.State from TeaMapSub TMS where TMS.ID='" + StrID + "'");
             string Msg = "";
-            if (dtsend.Rows.Count <= 0)
+            if (dtState.Rows.Count <= 0)
             {
                 Msg = "保存的数据不存在";
             }
-            else if (dtsend.Rows[0][0].ToString() == "D")
+            else if (dtState.Rows[0][0].ToString() == "D")
             {
                 Msg = "状态为已删除的资料,不允许修改";
             }

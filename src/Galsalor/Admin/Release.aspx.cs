@@ -27,7 +27,7 @@ namespace Galsalor
         {
             try
             {
-                string strSearchUser = TxtSearchUser.Text.ToString();
+                string strSearchUser = TxtSearchUser.Text;
                 strSearchUser = cf.InitString(strSearchUser);
                 System.Text.StringBuilder st = new System.Text.StringBuilder();
                 if (strSearchUser == "")
@@ -40,7 +40,7 @@ namespace Galsalor
                     st.Append(" inner join BS_SchTime ST on ST.ID=TMS.SchTimeID ");
                     st.Append(" inner join BS_Subject SJ on SJ.ID=SN.SubjectID ");
                     st.Append(" inner join BS_SubType STY on STY.ID=SN.SubTypeID ");
-                    st.AppendFormat(" where ST.ID='{0}' ", DDLSchTimeID.SelectedValue.ToString().Replace("'", "''"));
+                    st.AppendFormat(" where ST.ID='{0}' ", DDLSchTimeID.SelectedValue.Replace("'", "''"));
                     st.Append(" and TMS.State<>'D' order by TMS.ID desc ");
                 }
                 else
@@ -92,39 +92,39 @@ namespace Galsalor
         {
             System.Web.UI.WebControls.GridViewRow row = GridView1.Rows[e.RowIndex];
             string StrID = GridView1.DataKeys[e.RowIndex].Value.ToString().Replace("'", "''");
-            string StrCourseName = row.Cells[2].Text.ToString();
-            string StrState = ((System.Web.UI.WebControls.DropDownList)row.FindControl("DDLState")).SelectedValue.ToString();
-            bool PDate = true;
+            string StrCourseName = row.Cells[2].Text;
+            string StrState = ((System.Web.UI.WebControls.DropDownList)row.FindControl("DDLState")).SelectedValue;
+            bool ok = true;
             string Msg = "";
-            if (PDate == true)
+            if (ok == true)
             {
                 if (cf.IsNullOrEmpty(StrState) == true)
                 {
-                    PDate = false;
+                    ok = false;
                     Msg = "状态值设定错误";
                 }
                 else if (StrState == "Y")
                 {                    
-                    PDate = false;
+                    ok = false;
                     Msg = "核准请点开课程明细进行操作";
                 }
             }
-            if (PDate == true)
+            if (ok == true)
             {
                 string SqlCmd = "select TMS.State,TMS.ApplyQuantity,SubNameID,SchTimeID from TeaMapSub TMS where TMS.ID='" + StrID + "'";
-                DataTable dtsend = db.SqlDataTable(SqlCmd);
-                if (dtsend.Rows.Count <= 0)
+                DataTable dtState = db.SqlDataTable(SqlCmd);
+                if (dtState.Rows.Count <= 0)
                 {
-                    PDate = false;
+                    ok = false;
                     Msg = "保存的数据不存在";
                 }
-                else if (dtsend.Rows[0][0].ToString() == "D")
+                else if (dtState.Rows[0][0].ToString() == "D")
                 {
-                    PDate = false;
+                    ok = false;
                     Msg = "状态为已删除的资料,不允许修改";
                 }
             }
-            if (PDate == true)
+            if (ok == true)
             {
                 try
                 {
@@ -138,7 +138,7 @@ namespace Galsalor
                 }
                 catch (Exception E)
                 {
-                    LabMsg.Text = "编辑课程名称失败[" + StrCourseName + "]" + E.Message.ToString();
+                    LabMsg.Text = "编辑课程名称失败[" + StrCourseName + "]" + E.Message;
                     Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
@@ -164,7 +164,7 @@ namespace Galsalor
                     if (DDL != null)
                     {
                         string checkstate = ((System.Data.DataRowView)e.Row.DataItem)["State"].ToString();
-                        System.Web.UI.WebControls.ListItem li = DDL.Items.FindByValue(checkstate.ToString());
+                        System.Web.UI.WebControls.ListItem li = DDL.Items.FindByValue(checkstate);
                         if (li != null)
                         {
                             DDL.SelectedIndex = -1;
@@ -223,13 +223,13 @@ namespace Galsalor
             }
             catch (Exception E)
             {
-                LabMsg.Text = "打开数据失败[" + i + "]" + E.Message.ToString();
+                LabMsg.Text = "打开数据失败[" + i + "]" + E.Message;
                 Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
             }
         }
         protected void BtMenuDel_Click(object sender, EventArgs e)
         {
-            bool PValue = true;
+            bool ok = true;
             string Msg = "";
             int i = 0;
             List<String> items = new List<string>();
@@ -241,22 +241,22 @@ namespace Galsalor
                 if (Cite.Checked == true)
                 {                    
                     SqlCmd = "select TMS.State,TMS.ApplyQuantity,SubNameID,SchTimeID from TeaMapSub TMS where TMS.ID='" + waitdelID.Replace("'", "''") + "'";
-                    DataTable dtsend = db.SqlDataTable(SqlCmd);
-                    if (dtsend.Rows.Count <= 0)
+                    DataTable dtState = db.SqlDataTable(SqlCmd);
+                    if (dtState.Rows.Count <= 0)
                     {
-                        PValue = false;
+                        ok = false;
                         Msg = "第" + (j + 1) + "笔数据不存在";
                         break;
                     }
-                    else if (dtsend.Rows[0][0].ToString() == "D")
+                    else if (dtState.Rows[0][0].ToString() == "D")
                     {
-                        PValue = false;
+                        ok = false;
                         Msg = "第" + (j + 1) + "笔数据为已删除的资料,不允许重复删除";
                         break;
                     }
-                    else if (dtsend.Rows[0][0].ToString() == "Y")
+                    else if (dtState.Rows[0][0].ToString() == "Y")
                     {
-                        PValue = false;
+                        ok = false;
                         Msg = "第" + (j + 1) + "笔数据已审核通过,不允许删除";
                         break;
                     }
@@ -267,7 +267,7 @@ namespace Galsalor
                     }
                 }
             }
-            if (PValue == true)
+            if (ok == true)
             {
                 if (i == 0)
                 {
@@ -293,7 +293,7 @@ namespace Galsalor
                     }
                     catch (Exception E)
                     {
-                        LabMsg.Text = "删除数据失败[" + i + "]" + E.Message.ToString();
+                        LabMsg.Text = "删除数据失败[" + i + "]" + E.Message;
                         Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                     }
                 }                
