@@ -7,7 +7,7 @@ using Galsalor.App_Code;   //从App_Code导入全部函数库
 
 namespace Galsalor      //要注意! 本文件的 class 名称和 namespace 必须和 aspx 档中对应一致
 {
-    public partial class BS_Group : System.Web.UI.Page
+    public partial class BS_Limit : System.Web.UI.Page
     {
         ClassDatabase db = new ClassDatabase();
         CheckFunction cf = new CheckFunction();
@@ -34,10 +34,11 @@ namespace Galsalor      //要注意! 本文件的 class 名称和 namespace 必�
             try
             {
                 StringBuilder str = new StringBuilder();
-                str.Append(" select ID,GroupName,State from BS_Group order by ID ");
+                str.Append(" select ID,LimitName,State from BS_Limit order by ID ");
                 DataTable dt = db.SqlDataTable(str.ToString());   //查询出资料
                 if (dt.Rows.Count > 0)
                 {
+                    GridView1.PageSize = ar.GridViewPageSize();
                     GridView1.DataSource = dt;
                     GridView1.DataBind();
                     LabMsg.Text = "当前共有资料数：" + dt.Rows.Count;
@@ -61,52 +62,52 @@ namespace Galsalor      //要注意! 本文件的 class 名称和 namespace 必�
             GridViewRow myrow = GridView1.Rows[e.RowIndex];
             string id = GridView1.DataKeys[e.RowIndex].Value.ToString();
 
-            string groupname = ((TextBox)myrow.Cells[1].Controls[0]).Text.ToString().Trim();
-            string state = ((DropDownList)myrow.FindControl("DDLState")).SelectedValue.ToString();
+            string limitname = ((TextBox)myrow.Cells[1].Controls[0]).Text.Trim();
+            string state = ((DropDownList)myrow.FindControl("DDLState")).SelectedValue;
 
-            bool r = true;
+            bool ok = true;
             string errstr = "";
 
-            groupname = cf.InitString(groupname);
-            if (groupname == "")
+            limitname = cf.InitString(limitname);
+            if (limitname == "")
             {
-                r = false;
-                errstr = "请输入开课组/系";
+                ok = false;
+                errstr = "请输入限制要求";
             }
-            else if (groupname.Length > 20)
+            else if (limitname.Length > 20)
             {
-                r = false;
-                errstr = "开课组/系不得大于20字";
+                ok = false;
+                errstr = "限制要求不得大于20字";
             }
-            else if (db.IsExistInTable(" select top 1 id from BS_Group where ID<>'" + id.Replace("'", "''") + "' and GroupName='" + groupname.Replace("'", "''") + "' "))
+            else if (db.IsExistInTable(" select top 1 id from BS_Limit where ID<>'" + id.Replace("'", "''") + "' and LimitName='" + limitname.Replace("'", "''") + "' "))
             {
-                r = false;
-                errstr = "开课组/系[" + Server.HtmlEncode(groupname) + "]重复，编辑失败";
+                ok = false;
+                errstr = "限制要求[" + Server.HtmlEncode(limitname) + "]重复，编辑失败";
             }
 
-            if (r == true)
+            if (ok == true)
             {
                 if (state != "Y" && state != "N")
                 {
-                    r = false;
+                    ok = false;
                     errstr = "状态值设定错误";
                 }
             }
 
-            if (r == true)
+            if (ok == true)
             {
                 try
                 {
-                    string mycmd = " update BS_Group set GroupName='" + groupname.Replace("'", "''") + "',State='" + state + "' where ID='" + id.Replace("'", "''") + "' ";
+                    string mycmd = " update BS_Limit set LimitName='" + limitname.Replace("'", "''") + "',State='" + state + "' where ID='" + id.Replace("'", "''") + "' ";
                     db.ExcuteCommandSql(mycmd);
 
                     GridView1.EditIndex = -1;   //取消编辑状态
                     ShowData();
-                    LabMsg.Text = "编辑开课组/系成功[" + Server.HtmlEncode(groupname) + "]";
+                    LabMsg.Text = "编辑限制要求成功[" + Server.HtmlEncode(limitname) + "]";
                 }
                 catch (Exception e1)
                 {
-                    LabMsg.Text = "编辑开课组/系失败[" + Server.HtmlEncode(groupname) + "]" + Server.HtmlEncode(e1.Message.ToString());
+                    LabMsg.Text = "编辑限制要求失败[" + Server.HtmlEncode(limitname) + "]" + Server.HtmlEncode(e1.Message);
                     Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
@@ -131,7 +132,7 @@ namespace Galsalor      //要注意! 本文件的 class 名称和 namespace 必�
             {
                 if ((e.Row.RowState == DataControlRowState.Normal || e.Row.RowState == DataControlRowState.Alternate))
                 {
-                    ((LinkButton)e.Row.Cells[4].Controls[0]).Attributes.Add("onclick", "javascript:return confirm('你确认要删除开课组/系\"" + e.Row.Cells[1].Text + "\"吗?')");
+                    ((LinkButton)e.Row.Cells[4].Controls[0]).Attributes.Add("onclick", "javascript:return confirm('你确认要删除限制要求\"" + e.Row.Cells[1].Text + "\"吗?')");
                 }
             }
         }
@@ -139,57 +140,20 @@ namespace Galsalor      //要注意! 本文件的 class 名称和 namespace 必�
         //删除资料
         protected void GridView1_RowDeleting(Object sender, GridViewDeleteEventArgs e)
         {
-            bool r = true;
-            string errstr = "";
-
             string id = GridView1.DataKeys[e.RowIndex].Value.ToString();
-
             try
             {
-                string mycmd = " select top 1 ID from TeaMapSub where GroupID='" + id.Replace("'", "''") + "' and State<>'D' ";
-                if (db.IsExistInTable(mycmd))
-                {
-                    r = false;
-                    errstr = "刪除一个开课组/系失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text.ToString() + "],其下有选课";
-                    Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
-                }
+                string mycmd = " delete from BS_Limit where ID='" + id.Replace("'", "''") + "' ";
+                db.ExcuteCommandSql(mycmd);
 
-                if (r == true)
-                {
-                    mycmd = " select top 1 ID from Student where GroupID='" + id.Replace("'", "''") + "' ";
-                    if (db.IsExistInTable(mycmd))
-                    {
-                        r = false;
-                        errstr = "刪除一个开课组/系失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text.ToString() + "],其下有学生";
-                        Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
-                    }
-                }
-
-                if (r == true)
-                {
-                    mycmd = " delete from BS_Group where ID='" + id.Replace("'", "''") + "' ";
-                    db.ExcuteCommandSql(mycmd);
-
-                    String errtxt1 = GridView1.Rows[e.RowIndex].Cells[1].Text.ToString();
-                    GridView1.EditIndex = -1;
-                    ShowData();
-                    errstr = "刪除一个开课组/系成功[" + errtxt1 + "]";
-                }
+                String limitname = GridView1.Rows[e.RowIndex].Cells[1].Text;
+                GridView1.EditIndex = -1;
+                ShowData();
+                LabMsg.Text = "刪除一个限制要求成功[" + limitname + "]";
             }
             catch
             {
-                r = false;
-                errstr = "刪除一个开课组/系失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text.ToString() + "]";
-            }
-
-            if (r == true)
-            {
-                LabMsg.Text = errstr;
-                Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Info')", true);
-            }
-            else
-            {
-                LabMsg.Text = errstr;
+                LabMsg.Text = "刪除一个限制要求失败[" + GridView1.Rows[e.RowIndex].Cells[1].Text + "]";
                 Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
             }
         }
@@ -223,52 +187,52 @@ namespace Galsalor      //要注意! 本文件的 class 名称和 namespace 必�
 
         protected void BT_Add_Click(object sender, EventArgs e)
         {
-            bool r = true;
+            bool ok = true;
             string errstr = "";
 
-            string groupname = TxtSchAreaName.Text.ToString();
-            string state = DDLState.Text.ToString();
+            string limitname = TxtLimitName.Text;
+            string state = DDLState.Text;
 
-            groupname = cf.InitString(groupname);
-            if (groupname == "")
+            limitname = cf.InitString(limitname);
+            if (limitname == "")
             {
-                r = false;
-                errstr = "请输入开课组/系";
+                ok = false;
+                errstr = "请输入限制要求";
             }
-            else if (groupname.Length > 20)
+            else if (limitname.Length > 20)
             {
-                r = false;
-                errstr = "开课组/系不得大于20字";
+                ok = false;
+                errstr = "限制要求不得大于20字";
             }
-            else if (db.IsExistInTable(" select top 1 id from BS_Group where GroupName='" + groupname.Replace("'", "''") + "' "))
+            else if (db.IsExistInTable(" select top 1 id from BS_Limit where LimitName='" + limitname.Replace("'", "''") + "' "))
             {
-                r = false;
-                errstr = "开课组/系[" + Server.HtmlEncode(groupname) + "]已存在，不允許添加";
+                ok = false;
+                errstr = "限制要求[" + Server.HtmlEncode(limitname) + "]已存在，不允許添加";
             }
 
-            if (r == true)
+            if (ok == true)
             {
                 if (state != "Y" && state != "N")
                 {
-                    r = false;
+                    ok = false;
                     errstr = "状态值设定错误";
                 }
             }
 
-            if (r == true)
+            if (ok == true)
             {
                 try
                 {
-                    string mycmd = " insert into BS_Group(ID,GroupName,State) values('" + at.AutoNewStrID() + "','" + groupname.Replace("'", "''") + "','" + state + "' ) ";
+                    string mycmd = " insert into BS_Limit(ID,LimitName,State) values('" + at.AutoNewStrID() + "','" + limitname.Replace("'", "''") + "','" + state+"' ) ";
                     db.ExcuteCommandSql(mycmd);
-                    LabMsg.Text = "添加开课组/系成功[" + Server.HtmlEncode(groupname) + "]";
+                    LabMsg.Text = "添加限制要求成功[" + Server.HtmlEncode(limitname) + "]";
 
-                    TxtSchAreaName.Text = "";
+                    TxtLimitName.Text = "";
                     DDLState.Text = "";
                 }
                 catch (Exception e1)
                 {
-                    LabMsg.Text = "添加开课组/系失败[" + Server.HtmlEncode(groupname) + "]" + Server.HtmlEncode(e1.Message.ToString());
+                    LabMsg.Text = "添加限制要求失败[" + Server.HtmlEncode(limitname) + "]" + Server.HtmlEncode(e1.Message);
                     Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
