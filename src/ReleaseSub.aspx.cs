@@ -106,27 +106,27 @@ namespace Galsalor
 
         protected void BT_Add_Click(object sender, EventArgs e)
         {
-            string SubTitle = TxtSubTitle.Text.ToString();
-            string SubNameID = DDLSubNameID.SelectedValue.ToString();
-            string TeacherID = DDLTeacherID.SelectedValue.ToString();
-            string SchTimeID = DDLSchTimeID.SelectedValue.ToString();
-            string SchPlaceID = DDLPlaceID.SelectedValue.ToString();
-            string Period = TxtSubPeriod.Text.ToString();
-            string StuApplyDateS = TxtStuApplyS.Text.ToString();
-            string StuApplyDateE = TxtStuApplyE.Text.ToString();
-            string StuQuantity = TxtStuQuantity.Text.ToString();
-            string SubPropertyID = DDLSubPropertyID.SelectedValue.ToString();
-            string GroupID = DDLGroupID.SelectedValue.ToString();
-            string SchAreaID = DDLSchAreaID.SelectedValue.ToString();
-            string SignType = DDLSignTypeID.SelectedValue.ToString();
+            string SubTitle = TxtSubTitle.Text;
+            string SubNameID = DDLSubNameID.SelectedValue;
+            string TeacherID = DDLTeacherID.SelectedValue;
+            string SchTimeID = DDLSchTimeID.SelectedValue;
+            string SchPlaceID = DDLPlaceID.SelectedValue;
+            string Period = TxtSubPeriod.Text;
+            string StuApplyDateS = TxtStuApplyS.Text;
+            string StuApplyDateE = TxtStuApplyE.Text;
+            string StuQuantity = TxtStuQuantity.Text;
+            string SubPropertyID = DDLSubPropertyID.SelectedValue;
+            string GroupID = DDLGroupID.SelectedValue;
+            string SchAreaID = DDLSchAreaID.SelectedValue;
+            string SignType = DDLSignTypeID.SelectedValue;
             //考核方式
-            string Enroll = DDLEnrollID.SelectedValue.ToString();
+            string Enroll = DDLEnrollID.SelectedValue;
             //教材情况
-            string TextBookID = DDLTextBookID.SelectedValue.ToString();
-            string EndType = DDLEndType.SelectedValue.ToString();
-            string Sex = DDLSexID.SelectedValue.ToString();
-            string ExamDate = TxtExamDate.Text.ToString();
-            string Comment = TxtComment.Text.ToString();
+            string TextBookID = DDLTextBookID.SelectedValue;
+            string EndType = DDLEndType.SelectedValue;
+            string Sex = DDLSexID.SelectedValue;
+            string ExamDate = TxtExamDate.Text;
+            string Comment = TxtComment.Text;
 
             string GradeValue = "";
             string LimitValue = "";
@@ -139,7 +139,7 @@ namespace Galsalor
             string WeekDay7 = "";
             bool IsContinue = true;
             bool IsRight = true;
-            string sqltemp = "";
+            string ErrMsg = "";
             //效验输入数据
             Comment = cf.InitString(Comment);
             SubTitle = cf.InitString(SubTitle);
@@ -149,19 +149,19 @@ namespace Galsalor
             if (SubTitle == "")
             {
                 IsRight = false;
-                sqltemp = "请输入选课简述";
+                ErrMsg = "请输入选课简述";
             }
             else if (SubTitle.Length > 50)
             {
                 IsRight = false;
-                sqltemp = "选课简述不得大于50字";
+                ErrMsg = "选课简述不得大于50字";
             }
             if (IsRight)
             {
                 if (SubNameID == "")
                 {
                     IsRight = false;
-                    sqltemp = "请选择课程";
+                    ErrMsg = "请选择课程";
                 }
             }
             if (IsRight)
@@ -169,7 +169,7 @@ namespace Galsalor
                 if (SchTimeID == "")
                 {
                     IsRight = false;
-                    sqltemp = "请选择上课学期";
+                    ErrMsg = "请选择上课学期";
                 }
             }
             if (IsRight)
@@ -177,7 +177,7 @@ namespace Galsalor
                 if (SchPlaceID == "")
                 {
                     IsRight = false;
-                    sqltemp = "请选择上课地点";
+                    ErrMsg = "请选择上课地点";
                 }
             }
             if (IsRight)
@@ -185,14 +185,14 @@ namespace Galsalor
                 if (Period == "")
                 {
                     IsRight = false;
-                    sqltemp = "请设置学时";
+                    ErrMsg = "请设置学时";
                 }
                 else
                 {
                     if (!cf.IsNumeric(Period))
                     {
                         IsRight = false;
-                        sqltemp = "学时必须是数字";
+                        ErrMsg = "学时必须是数字";
                     }
                 }
             }
@@ -201,14 +201,14 @@ namespace Galsalor
                 if (StuQuantity == "")
                 {
                     IsRight = false;
-                    sqltemp = "请设置限定人数";
+                    ErrMsg = "请设置限定人数";
                 }
                 else
                 {
                     if (!cf.IsNumeric(StuQuantity))
                     {
                         IsRight = false;
-                        sqltemp = "限定人数必须是数字";
+                        ErrMsg = "限定人数必须是数字";
                     }
                 }
             }
@@ -217,14 +217,14 @@ namespace Galsalor
                 if (!cf.IsDate(StuApplyDateS) || !cf.IsDate(StuApplyDateE))
                 {
                     IsRight = false;
-                    sqltemp = "报名时间格式错误";
+                    ErrMsg = "报名时间格式错误";
                 }
                 else
                 {
                     if (DateTime.Compare(DateTime.Parse(StuApplyDateS), DateTime.Parse(StuApplyDateE)) >= 0)
                     {
                         IsRight = false;
-                        sqltemp = "报名时间范围选择错误";
+                        ErrMsg = "报名时间范围选择错误";
                     }
                 }
             }
@@ -233,14 +233,14 @@ namespace Galsalor
                 if (!cf.IsDate(ExamDate))
                 {
                     IsRight = false;
-                    sqltemp = "考试时间格式错误";
+                    ErrMsg = "考试时间格式错误";
                 }
                 else
                 {
                     if (DateTime.Compare(DateTime.Parse(StuApplyDateE), DateTime.Parse(ExamDate)) >= 0)
                     {
                         IsRight = false;
-                        sqltemp = "考试时间必须在报名时间之后";
+                        ErrMsg = "考试时间必须在报名时间之后";
                     }
                 }
             }
@@ -256,7 +256,7 @@ namespace Galsalor
                 if (GradeValue == "")
                 {
                     IsRight = false;
-                    sqltemp = "请至少选择一个上课年级";
+                    ErrMsg = "请至少选择一个上课年级";
                 }
             }
             if (IsRight)
@@ -320,7 +320,7 @@ namespace Galsalor
                 if (IsContinue)
                 {
                     IsRight = false;
-                    sqltemp = "请至少选择一个上课节次";
+                    ErrMsg = "请至少选择一个上课节次";
                 }
             }
             if (IsRight)
@@ -359,7 +359,7 @@ namespace Galsalor
                 {
                     for (int i = 0; i < dtWeekDay.Rows.Count; i++)
                     {
-                        wdsc1 = Convert.ToString(dtWeekDay.Rows[i][0].ToString()).Split(';');
+                        wdsc1 = dtWeekDay.Rows[i][0].ToString().Split(';');
                         int icount = 0;
                         foreach (string scitem in listweekday)
                         {
@@ -369,10 +369,10 @@ namespace Galsalor
                             {
                                 for (int x = 0; x < wdsc2.Length - 1; x++)
                                 {
-                                    if (splitlist[j].ToString().Trim() == wdsc2[x].ToString().Trim())
+                                    if (splitlist[j].Trim() == wdsc2[x].Trim())
                                     {
                                         IsRight = false;
-                                        sqltemp = "选课资料与已有资料冲突(上课学期/地点),周" + (icount + 1) + "节次" + splitlist[j].ToString() + "";
+                                        ErrMsg = "选课资料与已有资料冲突(上课学期/地点),周" + (icount + 1) + "节次" + splitlist[j];
                                         break;
                                     }
                                 }
@@ -405,7 +405,7 @@ namespace Galsalor
                     if (Comment.Length > 200)
                     {
                         IsRight = false;
-                        sqltemp = "备注不得大于200字";
+                        ErrMsg = "备注不得大于200字";
                     }
                 }
             }
@@ -448,13 +448,13 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
-                    LabMsg.Text = "添加我的选课失败" + ex.Message.ToString();
+                    LabMsg.Text = "添加我的选课失败" + ex.Message;
                     Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
             else
             {
-                LabMsg.Text = sqltemp;
+                LabMsg.Text = ErrMsg;
                 Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
             }
         }
