@@ -137,7 +137,7 @@ namespace Galsalor
                 if (EndType == "C")
                 {
                     TextBox TxtScore = (TextBox)gr.Cells[7].FindControl("TxtScore");
-                    TxtScore.Text = ((Label)gr.Cells[8].FindControl("LabScore")).Text.ToString();
+                    TxtScore.Text = ((Label)gr.Cells[8].FindControl("LabScore")).Text;
                     TxtScore.Visible = true;
                     ((DropDownList)gr.Cells[7].FindControl("DDLScore")).Visible = false;
                 }
@@ -146,10 +146,10 @@ namespace Galsalor
                     //考查
                     DropDownList DDLScore = (DropDownList)gr.Cells[7].FindControl("DDLScore");
                     db.BindDDLBySql(DDLScore, "N", "RankName", "RankName", "select RankName from BS_Rank where State='Y'");
-                    string ScoreValue = ((Label)gr.Cells[8].FindControl("LabScore")).Text.ToString();
+                    string ScoreValue = ((Label)gr.Cells[8].FindControl("LabScore")).Text;
                     if (DDLScore != null)
                     {
-                        System.Web.UI.WebControls.ListItem clst = DDLScore.Items.FindByValue(ScoreValue.ToString());
+                        System.Web.UI.WebControls.ListItem clst = DDLScore.Items.FindByValue(ScoreValue);
                         if (clst != null)
                         {
                             DDLScore.SelectedIndex = -1;
@@ -218,7 +218,7 @@ namespace Galsalor
                         {
                             if (EndType == "C")
                             {
-                                ScoreValue = ((TextBox)GridView1.Rows[i].Cells[7].FindControl("TxtScore")).Text.ToString();
+                                ScoreValue = ((TextBox)GridView1.Rows[i].Cells[7].FindControl("TxtScore")).Text;
                                 if (!cf.IsNumeric(ScoreValue))
                                 {
                                     IsRight = false;
@@ -261,19 +261,19 @@ namespace Galsalor
                     {
                         string EditDate = string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now);
                         string sValue = "";
-                        foreach (string[] sTemp2 in sList)
+                        foreach (string[] sRow in sList)
                         {
-                            if (sTemp2.Length != 0)
+                            if (sRow.Length != 0)
                             {
                                 if (EndType == "C")
                                 {
-                                    sValue = ((TextBox)GridView1.Rows[int.Parse(sTemp2[0])].Cells[7].FindControl("TxtScore")).Text.ToString();
+                                    sValue = ((TextBox)GridView1.Rows[int.Parse(sRow[0])].Cells[7].FindControl("TxtScore")).Text;
                                 }
                                 else if (EndType == "R")
                                 {
-                                    sValue = ((DropDownList)GridView1.Rows[int.Parse(sTemp2[0])].Cells[7].FindControl("DDLScore")).SelectedValue.ToString();
+                                    sValue = ((DropDownList)GridView1.Rows[int.Parse(sRow[0])].Cells[7].FindControl("DDLScore")).SelectedValue;
                                 }
-                                sqlTemp = "update StuMapSub set ScoreValue='" + sValue + "' where ID='" + sTemp2[1].ToString() + "'";
+                                sqlTemp = "update StuMapSub set ScoreValue='" + sValue + "' where ID='" + sRow[1] + "'";
                                 db.ExcuteCommandSql(sqlTemp);
                             }
                         }
@@ -282,7 +282,7 @@ namespace Galsalor
                     }
                     catch (Exception ex)
                     {
-                        LabMsg.Text = "操作数据失败[" + iCount + "]" + ex.Message.ToString();
+                        LabMsg.Text = "操作数据失败[" + iCount + "]" + ex.Message;
                         Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                     }
                 }
@@ -297,7 +297,7 @@ namespace Galsalor
         }
         protected void DDLClass_SelectedIndexChanged(object sender, EventArgs e)
         {
-            ShowClass(DDLClass.SelectedValue.ToString());
+            ShowClass(DDLClass.SelectedValue);
         }
         protected void BtExport_Click(object sender, EventArgs e)
         {
@@ -305,7 +305,7 @@ namespace Galsalor
             string FileName = "";
             try
             {
-                FileName = DDLClass.SelectedItem.Text.ToString();
+                FileName = DDLClass.SelectedItem.Text;
             }
             catch
             {
@@ -314,7 +314,7 @@ namespace Galsalor
             FileName = FileName + ".xls";
             GridView1.AllowPaging = false;
             GridView1.AllowSorting = false;
-            ShowClass(DDLClass.SelectedValue.ToString());
+            ShowClass(DDLClass.SelectedValue);
             GridView1.Columns[0].Visible = false;
             if (GridView1.BottomPagerRow != null) GridView1.BottomPagerRow.Visible = false;
             at.ExportExcelFromGridView(FileName, GridView1);
