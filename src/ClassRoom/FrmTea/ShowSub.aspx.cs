@@ -164,7 +164,7 @@ namespace Galsalor
                     {
                         string[] weekdayitem = weekdaycodes.Split(';');
                         int i = 0;
-                        foreach (var item in CblList.ToList())
+                        foreach (var item in CblList)
                         {
                             foreach (ListItem temp in item.Items)
                             {
@@ -173,7 +173,7 @@ namespace Galsalor
                                     string[] subweekdaycode = weekdayitem[i].Split(',');
                                     for (int j = 0; j < subweekdaycode.Length - 1; j++)
                                     {
-                                        if (temp.Value == subweekdaycode[j].ToString())
+                                        if (temp.Value == subweekdaycode[j])
                                         {
                                             temp.Selected = true;
                                         }
@@ -201,26 +201,26 @@ namespace Galsalor
             #region 获取并验证数据
             bool flag = true;
             string msg = "";
-            string subtitle = TxtSubTitle.Text.ToString();
-            string placeid = DDLPlaceID.SelectedValue.ToString();
-            string period = TxtSubPeriod.Text.ToString();
-            string stuapplys = TxtStuApplyS.Text.ToString();
-            string stuapplye = TxtStuApplyE.Text.ToString();
-            string stuquantity = TxtStuQuantity.Text.ToString();
-            string subpropertyid = DDLSubPropertyID.SelectedValue.ToString();
-            string groupid = DDLGroupID.SelectedValue.ToString();
-            string schareaid = DDLSchAreaID.SelectedValue.ToString();
-            string signtype = DDLSignType.SelectedValue.ToString();
-            string enroll = DDLEnroll.SelectedValue.ToString();
-            string textbookid = DDLTextBookID.SelectedValue.ToString();
-            string endtype = DDLEndType.SelectedValue.ToString();
-            string state = DDLState.SelectedValue.ToString();
+            string subtitle = TxtSubTitle.Text;
+            string placeid = DDLPlaceID.SelectedValue;
+            string period = TxtSubPeriod.Text;
+            string stuapplys = TxtStuApplyS.Text;
+            string stuapplye = TxtStuApplyE.Text;
+            string stuquantity = TxtStuQuantity.Text;
+            string subpropertyid = DDLSubPropertyID.SelectedValue;
+            string groupid = DDLGroupID.SelectedValue;
+            string schareaid = DDLSchAreaID.SelectedValue;
+            string signtype = DDLSignType.SelectedValue;
+            string enroll = DDLEnroll.SelectedValue;
+            string textbookid = DDLTextBookID.SelectedValue;
+            string endtype = DDLEndType.SelectedValue;
+            string state = DDLState.SelectedValue;
             string subnameid = "";
             string schtimeid = "";
             
-            string sex = DDLSexID.SelectedValue.ToString();
-            string examdate = TxtExamDate.Text.ToString();
-            string comment = TxtComment.Text.ToString();
+            string sex = DDLSexID.SelectedValue;
+            string examdate = TxtExamDate.Text;
+            string comment = TxtComment.Text;
 
             string gradevalue = "";
             string limitvalue = "";
@@ -231,7 +231,7 @@ namespace Galsalor
             string weekday5 = "";
             string weekday6 = "";
             string weekday7 = "";
-            string falg1="true";
+            string noweekday="true";
             comment = cf.InitString(comment);
             subtitle = cf.InitString(subtitle);
             stuapplys = cf.InitString(stuapplys);
@@ -374,7 +374,7 @@ namespace Galsalor
                     if (item.Selected == true)
                     {
                         weekday1 += item.Value + ",";
-                        falg1 = "false";
+                        noweekday = "false";
                     }
                 }
                 foreach (ListItem item in CBLWeekDay2.Items)
@@ -382,7 +382,7 @@ namespace Galsalor
                     if (item.Selected == true)
                     {
                         weekday2 += item.Value + ",";
-                        falg1 = "false";
+                        noweekday = "false";
                     }
                 }
                 foreach (ListItem item in CBLWeekDay3.Items)
@@ -390,7 +390,7 @@ namespace Galsalor
                     if (item.Selected == true)
                     {
                         weekday3 += item.Value + ",";
-                        falg1 = "false";
+                        noweekday = "false";
                     }
                 }
                 foreach (ListItem item in CBLWeekDay4.Items)
@@ -398,7 +398,7 @@ namespace Galsalor
                     if (item.Selected == true)
                     {
                         weekday4 += item.Value + ",";
-                        falg1 = "false";
+                        noweekday = "false";
                     }
                 }
                 foreach (ListItem item in CBLWeekDay5.Items)
@@ -406,7 +406,7 @@ namespace Galsalor
                     if (item.Selected == true)
                     {
                         weekday5 += item.Value + ",";
-                        falg1 = "false";
+                        noweekday = "false";
                     }
                 }
                 foreach (ListItem item in CBLWeekDay6.Items)
@@ -414,7 +414,7 @@ namespace Galsalor
                     if (item.Selected == true)
                     {
                         weekday6 += item.Value + ",";
-                        falg1 = "false";
+                        noweekday = "false";
                     }
                 }
                 foreach (ListItem item in CBLWeekDay7.Items)
@@ -422,10 +422,10 @@ namespace Galsalor
                     if (item.Selected == true)
                     {
                         weekday7 += item.Value + ",";
-                        falg1 = "false";
+                        noweekday = "false";
                     }
                 }
-                if (falg1 != "false")
+                if (noweekday != "false")
                 {
                     flag = false;
                     msg = "请至少选择一个上课节次";
@@ -473,7 +473,7 @@ namespace Galsalor
                             break;
                         }
 
-                        splitweekdaycodes = Convert.ToString(dbtablecode.Rows[rowindex][0].ToString()).Split(';');
+                        splitweekdaycodes = dbtablecode.Rows[rowindex][0].ToString().Split(';');
                         int i = 0;
                         foreach (string subcode in commoncode)
                         {
@@ -491,10 +491,10 @@ namespace Galsalor
                                 }
                                 for (int k = 0; k < commoncodes.Length - 1; k++)
                                 {
-                                    if (subcode1[j].ToString().Trim() == commoncodes[k].ToString().Trim())
+                                    if (subcode1[j].Trim() == commoncodes[k].Trim())
                                     {
                                         flag = false;
-                                        msg = "保存的资料与已审核的资料冲突(上课学期/地点),周" + (i + 1) + "节次" + subcode1[j]+"";
+                                        msg = "保存的资料与已审核的资料冲突(上课学期/地点),周" + (i + 1) + "节次" + subcode1[j];
                                         break;
                                     }
                                 }
@@ -526,7 +526,7 @@ namespace Galsalor
                 try
                 {
                     string weekdaycode = weekday1 + ";" + weekday2 + ";" + weekday3 + ";" + weekday4 + ";" + weekday5 + ";" + weekday6 + ";" + weekday7;
-                    string dt = String.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now);
+                    string editdate = String.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now);
                     StringBuilder sb = new StringBuilder();
                     sb.Append(" update TeaMapSub set ");
                     sb.AppendFormat(" SchPlaceID='{0}',Period={1},StuApplyDateS='{2}', ", placeid, period, stuapplys);
@@ -535,15 +535,15 @@ namespace Galsalor
                     sb.AppendFormat(" WeekDayValue='{0}',Enroll={1},TextBookID='{2}', ", weekdaycode, enroll, textbookid);
                     sb.AppendFormat(" EndType='{0}',GradeValue='{1}',Sex={2}, ", endtype, gradevalue, sex);
                     sb.AppendFormat(" LimitValue='{0}',ExamDate='{1}',Comment='{2}', ", limitvalue, examdate,comment);
-                    sb.AppendFormat(" EditDate='{0}',State='{1}',SubTitle='{2}' ", dt, state, subtitle);
+                    sb.AppendFormat(" EditDate='{0}',State='{1}',SubTitle='{2}' ", editdate, state, subtitle);
                     sb.AppendFormat(" where ID='{0}' ", GID);
                     db.ExcuteCommandSql(sb.ToString());
                     ShowData();
-                    LabMsg.Text = "保存课程修改成功[" + TxtSubName.Text.ToString() + "]";
+                    LabMsg.Text = "保存课程修改成功[" + TxtSubName.Text + "]";
                 }
                 catch (Exception ex)
                 {
-                    LabMsg.Text = "保存课程修改失败[" + TxtSubName.Text.ToString() + "]" + ex.Message.ToString();
+                    LabMsg.Text = "保存课程修改失败[" + TxtSubName.Text + "]" + ex.Message;
                     this.Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
