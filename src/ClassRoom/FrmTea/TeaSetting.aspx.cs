@@ -58,16 +58,16 @@ namespace Galsalor
         protected void BT_Edit_Click(object sender, EventArgs e)
         {
             #region 获取、验证数据
-            string gid = TxtID.Text.ToString().Replace("'", "''");
+            string gid = TxtID.Text.Replace("'", "''");
             string userid = ar.SessionTea();
-            string teaname = TxtUserName.Text.ToString().Trim();
-            string password = TxtPassword.Text.ToString();
-            string idcard = TxtIDCard.Text.ToString();
-            string graduateschool = TxtGraduateSchool.Text.ToString();
-            string education = TxtEducation.Text.ToString();
-            string position = TxtPosition.Text.ToString();
-            string intro = TxtIntro.Text.ToString();
-            string comment = TxtComment.Text.ToString();
+            string teaname = TxtUserName.Text.Trim();
+            string password = TxtPassword.Text;
+            string idcard = TxtIDCard.Text;
+            string graduateschool = TxtGraduateSchool.Text;
+            string education = TxtEducation.Text;
+            string position = TxtPosition.Text;
+            string intro = TxtIntro.Text;
+            string comment = TxtComment.Text;
 
             bool flag = true;
             string msg = "";
@@ -177,7 +177,6 @@ namespace Galsalor
             {
                 try
                 {
-                    string dt = String.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now);
                     string sqlstr = " update Teacher set TeaName='"+teaname+"',IDCard='"+idcard+"',";
                     sqlstr +=" GraduateSchool='"+graduateschool+"',Education='"+education+"',Position='"+position+"',";
                     sqlstr += " Intro='"+intro+"',Comment='"+comment+"' where UserID='"+userid+"' ";
@@ -193,7 +192,7 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
-                    LabMsg.Text = "设置个人资料失败" + ex.Message.ToString();
+                    LabMsg.Text = "设置个人资料失败" + ex.Message;
                     this.Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
