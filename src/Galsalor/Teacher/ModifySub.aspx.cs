@@ -80,9 +80,9 @@ namespace Galsalor
         {
             GridViewRow row = GridView1.Rows[e.RowIndex];
             string id = GridView1.DataKeys[e.RowIndex].Value.ToString();
-            string title = row.Cells[2].Text.ToString();
+            string title = row.Cells[2].Text;
             DropDownList DDLState = (DropDownList)row.FindControl("DDLState");
-            string state = DDLState.SelectedValue.ToString();
+            string state = DDLState.SelectedValue;
 
             bool IsOK = true;
             string ErrMsg = "";
@@ -133,7 +133,7 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
-                    LabMsg.Text = "编辑课程名称失败[" + title + "]" + ex.Message.ToString();
+                    LabMsg.Text = "编辑课程名称失败[" + title + "]" + ex.Message;
                     Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
@@ -161,12 +161,12 @@ namespace Galsalor
                     at.DDLForState(DDLState);
                     if (DDLState != null)
                     {
-                        string str = (e.Row.DataItem as DataRowView)["State"].ToString();
-                        ListItem tar = DDLState.Items.Cast<ListItem>().FirstOrDefault(x => at.TranMapSubState(x.Value) == str);
-                        if (tar != null)
+                        string stateName = (e.Row.DataItem as DataRowView)["State"].ToString();
+                        ListItem item = DDLState.Items.Cast<ListItem>().FirstOrDefault(x => at.TranMapSubState(x.Value) == stateName);
+                        if (item != null)
                         {
                             DDLState.SelectedIndex = -1;
-                            tar.Selected = true;
+                            item.Selected = true;
                         }
                     }
                 }
@@ -273,7 +273,7 @@ namespace Galsalor
                     }
                     catch (Exception ex)
                     {
-                        LabMsg.Text = "删除数据失败[" + i + "]" + ex.Message.ToString();
+                        LabMsg.Text = "删除数据失败[" + i + "]" + ex.Message;
                         Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                     }
                 }
