@@ -54,7 +54,7 @@ namespace Galsalor
                 }
                 dr.Close();
 
-                string strTea = "";
+                string strClass = "";
                 strb.Clear();
                 strb.Append(" select distinct C.ClassName from Teacher T inner join BS_Teacher BT on T.ID=BT.TeacherID ");
                 strb.Append(" inner join BS_Class C on C.ID=BT.ClassID ");
@@ -63,16 +63,16 @@ namespace Galsalor
                 dr = db.ExcuteReader(strb.ToString());
                 while (dr.Read())
                 {
-                    strTea = strTea + dr[0].ToString() + ";";
+                    strClass = strClass + dr[0].ToString() + ";";
                 }
                 dr.Close();
-                if (strTea == "")
+                if (strClass == "")
                 {
                     LabBSTeaName.Text = "我不是班主任";
                 }
                 else
                 {
-                    LabBSTeaName.Text = "我是班主任:" + strTea;
+                    LabBSTeaName.Text = "我是班主任:" + strClass;
                 }
 
                  
