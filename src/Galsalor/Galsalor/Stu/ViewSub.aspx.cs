@@ -177,7 +177,7 @@ namespace Galsalor
                     {
                         string[] wkList = weekList.Split(';');
                         int index = 0;
-                        foreach (CheckBoxList chkList in cList.ToList())
+                        foreach (CheckBoxList chkList in cList)
                         {
                             foreach (ListItem li in chkList.Items)
                             {
@@ -186,7 +186,7 @@ namespace Galsalor
                                     string[] jcList = wkList[index].Split(',');
                                     for (int i = 0; i < jcList.Length - 1; i++)
                                     {
-                                        if (li.Value == jcList[i].ToString())
+                                        if (li.Value == jcList[i])
                                         {
                                             li.Selected = true;
                                         }
@@ -275,8 +275,8 @@ namespace Galsalor
                 {
                     try
                     {
-                        int Krecord = 0;
-                        int KScheckCount = 0;
+                        int maxApplyCount = 0;
+                        int applyCount = 0;
                         string isPassVal = "";
                         string studentID = "";
                         StringBuilder strb = new StringBuilder();
@@ -337,12 +337,12 @@ namespace Galsalor
                                     }
                                     else if (pass)
                                     {
-                                        string[] Gid = dt.Rows[0]["GradeValue"].ToString().Split(',');
+                                        string[] gradeIds = dt.Rows[0]["GradeValue"].ToString().Split(',');
                                         string gradeChk = dt.Rows[0]["GradeValue"].ToString();
                                         if (gradeChk.IndexOf(",") > 0)
                                         {
                                             pass = false;
-                                            foreach (string gi in Gid.ToArray())
+                                            foreach (string gi in gradeIds)
                                             {
                                                 if (gi == dtStu.Rows[i]["GradeID"].ToString())
                                                 {
@@ -371,7 +371,7 @@ namespace Galsalor
                                     switch (dr[0].ToString())
                                     {
                                         case "A010":
-                                            Krecord = int.Parse(dr[1].ToString());
+                                            maxApplyCount = int.Parse(dr[1].ToString());
                                             break;
                                         case "A050":
                                             isPassVal = (dr[1].ToString() == "Y") ? "Y" : "N";
@@ -391,18 +391,18 @@ namespace Galsalor
                                 strb.Append(" inner join Student S on S.ID=SMS.StudentID ");
                                 strb.AppendFormat(" where S.UserID='{0}' and SMS.State<>'D' ", ar.SessionStu());
                                 DataTable dt_Old = db.SqlDataTable(strb.ToString());
-                                KScheckCount = dt_Old.Rows.Count;
-                                if (KScheckCount > 0)
+                                applyCount = dt_Old.Rows.Count;
+                                if (applyCount > 0)
                                 {
-                                    if (KScheckCount >= Krecord)
+                                    if (applyCount >= maxApplyCount)
                                     {
                                         pass = false;
                                         mess = "本学年你已达到最大允许申请课程数,不允许申请";
                                     }
                                     else
                                     {
-                                        string[] WeekListNew = Convert.ToString(dt.Rows[0]["WeekDayValue"].ToString()).Split(';');
-                                        for (int row = 0; row < KScheckCount; row++)
+                                        string[] WeekListNew = dt.Rows[0]["WeekDayValue"].ToString().Split(';');
+                                        for (int row = 0; row < applyCount; row++)
                                         {
                                             if (dt_Old.Rows[row]["ID"].ToString() == GID)
                                             {
@@ -411,7 +411,7 @@ namespace Galsalor
                                             }
                                             else
                                             {
-                                                string[] WeekListOld = Convert.ToString(dt_Old.Rows[row]["WeekDayValue"].ToString()).Split(';');
+                                                string[] WeekListOld = dt_Old.Rows[row]["WeekDayValue"].ToString().Split(';');
                                                 for (int i = 0; i < WeekListOld.Length - 1; i++)
                                                 {
                                                     string[] JCList = WeekListOld[i].Split(',');
@@ -420,7 +420,7 @@ namespace Galsalor
                                                     {
                                                         for (int k = 0; k < JCListNew.Length - 1; k++)
                                                         {
-                                                            if (JCList[j].ToString().Trim() == JCListNew[k].ToString().Trim())
+                                                            if (JCList[j].Trim() == JCListNew[k].Trim())
                                                             {
                                                                 pass = false;
                                                                 mess = "申请课程冲突(课程/上课学年),周" + (i + 1) + "节次" + JCList[j];
@@ -471,7 +471,7 @@ namespace Galsalor
                     }
                     catch (Exception ex)
                     {
-                        LabMsg.Text = "申请课程失败[" + SubName  + "]" + ex.Message.ToString();
+                        LabMsg.Text = "申请课程失败[" + SubName  + "]" + ex.Message;
                         this.ClientScript.RegisterStartupScript(this.GetType(), "", "ChangeMsgClass('Danger')", true);
                     }
                 }
