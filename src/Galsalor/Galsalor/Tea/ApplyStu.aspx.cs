@@ -168,8 +168,8 @@ namespace Galsalor
             string sql = "";
             string config = "";
 
-            string val = DDLState.SelectedValue.ToString();
-            if (cf.IsNullOrEmpty(val))
+            string state = DDLState.SelectedValue;
+            if (cf.IsNullOrEmpty(state))
             {
                 pass = false;
                 mess = "请选择一个操作的状态项目";
@@ -178,7 +178,7 @@ namespace Galsalor
             {
                 //获取审核设置状态
                 sql = " select ConfigValue from BS_Config where ConfigCode = 'B040' ";
-                DataTable dtc = db.SqlDataTable(sql.ToString());
+                DataTable dtc = db.SqlDataTable(sql);
                 if (dtc.Rows.Count > 0)
                 {
                     config = dtc.Rows[0][0].ToString();
@@ -232,7 +232,7 @@ namespace Galsalor
                         {
                             if (mapID != "")
                             {
-                                sql = "update StuMapSub set State='" + SafeSql(val) + "',EditDate='" + nowDate + "'" + " where ID='" + mapID + "'";
+                                sql = "update StuMapSub set State='" + SafeSql(state) + "',EditDate='" + nowDate + "'" + " where ID='" + mapID + "'";
                                 db.ExcuteCommandSql(sql);
                             }
                         }
@@ -243,7 +243,7 @@ namespace Galsalor
                     }
                     catch (Exception ex)
                     {
-                        LabMsg.Text = "操作数据失败[" + selectCount + "]" + ex.Message.ToString();
+                        LabMsg.Text = "操作数据失败[" + selectCount + "]" + ex.Message;
                         this.ClientScript.RegisterStartupScript(this.GetType(), "", "ChangeMsgClass('Danger')", true);
                     }
                 }
