@@ -84,7 +84,7 @@ namespace Galsalor
             #region 验证
             bool isTF = true;
             string strError = "";
-            string ID = TxtID.Text.ToString();
+            string ID = TxtID.Text;
             if (cf.IsNullOrEmpty(ID)) { isTF = false; strError = "参数错误,请重新选择课程再申请"; }
             if (isTF)
             {
@@ -169,7 +169,7 @@ namespace Galsalor
                                         if (gradeValue.IndexOf(",") > 0)
                                         {
                                             isTF = false;
-                                            foreach (string id in gradeValue.Split(',').ToArray())
+                                            foreach (string id in gradeValue.Split(','))
                                             {
                                                 if (id == StuClass.Rows[i]["GradeID"].ToString())
                                                 {
@@ -214,12 +214,12 @@ namespace Galsalor
                                     else
                                     {
                                         //当前学期学生已报名课表
-                                        string[] WeekDayValue1 = Convert.ToString(dataTable.Rows[0]["WeekDayValue"].ToString()).Split(';');
+                                        string[] WeekDayValue1 = dataTable.Rows[0]["WeekDayValue"].ToString().Split(';');
                                         for (int i = 0; i < intStuMapSubQuantity; i++)
                                         {
                                             //判断该课程已被申请
                                             if (StuSub.Rows[i]["ID"].ToString() == ID) { isTF = false; strError = "该选课已经申请,不允许重复申请"; continue; }
-                                            string[] WeekDayValue2 = Convert.ToString(StuSub.Rows[i]["WeekDayValue"].ToString()).Split(';');
+                                            string[] WeekDayValue2 = StuSub.Rows[i]["WeekDayValue"].ToString().Split(';');
                                             for (int w1 = 0; w1 < WeekDayValue2.Length-1; w1++)
                                             {
                                                 string[] wd2 = WeekDayValue2[w1].Split(',');
@@ -228,9 +228,9 @@ namespace Galsalor
                                                 {
                                                     for (int w3 = 0; w3 < wd1.Length-1; w3++)
                                                     {
-                                                        if (wd2[w2].ToString().Trim() == wd1[w3].ToString().Trim())
+                                                        if (wd2[w2].Trim() == wd1[w3].Trim())
                                                         {
-                                                            isTF = false;strError ="申请课程冲突(课程/上课学期),周"+(w1+1)+"节次"+wd2[w2].ToString();
+                                                            isTF = false;strError ="申请课程冲突(课程/上课学期),周"+(w1+1)+"节次"+wd2[w2];
                                                             break;
                                                         }
                                                         if (!isTF) { break; }
@@ -262,13 +262,13 @@ namespace Galsalor
                             sb.AppendFormat(" update TeaMapSub set ApplyQuantity=ApplyQuantity+1 where ID='{0}'", SqlText(ID));
                             db.ExcuteCommandSql(sb.ToString());
 
-                            LabMsg.Text = "申请课程成功[" + this.TxtSubName.Text.ToString()+"]";
+                            LabMsg.Text = "申请课程成功[" + this.TxtSubName.Text+"]";
                         }
                     }
                 }
                 catch (System.Exception ex)
                 {
-                    LabMsg.Text = "申请课程失败" + ex.Message.ToString();
+                    LabMsg.Text = "申请课程失败" + ex.Message;
                     Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
@@ -285,7 +285,7 @@ namespace Galsalor
             {
                 //绑定
                 int i = ((GridViewRow)((Button)sender).NamingContainer).RowIndex;
-                string id = GridView1.Rows[i].Cells[0].Text.ToString();
+                string id = GridView1.Rows[i].Cells[0].Text;
                 //绑定周节段列表
                 List<CheckBoxList> cbl = new List<CheckBoxList>();
                 cbl.Add(this.CBLWeekDay1);
@@ -320,7 +320,7 @@ namespace Galsalor
                 DataTable dt = db.SqlDataTable(sb.ToString());
                 if (dt.Rows.Count > 0)
                 {
-                    TxtID.Text = id.ToString();
+                    TxtID.Text = id;
                     TxtSubNameID.Text = dt.Rows[0]["SNID"].ToString();
                     TxtSubTitle.Text = dt.Rows[0]["SubTitle"].ToString();
                     TxtSubName.Text = dt.Rows[0]["SubName"].ToString();
@@ -342,25 +342,25 @@ namespace Galsalor
                     DDLSexID.SelectedValue = dt.Rows[0]["Sex"].ToString();
                     TxtComment.Text = dt.Rows[0]["Comment"].ToString();
 
-                    string strc = dt.Rows[0]["GradeValue"].ToString();
-                    if (strc.IndexOf(",") > 0)
+                    string strCodes = dt.Rows[0]["GradeValue"].ToString();
+                    if (strCodes.IndexOf(",") > 0)
                     {
-                        strc = strc.Substring(0, strc.Length - 1);
-                        strc = strc.Replace(",", "','");
-                        strc = "'" + strc + "'";
-                        db.BindCheckBoxListBySql(CBLGrade, "ID", "GradeName", "select ID,GradeName from BS_Grade where State='Y' and ID in (" + strc + ") ");
+                        strCodes = strCodes.Substring(0, strCodes.Length - 1);
+                        strCodes = strCodes.Replace(",", "','");
+                        strCodes = "'" + strCodes + "'";
+                        db.BindCheckBoxListBySql(CBLGrade, "ID", "GradeName", "select ID,GradeName from BS_Grade where State='Y' and ID in (" + strCodes + ") ");
                         foreach (ListItem li in CBLGrade.Items)
                         {
                             li.Selected = true;
                         }
                     }
-                    strc = dt.Rows[0]["LimitValue"].ToString();
-                    if (strc.IndexOf(",") > 0)
+                    strCodes = dt.Rows[0]["LimitValue"].ToString();
+                    if (strCodes.IndexOf(",") > 0)
                     {
-                        strc = strc.Substring(0, strc.Length - 1);
-                        strc = strc.Replace(",", "','");
-                        strc = "'" + strc + "'";
-                        db.BindCheckBoxListBySql(CBLLimits, "ID", "LimitName", "select ID,LimitName from BS_Limit where State='Y' and ID in (" + strc + ") ");
+                        strCodes = strCodes.Substring(0, strCodes.Length - 1);
+                        strCodes = strCodes.Replace(",", "','");
+                        strCodes = "'" + strCodes + "'";
+                        db.BindCheckBoxListBySql(CBLLimits, "ID", "LimitName", "select ID,LimitName from BS_Limit where State='Y' and ID in (" + strCodes + ") ");
                         foreach (ListItem li in CBLLimits.Items)
                         {
                             li.Selected = true;
@@ -368,32 +368,32 @@ namespace Galsalor
                     }
 
 
-                    strc = dt.Rows[0]["WeekDayValue"].ToString();
-                    if (strc.IndexOf(";") >= 0)
+                    strCodes = dt.Rows[0]["WeekDayValue"].ToString();
+                    if (strCodes.IndexOf(";") >= 0)
                     {
-                        string[] strcs = strc.Split(';');
-                        int ic = 0;
-                        foreach (CheckBoxList cblw in cbl.ToList())
+                        string[] strDays = strCodes.Split(';');
+                        int iDay = 0;
+                        foreach (CheckBoxList cblw in cbl)
                         {
                             foreach (ListItem li in cblw.Items)
                             {
-                                if (strcs[ic].IndexOf(",") > 0)
+                                if (strDays[iDay].IndexOf(",") > 0)
                                 {
-                                    string[] strcw = strcs[ic].Split(',');
-                                    for (int iw = 0; iw < strcw.Length - 1; iw++)
+                                    string[] strSections = strDays[iDay].Split(',');
+                                    for (int iw = 0; iw < strSections.Length - 1; iw++)
                                     {
-                                        if (li.Value == strcw[iw].ToString()) { li.Selected = true; }
+                                        if (li.Value == strSections[iw]) { li.Selected = true; }
                                     }
                                 }
                             }
-                            ic++;
+                            iDay++;
                         }
                     }
 
                 }
                 PanelAdd.Visible = true;
                 PanelData.Visible = false;
-                LabMsg.Text = "当前浏览课程[" + this.TxtSubName.Text.ToString() + "]";
+                LabMsg.Text = "当前浏览课程[" + this.TxtSubName.Text + "]";
             }
             catch (System.Exception error)
             {
