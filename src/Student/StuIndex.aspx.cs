@@ -71,7 +71,7 @@ namespace Galsalor
                 sqldr.Close();
 
                 //班级统计
-                int intSM1 = 0, intSM0 = 0, intSM2 = 0;
+                int intMale = 0, intFemale = 0, intSecret = 0;
                 sb.Clear();
                 sb.Append("select StuSex,COUNT(*) as Qty from Student where ClassID=(select ClassID from Student ");
                 sb.AppendFormat(" where UserID='{0}') group by StuSex ", SqlText(ar.SessionStu()));
@@ -80,13 +80,13 @@ namespace Galsalor
                 {
                     switch (sqldr[0].ToString())
                     {
-                        case "1": intSM1 = int.Parse(sqldr[1].ToString()); break;
-                        case "0": intSM0 = int.Parse(sqldr[1].ToString()); break;
-                        case "2": intSM2 = int.Parse(sqldr[1].ToString()); break;
+                        case "1": intMale = int.Parse(sqldr[1].ToString()); break;
+                        case "0": intFemale = int.Parse(sqldr[1].ToString()); break;
+                        case "2": intSecret = int.Parse(sqldr[1].ToString()); break;
                     }
                 }
                 sqldr.Close();
-                LabClassStatistics.Text = "总数:" + (intSM1 + intSM0+intSM2) + " (男:" + intSM1 + "; 女:" + intSM0 + "; 保密:" + intSM2 + ")";
+                LabClassStatistics.Text = "总数:" + (intMale + intFemale+intSecret) + " (男:" + intMale + "; 女:" + intFemale + "; 保密:" + intSecret + ")";
                 //选课情况
                 string strDiv = "";
                 string strStateText = "";
@@ -150,8 +150,8 @@ namespace Galsalor
         //绑定公告
         protected void ShowGridView()
         {
-            string strStr = "select ID,NoTitle,NoDate,Hits from BS_Notice where State='Y' order by NoDate desc";
-            DataTable dt = db.SqlDataTable(strStr);
+            string strSql = "select ID,NoTitle,NoDate,Hits from BS_Notice where State='Y' order by NoDate desc";
+            DataTable dt = db.SqlDataTable(strSql);
             if (dt.Rows.Count > 0)
             {
                 GridView1.PageSize = ar.GridViewPageSize();
