@@ -99,17 +99,17 @@ namespace Galsalor
         {
             bool iState = true;
             string sStateReason = "";
-            int iCancelHoli = 0;
+            int iCancelDays = 0;
             GridViewRow gvr = GridView1.Rows[e.RowIndex];
             string sId = GridView1.DataKeys[e.RowIndex].Value.ToString();
-            string sDelKey = gvr.Cells[0].Text.ToString() + "-" + gvr.Cells[1].Text.ToString();
+            string sDelKey = gvr.Cells[0].Text + "-" + gvr.Cells[1].Text;
             string sTeacherSubID = "";
             StringBuilder sbSql = new StringBuilder();
             sbSql.Append(" select ConfigValue from BS_Config where ConfigCode='A040' ");
             SqlDataReader dr = db.ExcuteReader(sbSql.ToString());
             while (dr.Read())
             {
-                iCancelHoli = int.Parse(dr[0].ToString());
+                iCancelDays = int.Parse(dr[0].ToString());
             }
             dr.Close();
             sbSql.Clear();
@@ -122,10 +122,10 @@ namespace Galsalor
             {
                 if (iState)
                 {
-                    if (DateTime.Parse(dr1["RegTime"].ToString()).AddDays(iCancelHoli) < DateTime.Now)
+                    if (DateTime.Parse(dr1["RegTime"].ToString()).AddDays(iCancelDays) < DateTime.Now)
                     {
                         iState = false;
-                        sStateReason = "申请时间已过去" + iCancelHoli + "天以上,不允许操作";
+                        sStateReason = "申请时间已过去" + iCancelDays + "天以上,不允许操作";
                     }
                 }
                 if (iState)
