@@ -72,15 +72,15 @@ namespace Galsalor
         //----------------------------------------------------------
         protected void BT_Edit_Click(object sender, EventArgs e)
         {
-            string ID = TxtID.Text.ToString();
-            string StuName = TxtStuName.Text.ToString();
-            string StuPassword = TxtPassword.Text.ToString();
-            string StuExamNo = TxtStuExamNo.Text.ToString();
-            string StuEmail = TxtStuEmail.Text.ToString();
-            string StuHobby = TxtStuHobby.Text.ToString();
-            string StuFinishSchool = TxtStuFinishSchool.Text.ToString();
-            string StuFinishDate = TxtStuFinishDate.Text.ToString();
-            string Comment = TxtComment.Text.ToString();
+            string ID = TxtID.Text;
+            string StuName = TxtStuName.Text;
+            string StuPassword = TxtPassword.Text;
+            string StuExamNo = TxtStuExamNo.Text;
+            string StuEmail = TxtStuEmail.Text;
+            string StuHobby = TxtStuHobby.Text;
+            string StuFinishSchool = TxtStuFinishSchool.Text;
+            string StuFinishDate = TxtStuFinishDate.Text;
+            string Comment = TxtComment.Text;
             bool iState = true;
             string sStateReason = "";
             CheckFunction cf = new CheckFunction();
@@ -217,7 +217,7 @@ namespace Galsalor
                 }
                 catch (Exception ex)
                 {
-                    LabMsg.Text = "设置个人资料失败" + ex.Message.ToString();
+                    LabMsg.Text = "设置个人资料失败" + ex.Message;
                     Page.ClientScript.RegisterStartupScript(Page.GetType(), "", "ChangeMsgClass('Danger')", true);
                 }
             }
