@@ -159,11 +159,11 @@ namespace Galsalor
                     if (ddlItem != null)
                     {
                         string subjectID = ((DataRowView)e.Row.DataItem)["SJID"].ToString();
-                        ListItem querlItem = ddlItem.Items.FindByValue(subjectID);
-                        if (querlItem != null)
+                        ListItem liItem = ddlItem.Items.FindByValue(subjectID);
+                        if (liItem != null)
                         {
                             ddlItem.SelectedIndex = -1;
-                            querlItem.Selected = true;
+                            liItem.Selected = true;
                         }
                     }
                 }
@@ -174,11 +174,11 @@ namespace Galsalor
                     if (ddlItem2 != null)
                     {
                         string subTypeID = ((DataRowView)e.Row.DataItem)["STID"].ToString();
-                        ListItem querlItem = ddlItem2.Items.FindByValue(subTypeID);
-                        if (querlItem != null)
+                        ListItem liItem = ddlItem2.Items.FindByValue(subTypeID);
+                        if (liItem != null)
                         {
                             ddlItem2.SelectedIndex = -1;
-                            querlItem.Selected = true;
+                            liItem.Selected = true;
                         }
                     }
                 }

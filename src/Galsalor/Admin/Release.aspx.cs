@@ -195,9 +195,9 @@ namespace Galsalor
             List<String> items = new List<string>();
             for (int j = 0; j < GridView1.Rows.Count; j++)
             {
-                System.Web.UI.WebControls.CheckBox Cite = (System.Web.UI.WebControls.CheckBox)GridView1.Rows[j].Cells[0].FindControl("CheckSelect");
+                System.Web.UI.WebControls.CheckBox ck = (System.Web.UI.WebControls.CheckBox)GridView1.Rows[j].Cells[0].FindControl("CheckSelect");
                 string waitdelID = GridView1.DataKeys[j].Value.ToString();
-                if (Cite.Checked == true)
+                if (ck.Checked == true)
                 {
                     i = i + 1;
                     items.Add(waitdelID);
@@ -236,9 +236,9 @@ namespace Galsalor
             string SqlCmd = "";
             for (int j = 0; j < GridView1.Rows.Count; j++)
             {
-                System.Web.UI.WebControls.CheckBox Cite = (System.Web.UI.WebControls.CheckBox)GridView1.Rows[j].Cells[0].FindControl("CheckSelect");
+                System.Web.UI.WebControls.CheckBox ck = (System.Web.UI.WebControls.CheckBox)GridView1.Rows[j].Cells[0].FindControl("CheckSelect");
                 string waitdelID = GridView1.DataKeys[j].Value.ToString();
-                if (Cite.Checked == true)
+                if (ck.Checked == true)
                 {                    
                     SqlCmd = "select TMS.State,TMS.ApplyQuantity,SubNameID,SchTimeID from TeaMapSub TMS where TMS.ID='" + waitdelID.Replace("'", "''") + "'";
                     DataTable dtState = db.SqlDataTable(SqlCmd);
